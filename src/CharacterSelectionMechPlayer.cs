@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds no members; acts as a plain Toggle through the base.
+/// </summary>
+public class CharacterSelectionMechPlayer : CharacterSelectionButtonFactory
+{
+
+}

@@ -1,0 +1,91 @@
+using Com.LuisPedroFonseca.ProCamera2D;
+using UnityEngine.UI;
+using UnityEngine;
+
+public class LordeNorOffscreenCamera : MonoBehaviour {
+    public GameObject arrowPointer;
+    public GameObject centerOfMap;
+    public ProCamera2DNumericBoundaries MainSceneCamera;
+    public Vector2 ClosestPointAtEdge;
+
+    public float arrowUpdateSpeed = 30f;
+    public float outsideBorderBuffer = 5f;
+
+    private Vector2 gizmoTestPoint;
+    private Rect mainSceneBoundries;
+    
+    private void Awake() {
+    }
+
+    private void Start() {
+        centerOfMap = GameObject.Find("CenterOfGame");
+        if (centerOfMap == null)
+        {
+            Debug.Log("LordeNorOffscreenCamera::Start(), Center of map not found.");
+        }
+        if (ProCamera2D.Instance != null)
+            MainSceneCamera = ProCamera2D.Instance.gameObject.GetComponent<ProCamera2DNumericBoundaries>();
+        if (MainSceneCamera == null)
+        {
+            Debug.Log("LordeNorOffscreenCamera::Start(), Pro Camera 2D not found.");
+        }
+
+        // Camera limits are offsets from the camera position, widened by the buffer on each side,
+        // e.g. left -10 with buffer 5 at x 0 gives xMin -15.
+        if (MainSceneCamera != null)
+            mainSceneBoundries = new Rect(MainSceneCamera.gameObject.transform.position.x + MainSceneCamera.LeftBoundary - outsideBorderBuffer, 
+                            MainSceneCamera.gameObject.transform.position.y + MainSceneCamera.BottomBoundary - outsideBorderBuffer,
+                            MainSceneCamera.RightBoundary - MainSceneCamera.LeftBoundary + (outsideBorderBuffer*2),
+                            MainSceneCamera.TopBoundary - MainSceneCamera.BottomBoundary + (outsideBorderBuffer*2));
+    }
+
+    void DimAlphaOfCharacter() {
+    }
+
+    void ResetAlphaOfCharacter() {
+    }
+
+    /// <summary>
+    /// If Start found no camera, the rectangle stays zero-sized and the character always counts as
+    /// outside.
+    /// </summary>
+    private void FixedUpdate()
+    {
+        
+        bool isCharacterOutsideMap = !mainSceneBoundries.Contains(gameObject.transform.position);
+
+        if (isCharacterOutsideMap && arrowPointer != null)
+            arrowPointer.SetActive(true);
+
+        if (isCharacterOutsideMap)
+        {
+            Vector2 closestPt = SuperMath.ClosestPointOnSurface(mainSceneBoundries, transform.position);
+
+            // Places the edge point in the 0..1 range of the padded rectangle, e.g. x at xMin
+            // gives 0.
+            float normalizedPositionX = Mathf.InverseLerp(mainSceneBoundries.xMin, mainSceneBoundries.xMax, closestPt.x);
+            float normalizedPositionY = Mathf.InverseLerp(mainSceneBoundries.yMin, mainSceneBoundries.yMax, closestPt.y);
+            Vector2 normalizedPosition = new Vector2(normalizedPositionX, normalizedPositionY);
+            ClosestPointAtEdge = closestPt;
+            ClosestPointAtEdge.y = ClosestPointAtEdge.y - 12f;
+
+            float step = arrowUpdateSpeed * Time.deltaTime;
+            // If the center of the map was not found, this line throws while the character is
+            // outside.
+            Vector3 targetDirection = Vector3.RotateTowards(transform.position, centerOfMap.transform.position, step, 0f);
+            if (arrowPointer != null)
+            {
+                arrowPointer.transform.rotation = Quaternion.LookRotation(targetDirection);
+                // The arrow is placed at these 0..1 values used directly as a world position.
+                arrowPointer.transform.position = normalizedPosition;
+            }
+        }
+
+        if (!isCharacterOutsideMap && arrowPointer != null)
+            arrowPointer.SetActive(false);
+    }
+
+    void OnDrawGizmos()
+    {
+    }
+}
