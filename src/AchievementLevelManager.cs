@@ -1,9 +1,7 @@
 using UnityEngine;
-using PathologicalGames;
 
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
-using GenericBlackboard;
 
 /// <summary>
 /// Start is empty, so this component has no behavior of its own.

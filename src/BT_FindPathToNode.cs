@@ -1,7 +1,4 @@
 using UnityEngine;
-using Stores;
-using Pathfinding;
-using UnityStandardAssets._2D;
 using BehaviorDesigner.Runtime.Tasks;
 using BehaviorDesigner.Runtime;
 

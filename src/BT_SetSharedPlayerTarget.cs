@@ -1,8 +1,5 @@
 using UnityEngine;
-using Stores;
-using Pathfinding;
 using System;
-using UnityStandardAssets._2D;
 using BehaviorDesigner.Runtime.Tasks;
 using BehaviorDesigner.Runtime;
 

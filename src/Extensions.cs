@@ -46,7 +46,7 @@ public static class Extensions
     public static bool IsLagEnabledState(PlayerStates state)
     {
         bool lagEnabled = true;
-        if(state == PlayerStates.Idle || state == PlayerStates.Run || state == PlayerStates.Punished || state == PlayerStates.WallHang || state == PlayerStates.Spawning || state == PlayerStates.MoveCancelled || state == PlayerStates.Nothing || state == PlayerStates.Fall || state == PlayerStates.FallTilt_EndDowntime || state == PlayerStates.FallNeutral_EndDowntime || state == PlayerStates.JumpNeutralTap || state == PlayerStates.JumpFrontTiltTap || state == PlayerStates.JumpFrontTiltTap_StartDowntime || state == PlayerStates.ServerLag)
+        if(state == PlayerStates.Idle || state == PlayerStates.Run || state == PlayerStates.Punished || state == PlayerStates.WallHang || state == PlayerStates.Spawning || state == PlayerStates.MoveCancelled || state == PlayerStates.None || state == PlayerStates.Fall || state == PlayerStates.FallTilt_EndDowntime || state == PlayerStates.FallNeutral_EndDowntime || state == PlayerStates.JumpNeutralTap || state == PlayerStates.JumpFrontTiltTap || state == PlayerStates.JumpFrontTiltTap_StartDowntime || state == PlayerStates.ServerLag)
         {
             lagEnabled = false;
         }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Assertions;
 
 /// <summary>
 /// Methods here are invoked by name from animation events, so renaming one silently breaks the

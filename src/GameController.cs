@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Com.LuisPedroFonseca.ProCamera2D;
-using gametheory;
 using UnityEngine;
 using UnityEngine.Analytics;
 using UnityEngine.SceneManagement;

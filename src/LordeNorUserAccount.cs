@@ -6,8 +6,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using SmartLocalization;
-using Stores;
-using UnityStandardAssets;
 
 public class LordeNorUserAccount
 {
@@ -1004,7 +1002,7 @@ public class LordeNorUserAccount
             {
                 // The indexer throws KeyNotFoundException for a catalog item that has no credit
                 // price, and that ends the loop for the remaining items.
-                wrapper.Cost = (int) item.VirtualCurrencyPrices[LordeNorUserAccount.PLAYFAB_CURRENCY_CREDIT];
+                wrapper.Cost = (ulong) item.VirtualCurrencyPrices[LordeNorUserAccount.PLAYFAB_CURRENCY_CREDIT];
                 wrapper.IsSynedWithServer = true;
             }
 

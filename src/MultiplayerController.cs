@@ -27,6 +27,8 @@ public class MultiplayerController
     public LordeNorParticipant hostParticipant;
     public LordeNorParticipant myParticipant;
     protected bool showingWaitingRoom = false;
+    // True from the start of a search until the room connects, fails or is left.
+    public bool IsMatchmakingInprogress { get; protected set; }
     public bool	isTestPacketLoss = false;
     public string WaitingRoomPercent = 0 + "%";
     public float PercentPacketLossTest = .1f;

@@ -29,6 +29,9 @@ public class MultiplayerControllerAndroidNative : MultiplayerController, RealTim
 		
 		if (LordeNorUserAccount.Instance.IsAuthenticated()) 
         {
+			IsMatchmakingInprogress = true;
+			NotifyMatchmakingDataChangedListeners();
+
 			if (usequickplay) 
             {
 				StartMatchMaking();
@@ -143,6 +146,8 @@ public class MultiplayerControllerAndroidNative : MultiplayerController, RealTim
      {
 	    // called when we get all the messages we've been waiting for
 		showingWaitingRoom = false;
+		IsMatchmakingInprogress = false;
+		NotifyMatchmakingDataChangedListeners();
 		if (success) 
 		{
 		    GameController.isOnlineMultiplayer = true;
@@ -162,6 +167,8 @@ public class MultiplayerControllerAndroidNative : MultiplayerController, RealTim
 	{
 		// OnLeftRoom also calls CleanupTasks, so one leave can run it twice.
 		CleanupTasks();
+		IsMatchmakingInprogress = false;
+		NotifyMatchmakingDataChangedListeners();
         PlayGamesPlatform.Instance.RealTime.LeaveRoom();
 		base.LeaveRoom();
 	}
@@ -174,6 +181,8 @@ public class MultiplayerControllerAndroidNative : MultiplayerController, RealTim
 		{
 			// First time seeing this.
 			showingWaitingRoom = true;
+			// Rooms joined from an invitation start their search here.
+			IsMatchmakingInprogress = true;
 			
 			WaitingRoomPercent = ((int)percent) + "%";
 
@@ -205,6 +214,8 @@ public class MultiplayerControllerAndroidNative : MultiplayerController, RealTim
 	public void OnLeftRoom() 
 	{
 		CleanupTasks();
+		IsMatchmakingInprogress = false;
+		NotifyMatchmakingDataChangedListeners();
 		//leftroom, any cleanup code should go here.
 	}
 	
@@ -214,7 +225,7 @@ public class MultiplayerControllerAndroidNative : MultiplayerController, RealTim
 		// removes the objects it owns.
 		if (networkedParticipants.ContainsKey(participant.ParticipantId)) 
 		{
-			Destroy(networkedParticipants[participant.ParticipantId].gameObject);
+			UnityEngine.Object.Destroy(networkedParticipants[participant.ParticipantId].gameObject);
 			networkedParticipants.Remove(participant.ParticipantId);
 		}
 	}
@@ -232,7 +243,7 @@ public class MultiplayerControllerAndroidNative : MultiplayerController, RealTim
 
 				p.Init(gParticipant);
 				// The participant object survives scene loads.
-				DontDestroyOnLoad(p);
+				UnityEngine.Object.DontDestroyOnLoad(p);
 
 				networkedParticipants.Add(gParticipant.ParticipantId, p);	
 						
@@ -260,7 +271,7 @@ public class MultiplayerControllerAndroidNative : MultiplayerController, RealTim
 				// equal to null.
 				if (networkedParticipants[gPartId] != null)
 				{
-					Destroy(networkedParticipants[gPartId].gameObject);
+					UnityEngine.Object.Destroy(networkedParticipants[gPartId].gameObject);
 				}
 				if (networkedParticipants.ContainsKey(gPartId)) {
 					networkedParticipants.Remove(gPartId);

@@ -4,8 +4,9 @@ public class MultiplayerControllerBuilder : MonoBehaviour {
 
 	void Awake ()
     {
-        // Attaches the Android native implementation on every platform, on this same GameObject.
-        MultiplayerController built = gameObject.AddComponent<MultiplayerControllerAndroidNative>();
+        // Builds the Android native implementation on every platform; the controller is a plain
+        // class, so it lives in MultiplayerController.Instance and not on this GameObject.
+        MultiplayerController built = MultiplayerController.Instance;
     }
 	
 }

@@ -3,7 +3,6 @@ using BehaviorDesigner.Runtime.Tasks;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Uni2DController;
 using UnityEngine;
 
 /// <summary>

@@ -1,10 +1,8 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using MaterialUI;
 using PlayFab;
 using PlayFab.ClientModels;
-using Stores;
 
 [System.Serializable]
 public class TaldetoCharacterInfos

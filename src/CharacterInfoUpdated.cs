@@ -1,0 +1,7 @@
+/// <summary>
+/// Told when a fighter's info changes, for example when it is unlocked.
+/// </summary>
+public interface CharacterInfoUpdated
+{
+	void CharacterInfoUpdated();
+}

@@ -1,0 +1,19 @@
+// Stand-in for Easy Feedback's EasyFeedback.APIs board types Board, Label and List: only the element
+// types the collections in src/LordeNor/Assembly-CSharp.v2.cs name. Compile only.
+namespace EasyFeedback.APIs
+{
+	[System.Serializable]
+	public class Board
+	{
+	}
+
+	[System.Serializable]
+	public class Label
+	{
+	}
+
+	[System.Serializable]
+	public class List
+	{
+	}
+}

@@ -1,0 +1,19 @@
+// Stand-in for the Google Mobile Ads plugin's GoogleMobileAds.Api AdRequest, AdFailedToLoadEventArgs
+// and CustomNativeEventArgs: only the types the IAdLoaderClient declaration in
+// src/LordeNor/Assembly-CSharp.v2.cs names. Compile only.
+using System;
+
+namespace GoogleMobileAds.Api
+{
+	public class AdRequest
+	{
+	}
+
+	public class AdFailedToLoadEventArgs : EventArgs
+	{
+	}
+
+	public class CustomNativeEventArgs : EventArgs
+	{
+	}
+}
