@@ -271,11 +271,11 @@ public class IMapVector : HitboxOnObserver
             if (influencedNode.WorldNode != null)
                 influencedNode.RemoveFromWorld();
 
-            // With no current node the update stops.
+            // With no current node the influence stays off the grid.
             if(OwnerMove.OwnerBlackboard.GetCurrentNode() == null)
             {
                 Debug.Log("UpdateIMapInfluencers, player's current node not found.");
-                return;
+                continue;
             }
 
             currentNode = OwnerMove.OwnerBlackboard.GetCurrentNode();

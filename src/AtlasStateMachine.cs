@@ -2143,11 +2143,11 @@ public class AtlasStateMachine : LordeNorPlayerMachineWithStates
                 // The aim is the facing vector plus the state's direction, normalized. For a
                 // neutral shot Vector2.zero leaves it straight ahead. For an up shot (1,0)+(0,1)
                 // becomes about (0.707, 0.707), a 45-degree angle.
-                projectile.LaunchProjectile(gameCharacterScript, ArrowSpawnLocation.transform.position, (controller.right + direction).normalized, ChargeAmount, GravityAmount, GravityAccel, AdditiveGravity);
+                projectile.LaunchProjectile(gameCharacterScript, ArrowSpawnLocation.transform.position, (controller.right + direction).normalized, ChargeAmount, GravityAccel, GravityAmount, AdditiveGravity);
             }
             else
             {
-                projectile.LaunchProjectile(gameCharacterScript, ArrowSpawnLocation.transform.position, (controller.left + direction).normalized, ChargeAmount, GravityAmount, GravityAccel, AdditiveGravity);
+                projectile.LaunchProjectile(gameCharacterScript, ArrowSpawnLocation.transform.position, (controller.left + direction).normalized, ChargeAmount, GravityAccel, GravityAmount, AdditiveGravity);
             }
         }
         else
@@ -2172,11 +2172,11 @@ public class AtlasStateMachine : LordeNorPlayerMachineWithStates
         {
             if (facingRight)
             {
-                projectile.LaunchProjectile(gameCharacterScript, ArrowSpawnLocation.transform.position, (controller.right + direction).normalized, ChargeAmount, GravityAmount, GravityAccel, AdditiveGravity);
+                projectile.LaunchProjectile(gameCharacterScript, ArrowSpawnLocation.transform.position, (controller.right + direction).normalized, ChargeAmount, GravityAccel, GravityAmount, AdditiveGravity);
             }
             else
             {
-                projectile.LaunchProjectile(gameCharacterScript, ArrowSpawnLocation.transform.position, (controller.left + direction).normalized, ChargeAmount, GravityAmount, GravityAccel, AdditiveGravity);
+                projectile.LaunchProjectile(gameCharacterScript, ArrowSpawnLocation.transform.position, (controller.left + direction).normalized, ChargeAmount, GravityAccel, GravityAmount, AdditiveGravity);
             }
         }
         else

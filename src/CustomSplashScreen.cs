@@ -180,13 +180,13 @@ public class CustomSplashScreen : MonoBehaviour, SignInObserver
 
         while (!asyncLoad.isDone)
         {
-            LoadingProgressVar += (asyncLoad.progress * 0.5f);
+            LoadingProgressVar = 0.5f + (asyncLoad.progress / 0.9f * 0.5f);
             LoadingProgress.fillAmount = LoadingProgressVar;
 
             // With activation held back, Unity stops progress at 0.9 and isDone stays false, so
             // 0.89 counts as loaded. The loop keeps running until ActivateScene lets the scene
             // switch.
-            if (asyncLoad.progress >= 0.89f)
+            if (asyncLoad.progress >= 0.89f && LoadNextSceneComplete == false)
             {
                 LoadNextSceneComplete = true;
                 CheckIsReadyForMainMenu();
@@ -209,10 +209,10 @@ public class CustomSplashScreen : MonoBehaviour, SignInObserver
 
         while (!asyncLoad.isDone)
         {
-            LoadingProgressVar += (asyncLoad.progress * 0.5f);
+            LoadingProgressVar = 0.5f + (asyncLoad.progress / 0.9f * 0.5f);
             LoadingProgress.fillAmount = LoadingProgressVar;
 
-            if (asyncLoad.progress >= 0.89f)
+            if (asyncLoad.progress >= 0.89f && LoadNextSceneComplete == false)
             {
                 LoadNextSceneComplete = true;
                 CheckIsReadyForMainMenu();

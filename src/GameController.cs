@@ -259,6 +259,8 @@ public class GameController : MonoBehaviour, OnLeftEarlyListener {
         EndOfGameCalculation += player.GetNumberOfKOs() * GlobalParameters.GameModeClassic_PointsKO;
         EndOfGameCalculation += player.GetDeathsFromOtherPlayer() * GlobalParameters.GameModeClassic_PointsDeathByOther;
         EndOfGameCalculation += player.GetDeathsFromSelf() * GlobalParameters.GameModeClassic_PointsDeathBySelf;
+        // Handle local only totals
+        player.UpdateTotalScore(EndOfGameCalculation);
 
         // ordering of scoring for placement
         int placementCount = 0;
@@ -304,8 +306,9 @@ public class GameController : MonoBehaviour, OnLeftEarlyListener {
             p.PlacementInCurrentGame = placementCount;
             lastScoreUsedForPlacement = p.GetTotalScore();
         }
-        // Handle local only totals
-        player.UpdateTotalScore(EndOfGameCalculation);
+        foreach (LordeNorPlayer p in playerList) {
+            p.NotifyPlayerTotalScoreUpdatedListeners();
+        }
     }
 
     #endregion
@@ -380,7 +383,7 @@ public class GameController : MonoBehaviour, OnLeftEarlyListener {
     /// <summary> Static function that Create all the players and register to the GameController </summary>
     public static void CreatePlayers() {
         foreach(LordeNorPlayer elem in players.Values) {
-            UnityEngine.Object.Destroy(elem);
+            UnityEngine.Object.Destroy(elem.gameObject);
         }
         players.Clear();
 
@@ -914,7 +917,7 @@ public class GameController : MonoBehaviour, OnLeftEarlyListener {
         CleanupCharacters();
         MainGameCamera.RemoveAllCameraTargets(0);
         foreach(LordeNorPlayer elem in players.Values) {
-            UnityEngine.Object.Destroy(elem);
+            UnityEngine.Object.Destroy(elem.gameObject);
         }
         players.Clear();
 

@@ -67,8 +67,8 @@ public class GlobalAIHelper : MonoBehaviour
         {
             currentDifficulty = setting;
             // Also changes how often Behavior Designer ticks every tree, so difficulty affects how
-            // fast all AI fighters react.
-            manager.UpdateIntervalSeconds = currentDifficulty.BehaviorUpdateInterval;
+            // fast all AI fighters react. Without an inspector manager, the scene's running one.
+            (manager != null ? manager : BehaviorDesigner.Runtime.BehaviorManager.instance).UpdateIntervalSeconds = currentDifficulty.BehaviorUpdateInterval;
         }
         else
         {

@@ -2140,7 +2140,7 @@ public class LordeNorPlayerMachineWithStates : LordeNorPlayerMachine
             global::AudioController.Play(AudioHelper.CrowdHitOK);
         }
 
-        if (AudioToPlayOnPunish != null)
+        if (!string.IsNullOrEmpty(AudioToPlayOnPunish))
         {
             global::AudioController.Play(AudioToPlayOnPunish);
         }
@@ -2212,10 +2212,9 @@ public class LordeNorPlayerMachineWithStates : LordeNorPlayerMachine
     {
         if (currentInput.IsJumpHold || currentInput.IsJumpTapped)
         {
-            // The x impulse is not mirrored: facing right gives 1 - WallJump_PropellAmntX, facing
-            // left gives +WallJump_PropellAmntX. With the default 35 that is -34 and +35, so the
-            // two sides differ by one unit.
-            moveDirection.x = facingRight ? 1 - WallJump_PropellAmntX : WallJump_PropellAmntX;
+            // The x impulse pushes away from the wall the character faces: facing right gives
+            // -WallJump_PropellAmntX, facing left +WallJump_PropellAmntX.
+            moveDirection.x = facingRight ? -WallJump_PropellAmntX : WallJump_PropellAmntX;
             moveDirection.y = WallJump_PropellAmntY;
             currentState = PlayerStates.Fall;
             return;

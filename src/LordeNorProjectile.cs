@@ -311,8 +311,8 @@ public class LordeNorProjectile : MonoBehaviour, HitBoxOnCollisionObserver, Pool
             }
 
             // Each successive node steps up to 15 units further from the projectile toward
-            // CurrentSpeed * 100, which spreads the nodes ahead along the path.
-            TargetMovetoward = Vector2.MoveTowards(TargetMovetoward, CurrentSpeed * 100f, 15f);
+            // the point CurrentSpeed * 100 ahead of it, which spreads the nodes along the path.
+            TargetMovetoward = Vector2.MoveTowards(TargetMovetoward, (Vector2)transform.position + CurrentSpeed * 100f, 15f);
             ANavNode = ownerBlackboard.NavGrid.WorldToGrid(TargetMovetoward);
             if (ANavNode != null)
             {

@@ -168,7 +168,7 @@ public class LordeNorUserAccount
             observer.OnGameOverUpdateNotification();
         }
 
-        gameInviteObservers = new List<GameInvitationsObserver>();
+        gameOverObservers = new List<GameOverUpdateObserver>();
     }
 
     public virtual void SignOut()
@@ -863,7 +863,7 @@ public class LordeNorUserAccount
         {
             // If the text does not parse, TryParse writes 0 into the factor. That leaves it at 0
             // rather than keeping the previous value.
-            float.TryParse(result["exponent_factor"], out PLAYFAB_TITLEDATA_EXPONENTFACTOR);
+            float.TryParse(result["exponent_factor"], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out PLAYFAB_TITLEDATA_EXPONENTFACTOR);
         }
 
         if (result.ContainsKey("starting_level") == true)
@@ -924,7 +924,7 @@ public class LordeNorUserAccount
             double startingLevel = PLAYFAB_TITLEDATA_STARTLEVEL;
             // Level is floor(sqrt(XP) * factor + startLevel). With factor 0.1 and start level 1,
             // 400 XP gives sqrt 20, times 0.1 is 2, plus 1 is level 3.
-            long newLevel = System.Convert.ToInt64(System.Math.Floor( (System.Math.Sqrt(this.GetPlayerExperienceValue()) * PLAYFAB_TITLEDATA_EXPONENTFACTOR)+ startingLevel));
+            long newLevel = System.Convert.ToInt64(System.Math.Floor( (System.Math.Sqrt(System.Math.Max(0, this.GetPlayerExperienceValue())) * PLAYFAB_TITLEDATA_EXPONENTFACTOR)+ startingLevel));
              
             
             // This inverts the level formula for the level above: ((level + 1 - start) /

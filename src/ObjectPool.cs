@@ -69,7 +69,7 @@ public class ObjectPool : MonoBehaviour {
 	
 	/// <summary>
 	/// Returns null for an unknown name, or for an empty pool when onlyPooled is true. Extra
-	/// instances get no ObjectPoolPoolableObject.
+	/// instances are handed out active like pooled ones, but get no ObjectPoolPoolableObject.
 	/// </summary>
 	public GameObject GetObjectForType(string objectType, bool onlyPooled) 
 	{
@@ -98,6 +98,7 @@ public class ObjectPool : MonoBehaviour {
 				        poolObject.PoolableInstantiated(gameCharacterOwning);
 				    }
 
+                    clone.SetActive(true);
                     return clone;
 				}
 				break;

@@ -41,7 +41,7 @@ public static class PathFinder
 {
 
     /// <summary>
-    /// In degrees, as Vector2.Angle returns.
+    /// In degrees, between the headings of two path segments.
     /// </summary>
     private static float DirectionTolarence = 15f;
 
@@ -63,13 +63,13 @@ public static class PathFinder
         NavMeshBreadCrumb node = currentNode.next; //this will iterate
         NavMeshBreadCrumb lastNode = currentNode;
         
-        float startingAngle = Vector2.Angle(lastNode.position.NavMeshNode.Position, node.position.NavMeshNode.Position);
+        float startingAngle = Vector2.SignedAngle(Vector2.right, node.position.NavMeshNode.Position - lastNode.position.NavMeshNode.Position);
         // Stays true while the heading is unchanged; setting it to false ends the loop.
         bool foundDirectionChange = true;
 
         for (int numberOfIterations = 0; foundDirectionChange && node.next != null && numberOfIterations < 99; numberOfIterations++)
         {
-            if (Mathf.Abs(startingAngle - Vector2.Angle(node.position.NavMeshNode.Position, node.next.position.NavMeshNode.Position)) > DirectionTolarence)
+            if (Mathf.Abs(startingAngle - Vector2.SignedAngle(Vector2.right, node.next.position.NavMeshNode.Position - node.position.NavMeshNode.Position)) > DirectionTolarence)
             {
                 foundDirectionChange = false;
             }
@@ -97,7 +97,8 @@ public static class PathFinder
 
 		NavMeshBreadCrumb last = FindPathRev(world, start, end, characterAIInfo);
 
-		NavMeshBreadCrumb[] stack = new NavMeshBreadCrumb[256];
+		// A path visits each node of the grid at most once.
+		NavMeshBreadCrumb[] stack = new NavMeshBreadCrumb[world.Right * world.Top];
 
 		if(last != null)
 		{
@@ -163,6 +164,8 @@ public static class PathFinder
 
         //Store the end node into a crumb
         NavMeshBreadCrumb endCrumb = new NavMeshBreadCrumb(endNMP);
+        if (currentCrumb.Equals(endCrumb))
+            return currentCrumb;
 
         //Enter the first crumb
         grid[currentCrumb.position.X, currentCrumb.position.Y] = currentCrumb;

@@ -213,6 +213,7 @@ public class PlayerCardBuilder : MonoBehaviour, SignInObserver
     {
         if (LordeNorUserAccount.Instance.IsAuthenticated())
         {
+            SyncPlayerCardCatalog();
         }
     }
 }

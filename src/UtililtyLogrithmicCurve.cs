@@ -19,7 +19,7 @@ public class UtililtyLogrithmicCurve : UtilityCurve
             NewValue = 1 / (1 + Mathf.Pow(EulersNumber, -Value));
         }
 
-        NewValue = GetNormValueAfterMultiplication(Value, ParamterData); //everytime
+        NewValue = GetNormValueAfterMultiplication(NewValue, ParamterData); //everytime
         return NewValue;
     }
 }

@@ -23,7 +23,7 @@ public class UtilityLinearCurve : UtilityCurve
                 NewValue = 1 - NewValue;
         }
 
-        NewValue = GetNormValueAfterMultiplication(Value, ParamterData); //everytime
+        NewValue = GetNormValueAfterMultiplication(NewValue, ParamterData); //everytime
         return NewValue;
     }
 }

@@ -20,7 +20,7 @@ public class UtilityQuadraticCurve : UtilityCurve
             NewValue = Mathf.Pow(((Value - minValue) / (maxValue - minValue)), Factor);
         }
 
-        NewValue = GetNormValueAfterMultiplication(Value, ParamterData); //everytime
+        NewValue = GetNormValueAfterMultiplication(NewValue, ParamterData); //everytime
 
         // The inversion is applied after the multiplier.
         if (!IsPositive)

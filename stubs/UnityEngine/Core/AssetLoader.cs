@@ -8,14 +8,15 @@
 // [r, g, b(, a)]), lists as arrays, nested [Serializable] objects as objects (a "$type" key picks a subclass).
 // References: "ref:Child/Grandchild" (a GameObject inside the same prefab; "ref:" alone is the root),
 // "ref:Child:ComponentType" (a component there), "asset:Path" or "asset:Path:ComponentType" (another
-// resource). Any other string given for an art type (Sprite, AudioClip, AnimationClip...) makes a blank
-// placeholder of that type with that name.
+// resource; "asset:Path#Child/Grandchild:ComponentType" reaches inside a prefab). Any other string given
+// for an art type (Sprite, AudioClip, AnimationClip...) makes a blank placeholder of that type with that name.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
+using System.Runtime.Loader;
 using Newtonsoft.Json.Linq;
 
 namespace UnityEngine.StandIn
@@ -50,8 +51,13 @@ namespace UnityEngine.StandIn
 		{
 			Type t;
 			if (typeCache.TryGetValue(name, out t)) return t;
-			// The game's and the stand-ins' assemblies first, so "Task" is not System.Threading.Tasks.Task.
-			List<Assembly> assemblies = new List<Assembly>(AppDomain.CurrentDomain.GetAssemblies());
+			// The game's and the stand-ins' assemblies first, so "Task" is not System.Threading.Tasks.Task;
+			// only this load context's copies (several devices may run in one process).
+			AssemblyLoadContext own = AssemblyLoadContext.GetLoadContext(typeof(AssetLoader).Assembly);
+			try { own.LoadFromAssemblyName(new AssemblyName("Assembly-CSharp")); }
+			catch (IOException) { }
+			List<Assembly> assemblies = new List<Assembly>(own.Assemblies);
+			if (own != AssemblyLoadContext.Default) assemblies.AddRange(AssemblyLoadContext.Default.Assemblies);
 			assemblies.Sort((x, y) => Rank(x).CompareTo(Rank(y)));
 			foreach (Assembly a in assemblies)
 			{
@@ -219,9 +225,16 @@ namespace UnityEngine.StandIn
 			if (s.StartsWith("asset:"))
 			{
 				string[] parts = s.Substring(6).Split(':');
-				Object asset = Load(parts[0], null);
-				if (asset == null) throw new InvalidDataException("No asset " + parts[0]);
+				string[] path = parts[0].Split('#');
+				Object asset = Load(path[0], null);
+				if (asset == null) throw new InvalidDataException("No asset " + path[0]);
 				GameObject go = asset as GameObject;
+				if (go != null && path.Length > 1)
+				{
+					Transform child = go.transform.Find(path[1]);
+					if (child == null) throw new InvalidDataException("No object " + path[1] + " in " + path[0]);
+					go = child.gameObject;
+				}
 				return go != null ? Pick(go, parts.Length > 1 ? FindType(parts[1]) : null, type) : asset;
 			}
 			// Art (sprites, clips, materials...): a blank placeholder with that name.
