@@ -454,8 +454,6 @@ public class SuperCharacterController : MonoBehaviour
 		{
 			AfterSingleUpdate();
 		}
-		// A probe that finds nothing leaves the primary distance at 0, which reads as grounded
-		// here.
 		bool grounded = currentGround == null? false: currentGround.Distance() < 0.05f;
 	
 
@@ -997,7 +995,10 @@ public class SuperCharacterController : MonoBehaviour
 				this.transform = hit.transform;
 				
 				RaycastHit2D r;
-				SimulateSphereCast(hit.normal, out r);
+				if (!SimulateSphereCast(hit.normal, out r))
+				{
+					r = hit;
+				}
 
 				primaryGround.Set(r.point, r.normal, r.distance);
 				// When the contact is within TinyTolerance of the centre horizontally, the near
@@ -1151,13 +1152,13 @@ public class SuperCharacterController : MonoBehaviour
 
 		public float Distance()
 		{
-			if (primaryGround != null)
+			if (primaryGround != null && !primaryGround.CheckIsNull())
 			{
 				return primaryGround.distance;
 			}
 			else
 			{
-				return 0;
+				return float.MaxValue;
 			}
 		}
 

@@ -19,9 +19,11 @@ namespace LordeNor.Example
 		public const string WallLayer = "Wall";
 
 		// Heights of the one-way platforms above the floor: a fighter's jump rises about 13 units
-		// (80 units/s against 240 units/s² of gravity), a jump and an air jump about 26.
-		public const float PlatformHeight = 20f;
-		public const float TopPlatformHeight = 40f;
+		// (80 units/s against 240 units/s² of gravity), a jump and an air jump about 26. Their tops
+		// (13 and 26) sit 3 below rows of the bots' navigation grid, whose rows are 12.99 apart and
+		// start at the bottom of the bounds, so the node over each surface is a standing spot.
+		public const float PlatformHeight = 12f;
+		public const float TopPlatformHeight = 25f;
 
 		/// <summary>The built stage.</summary>
 		public sealed class Stage
@@ -69,13 +71,10 @@ namespace LordeNor.Example
 			stage.SpawnPoints.Add(SceneKit.Object("SpawnPoint4", stage.Root, new Vector2(floorWidth * 0.28f, PlatformHeight + 8f)));
 
 			// Leaving this box is a KO: well beyond the floor's sides, below it and above the top.
-			stage.BoundsMin = new Vector2(-half - 90f, -110f);
+			stage.BoundsMin = new Vector2(-half - 90f, 3f - 9f * 7.5f * Mathf.Sqrt(3f));
 			stage.BoundsWidth = floorWidth + 180f;
 			stage.BoundsHeight = 260f;
 
-			// Ground far below the KO line, so that a fighter off the stage still finds ground under
-			// it (within the 300 units the fighters' ground probe looks down) and falls.
-			SceneKit.Block("AbyssFloor", stage.Root, SolidLayer, new Vector2(0f, stage.BoundsMin.y - 40f), new Vector2(stage.BoundsWidth + 200f, 10f));
 			return stage;
 		}
 
