@@ -179,7 +179,7 @@ public class IMapVector : HitboxOnObserver
 
             // Cell offsets truncate toward zero, so -7 units maps to cell 0.
             node.Init(OwnerMove.OwnerBlackboard, IMapMoveInfluenceType.CharacterMove, null, 0, (int)(nextWorldUnitVector.x / 15f), 
-                (int)(nextWorldUnitVector.y / 15f), hitboxValue, 0, 0, owner);
+                (int)(nextWorldUnitVector.y / (7.5f * Mathf.Sqrt(3))), hitboxValue, 0, 0, owner);
             InfluencedNodes.Add(node);
 
             for (int i = 0; i < unitDist; i++)
@@ -188,7 +188,7 @@ public class IMapVector : HitboxOnObserver
                 nextWorldUnitVector = Vector2.MoveTowards(nextWorldUnitVector, SimpleDistance, 15f);
 
                 node.Init(OwnerMove.OwnerBlackboard, IMapMoveInfluenceType.CharacterMove, null, (i + 1), (int)(nextWorldUnitVector.x / 15f),
-                    (int)(nextWorldUnitVector.y / 15f), hitboxValue, 0, 0, owner);
+                    (int)(nextWorldUnitVector.y / (7.5f * Mathf.Sqrt(3))), hitboxValue, 0, 0, owner);
                 // Falloff is applied after Init, so the first two influences share the starting
                 // value.
                 hitboxValue -= hitboxValueDropOff;
@@ -204,12 +204,12 @@ public class IMapVector : HitboxOnObserver
             if (Hitbox != null)
             {
                 node.Init( OwnerMove.OwnerBlackboard, IMapMoveInfluenceType.PotentialHitbox, null, 0, (int)(nextWorldUnitVector.x / 15f), 
-                    (int)(nextWorldUnitVector.y / 15f), hitboxValue, Hitbox.GetProjectedDamage(), Hitbox.GetProjectedKnockback(), owner);
+                    (int)(nextWorldUnitVector.y / (7.5f * Mathf.Sqrt(3))), hitboxValue, Hitbox.GetProjectedDamage(), Hitbox.GetProjectedKnockback(), owner);
             }
             else
             {
                 node.Init(OwnerMove.OwnerBlackboard, IMapMoveInfluenceType.PotentialHitbox, null, 0, (int)(nextWorldUnitVector.x / 15f), 
-                    (int)(nextWorldUnitVector.y / 15f), hitboxValue, 0, 0, owner);
+                    (int)(nextWorldUnitVector.y / (7.5f * Mathf.Sqrt(3))), hitboxValue, 0, 0, owner);
             }
 
             InfluencedNodes.Add(node);
@@ -222,12 +222,12 @@ public class IMapVector : HitboxOnObserver
                 if (Hitbox != null)
                 {
                     node.Init(OwnerMove.OwnerBlackboard, IMapMoveInfluenceType.PotentialHitbox, null, (i + 1), (int)(nextWorldUnitVector.x / 15f), 
-                        (int)(nextWorldUnitVector.y / 15f), hitboxValue, Hitbox.GetProjectedDamage(), Hitbox.GetProjectedKnockback(), owner);
+                        (int)(nextWorldUnitVector.y / (7.5f * Mathf.Sqrt(3))), hitboxValue, Hitbox.GetProjectedDamage(), Hitbox.GetProjectedKnockback(), owner);
                 }
                 else
                 {
                     node.Init(OwnerMove.OwnerBlackboard, IMapMoveInfluenceType.PotentialHitbox, null, (i + 1), (int)(nextWorldUnitVector.x / 15f), 
-                        (int)(nextWorldUnitVector.y / 15f), hitboxValue, 0, 0, owner);
+                        (int)(nextWorldUnitVector.y / (7.5f * Mathf.Sqrt(3))), hitboxValue, 0, 0, owner);
                 }
 
                 hitboxValue -= hitboxValueDropOff;

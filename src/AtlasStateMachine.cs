@@ -1186,6 +1186,7 @@ public class AtlasStateMachine : LordeNorPlayerMachineWithStates
 
         IsMoveCharging = true;
         MoveChargedAmount = 0;
+        IsOnGroundAtStartOfMove = IsCharacterGrounded();
 
         controller.IsLockFacingDirection = true;
 

@@ -13,7 +13,7 @@ public class BT_EnterOnlyWithDifficulty : BehaviorDesigner.Runtime.Tasks.Conditi
 
     public override BehaviorDesigner.Runtime.Tasks.TaskStatus OnUpdate()
     {
-        if (ExcludeDifficultyLevels.Contains(GameController.AIDifficulty))
+        if (ExcludeDifficultyLevels.Contains(GlobalAIHelper.Instance.currentDifficulty.difficulty))
             return BehaviorDesigner.Runtime.Tasks.TaskStatus.Failure;
         return BehaviorDesigner.Runtime.Tasks.TaskStatus.Success;
     }

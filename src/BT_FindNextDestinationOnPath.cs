@@ -79,7 +79,7 @@ public class BT_FindNextDestinationOnPath : BehaviorDesigner.Runtime.Tasks.Actio
             // Skips straight-line crumbs; null means the path has no further change.
             currentCrumb = PathFinder.FindNextChangeInPath(currentCrumb);
 
-            if (GlobalAIHelper.Instance.IsDebugPathFindingMode)
+            if (GlobalAIHelper.Instance.IsDebugPathFindingMode && lr != null)
             {
                 if(currentCrumb!=null)
                 {

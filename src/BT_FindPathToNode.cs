@@ -60,7 +60,7 @@ public class BT_FindPathToNode : BehaviorDesigner.Runtime.Tasks.Conditional
         }
 
         PathToNode.Value = null;
-        NodesToNotifyOfPathChange.CurrentNodePath = null;
+        NodesToNotifyOfPathChange.CurrentNodePath.Value = null;
         LastFailMessage = "Unable to find a valid path.";
         return TaskStatus.Failure;
     }

@@ -62,6 +62,8 @@ public class BT_SetSharedTargetNode: BehaviorDesigner.Runtime.Tasks.Action
             for (int yy = 0; yy < yLength; yy++)
             {
                 node = allNodes[xx, yy];
+                if (node.BadNode)
+                    continue;
 
                 // Separate jitter of up to 0.25 on each danger value breaks ties between equal
                 // nodes and spreads the choice across calls; the worse of the two values counts.

@@ -16,7 +16,7 @@ using Random = UnityEngine.Random;
 /// picking or buying its skins. It listens for account data changes so the name and credit labels
 /// stay current.
 /// </summary>
-public class CustomizeChampionsController : MonoBehaviour, PlayerBasicDataUpdateObserver
+public class CustomizeChampionsController : MonoBehaviour, PlayerBasicDataUpdateObserver, CharacterInfoUpdated
 {
     public GameObject CharacterCustomToggleGroup = null;
 
@@ -97,6 +97,10 @@ public class CustomizeChampionsController : MonoBehaviour, PlayerBasicDataUpdate
         // Registers as an observer. OnDestroy unregisters it, so every Start must be matched by a
         // destroy before the scene changes.
         LordeNorUserAccount.Instance.RegisterBasicDataListener(this);
+        foreach (TaldetoCharacterInfos character in CharacterBuilder.instance.ScriptRef.characterInfos)
+        {
+            character.CharacterInfoUpdatedListener.Add(this);
+        }
 
         // The extended panel starts hidden so the fighter list is the first thing shown.
         CharacterCustomizeExtendedPanel.SetActive(false);
@@ -114,6 +118,16 @@ public class CustomizeChampionsController : MonoBehaviour, PlayerBasicDataUpdate
         // Unlike the language hook, this has no null check, so the account singleton must still
         // exist while this object is being destroyed.
         LordeNorUserAccount.Instance.UnRegisterBasicDataListener(this);
+        foreach (TaldetoCharacterInfos character in CharacterBuilder.instance.ScriptRef.characterInfos)
+        {
+            character.CharacterInfoUpdatedListener.Remove(this);
+        }
+    }
+
+    // A fighter was unlocked: the list is rebuilt to show it.
+    public void CharacterInfoUpdated()
+    {
+        PopulateCharacterSelectionToggleGroup();
     }
 
     public void GoBackPressed()

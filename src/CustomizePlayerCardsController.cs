@@ -53,16 +53,16 @@ public class CustomizePlayerCardsController : MonoBehaviour, PlayerBasicDataUpda
     }
 
     /// <summary>
-    /// Empty on purpose so the observer interface is met. Credit changes are not reflected here.
+    /// Shows the player's credits whenever they change.
     /// </summary>
     public void OnPlayerBasicDataNotification()
     {
-
+        TotalUserCredits.text = LordeNorUserAccount.Instance.GetPlayerCreditValue().ToString();
     }
 
     public void LoadPlayerPreviewAsync()
     {
-        PreviewContent.sprite = PlayerCardBuilder.instance.GetPlayerCardSprite(currentAssetSelected.assetRef.Name);
+        PreviewContent.sprite = PlayerCardBuilder.instance.GetPlayerCardSprite(currentAssetSelected.assetRef.PlayFab_ID);
     }
 
     public void BuildPlayerCards()
@@ -82,9 +82,8 @@ public class CustomizePlayerCardsController : MonoBehaviour, PlayerBasicDataUpda
             obj.GetComponent<Toggle>().group = PlayerCardsContentHolder.GetComponent<ToggleGroup>();
             obj.GetComponent<Toggle>().onValueChanged.AddListener(OnToggleCardOption);
 
-            // The saved preference is matched against the card's Name, while the object name is
-            // its PlayFab_ID.
-            if (skin.Name == PlayerCardBuilder.instance.preference.PlayFab_ItemID)
+            // The saved preference is matched against the card's PlayFab_ID, also the object name.
+            if (skin.PlayFab_ID == PlayerCardBuilder.instance.preference.PlayFab_ItemID)
             {
                 preferenceSelectedGo = obj;
             }
@@ -132,6 +131,7 @@ public class CustomizePlayerCardsController : MonoBehaviour, PlayerBasicDataUpda
             {
                 PurchaseIcon.SetActive(true);
                 SavePreferenceIcon.SetActive(false);
+                PurchaseCost.text = currentAssetSelected.assetRef.Cost.ToString();
 
                 if (LordeNorUserAccount.Instance.GetPlayerCreditValue() >= (long)currentAssetSelected.assetRef.Cost)
                 {
@@ -177,7 +177,7 @@ public class CustomizePlayerCardsController : MonoBehaviour, PlayerBasicDataUpda
         AudioController.Play(AudioHelper.Confirm);
         Debug.Log("[PLayerCardsController] Saving Preferences..." + currentAssetSelected.assetRef.Name);
 
-        PlayerCardBuilder.instance.SavePreferences(currentAssetSelected.assetRef.Name);
+        PlayerCardBuilder.instance.SavePreferences(currentAssetSelected.assetRef.PlayFab_ID);
     }
 
     public void TryPurchaseAsset()

@@ -17,6 +17,7 @@ public static class Extensions
         serializer.Serialize(state.IsGrounded);
         serializer.Serialize(state.result);
         serializer.Serialize(state.IsFacingRight);
+        serializer.Serialize(state.IsMoveCharging);
         serializer.Serialize(state.MoveChargedAmount);
         serializer.Serialize(state.ComboCounter);
         return serializer.ByteArray;
@@ -32,6 +33,7 @@ public static class Extensions
             IsGrounded = deserializer.DeserializeBool(),
             result = deserializer.DeserializeVector2(),
             IsFacingRight = deserializer.DeserializeBool(),
+            IsMoveCharging = deserializer.DeserializeBool(),
             MoveChargedAmount = deserializer.DeserializeFloat(),
             ComboCounter = deserializer.DeserializeUInt16(),
         };

@@ -173,7 +173,7 @@ public class GameController : MonoBehaviour, OnLeftEarlyListener {
 
     }
 
-    void OnDestroy() {
+    protected virtual void OnDestroy() {
 
         MultiplayerController.Instance.OnLeftEarlyListener.Remove(this);
 
@@ -199,7 +199,7 @@ public class GameController : MonoBehaviour, OnLeftEarlyListener {
         if (MainGameCamera != null) {
             MainGameCamera = null;
         }
-        multiplayercontroller.gameControllerInstance = null;
+        MultiplayerController.Instance.gameControllerInstance = null;
         multiplayercontroller = null;
 
         Instance = null;
@@ -636,6 +636,8 @@ public class GameController : MonoBehaviour, OnLeftEarlyListener {
             GameStartValueText.gameObject.SetActive(true);
         }
         ChangeControllerState(GameController.GameControllerState.PreGame);
+        // The level's static networked objects (the moving platform) are announced to the others.
+        MultiplayerController.Instance.SpawnAllStaticObjects();
 
         UnitySerializer serializer = new UnitySerializer();
 

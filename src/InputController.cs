@@ -248,11 +248,11 @@ public class InputController : MonoBehaviour
 
 
     /// <summary>
-    /// Each call adds the listeners again, so enabling twice without disabling doubles every tap
-    /// and release.
+    /// The listeners are added once; enabling again before disabling changes nothing.
     /// </summary>
     public void OnEnableControl()
     {
+        if (IsControlEnabled) return;
         IsControlEnabled = true;
         leftJoystick.ResetJoystick();
 

@@ -774,8 +774,8 @@ public class KratosCharacterController : LordeNorPlayerMachineWithStates
 
     protected override void PrimaryNeutralHold_StartDowntime_SuperUpdate()
     {
-        // Not capped, unlike the other charges, so a hold past 0.75 s gives values above 1.
-        MoveChargedAmount = (float)TimeIntoState / 0.75f;
+        // Full after ChargePunchFullChargeTime, like the other charges.
+        MoveChargedAmount = Mathf.Min((float)TimeIntoState / ChargePunchFullChargeTime, 1.0f);
 
         if (!IsPrimaryHold)
         {

@@ -24,8 +24,8 @@ public class LoadingIcon : MonoBehaviour {
 		animator.SetBool(IS_LOADING, true);
 		animator.SetBool(IS_BEATINGANIM, false);
 
-		// Toggles only when IsObjectOpened() equals the flag, which was just set true.
-		if (TweenEffector != null && IsLoadingLocal == TweenEffector.IsObjectOpened ()) {
+		// Toggles only when IsObjectOpened() differs from the flag, which was just set true.
+		if (TweenEffector != null && IsLoadingLocal != TweenEffector.IsObjectOpened ()) {
 			TweenEffector.OpenCloseObjectAnimation ();
 		}
 	}
@@ -39,7 +39,7 @@ public class LoadingIcon : MonoBehaviour {
 		animator.SetBool(IS_LOADING, false);
 		animator.SetBool(IS_BEATINGANIM, true);
 
-		if (TweenEffector != null && IsLoadingLocal == TweenEffector.IsObjectOpened ()) {
+		if (TweenEffector != null && IsLoadingLocal != TweenEffector.IsObjectOpened ()) {
 			TweenEffector.OpenCloseObjectAnimation ();
 		}
 	}

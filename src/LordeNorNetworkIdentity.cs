@@ -28,7 +28,7 @@ public class LordeNorNetworkIdentity : MonoBehaviour
     {
         isScriptLoaded = false;
         // Derived from the component instance ID, so it is unique only within this running
-        // process.
+        // process; a spawn sent to the others prefixes the owner's participant ID.
         networkID = GetInstanceID().ToString();
         networkBehaviors = new List<LordeNorNetworkBehavior>();
         assetID = gameObject.GetInstanceID();
@@ -184,6 +184,8 @@ public class LordeNorNetworkIdentity : MonoBehaviour
             }
             else
             {
+                // Its bytes are skipped, so the next entry is read from where it starts.
+                serializer.DeserializeByteArray();
                 Debug.Log("LordeNorNetworkIdentity::Deserialize(): Failed to find net behavior " + scriptName);
             }
         }

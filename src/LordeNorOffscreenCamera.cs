@@ -70,14 +70,12 @@ public class LordeNorOffscreenCamera : MonoBehaviour {
             ClosestPointAtEdge.y = ClosestPointAtEdge.y - 12f;
 
             float step = arrowUpdateSpeed * Time.deltaTime;
-            // If the center of the map was not found, this line throws while the character is
-            // outside.
-            Vector3 targetDirection = Vector3.RotateTowards(transform.position, centerOfMap.transform.position, step, 0f);
             if (arrowPointer != null)
             {
-                arrowPointer.transform.rotation = Quaternion.LookRotation(targetDirection);
-                // The arrow is placed at these 0..1 values used directly as a world position.
-                arrowPointer.transform.position = normalizedPosition;
+                // At the edge point, turned in the screen's plane (about z) toward the character.
+                Vector3 targetDirection = Vector3.RotateTowards(arrowPointer.transform.right, (Vector2)transform.position - closestPt, step, 0f);
+                arrowPointer.transform.rotation = Quaternion.Euler(0f, 0f, Mathf.Atan2(targetDirection.y, targetDirection.x) * Mathf.Rad2Deg);
+                arrowPointer.transform.position = closestPt;
             }
         }
 

@@ -143,7 +143,7 @@ public class LordeNorParticipant : MonoBehaviour {
 			
 			UnitySerializer serializer = new UnitySerializer();
 			serializer.Serialize(ParticipantID);
-			serializer.Serialize(AverageFPS);
+			serializer.Serialize(AverageNetworkLag);
 			// The method name is the local id plus the suffix, so receivers can tell whose
 			// measurement it is.
 			MultiplayerController.Instance.GeneralRCP(MultiplayerController.Instance.GetMyParticipantId() + LordeNorParticipant.METHOD_UPDATE_OTHER_PING,

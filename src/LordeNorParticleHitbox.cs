@@ -9,7 +9,7 @@ public class LordeNorParticleHitbox : LordeNorHitbox {
 
     /// <summary>
     /// Another hitbox hit by the same character is ignored; an opposing hitbox cancels this move
-    /// when a downtime is set.
+    /// when a downtime is set; an opposing hurtbox is hit.
     /// </summary>
     void OnParticleCollision(GameObject other) {
         LordeNorHitbox playerHitBox = other.gameObject.GetComponent<LordeNorHitbox>();
@@ -34,6 +34,7 @@ public class LordeNorParticleHitbox : LordeNorHitbox {
             if (playerHurtBox.ThisGameCharacter == this.ThisGameCharacter) {
                 return;
             }
+            HitGameCharacter(playerHurtBox.ThisGameCharacter);
         }
     }
 }

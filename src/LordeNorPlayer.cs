@@ -722,7 +722,7 @@ public class LordeNorPlayer : MonoBehaviour  , LordeNorNetworkBehavior
 	public void DisableControl()
 	{
 		ControlEnabled = false; 
-		if (inputController != null)
+		if (inputController != null && (isLocalPlayerForSinglePlayer || GameController.isOnlineMultiplayer && NetworkPlayerID == MultiplayerController.Instance.GetMyParticipantId()))
 		{
 			inputController.OnDisableControl();
 		}
@@ -741,7 +741,7 @@ public class LordeNorPlayer : MonoBehaviour  , LordeNorNetworkBehavior
 	public void EnableControl()
 	{
 		ControlEnabled = true;
-		if (inputController != null)
+		if (inputController != null && (isLocalPlayerForSinglePlayer || GameController.isOnlineMultiplayer && NetworkPlayerID == MultiplayerController.Instance.GetMyParticipantId()))
 		{
 			inputController.OnEnableControl();
 		}

@@ -2122,9 +2122,9 @@ public class LordeNorPlayerMachineWithStates : LordeNorPlayerMachine
             FX_PunishedHitSmoke.Play();
 
             var euler = FX_PunishedHitSmoke.transform.eulerAngles;
-            // This sets the local copy euler only. It is never written back to the transform, so
-            // it does not rotate the smoke effect.
+            // The smoke is turned by the angle between the launch and the right.
             euler.Set(Vector2.Angle(Vector2.right, moveDirection), FX_PunishedHitSmoke.transform.eulerAngles.y, FX_PunishedHitSmoke.transform.eulerAngles.z);
+            FX_PunishedHitSmoke.transform.eulerAngles = euler;
 
             if (levelPunishment > 85f)
             {

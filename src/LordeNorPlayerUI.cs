@@ -32,7 +32,7 @@ public class LordeNorPlayerUI : MonoBehaviour, EnhancedUI.EnhancedScroller.IEnha
     public LordeNorPlayer player;
 	LordeNorGameCharacter character;
 	
-	float LastHealthPercent;
+	float LastHealthPercent = 1f;
 	float LastShieldPercent;
 
 
@@ -311,6 +311,7 @@ public class LordeNorPlayerUI : MonoBehaviour, EnhancedUI.EnhancedScroller.IEnha
             {
                 if(healthSlider != null)
                     healthSlider.fillAmount = 1f;
+                LastHealthPercent = 1f;
 
                 character.RemoveListener(this);
             }

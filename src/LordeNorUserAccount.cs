@@ -175,6 +175,12 @@ public class LordeNorUserAccount
     {
         if(PlayFabClientAPI.IsClientLoggedIn() == true)
         {
+            PlayFabClientAPI.ForgetAllCredentials();
+            PlayerCredits.SetValue(-1);
+            PlayerTotalExperience.SetValue(-1);
+            PlayerLevel.SetValue(-1);
+            IsPlayerDataSynced = IsPlayerStatsSynced = IsTitleDataSynced = IsAdFreeVersion = false;
+            NotifyBasicDataListeners();
         }
         
         OnSignOut();
@@ -723,6 +729,11 @@ public class LordeNorUserAccount
 
             if (DidSync == false)
             {
+                DidSync = PlayerCardBuilder.instance.SyncPlayerCardInventory(item);
+            }
+
+            if (DidSync == false)
+            {
                 Debug.LogError("[PlayfabResult_UserInventorySync] Unable to find local asset for remote: " + item.ItemId);
             }
         }
@@ -848,6 +859,11 @@ public class LordeNorUserAccount
         } else
         {
             IsTutorialComplete = false;
+        }
+
+        if (userdata.ContainsKey(TaldetoCustomAssetWrapper.PLAYERCARD) == true)
+        {
+            PlayerCardBuilder.instance.LoadPreferencesFromFirebase(userdata[TaldetoCustomAssetWrapper.PLAYERCARD].Value);
         }
     }
 

@@ -130,7 +130,7 @@ public class LordeNorWalkableMover : MonoBehaviour, LordeNorNetworkBehavior
 			// position depends only on elapsed time.
 			positionOfObj = new Vector3(Mathf.PingPong(Time.time * 2, maxX - minX) + minX, maxY, transform.position.z);
 			lastPositionOfObj = positionOfObj;
-			transform.position = positionOfObj;
+			transform.position = new Vector3(positionOfObj.x, positionOfObj.y, transform.position.z);
 		}
 		else
 		{

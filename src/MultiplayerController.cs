@@ -169,6 +169,10 @@ public class MultiplayerController
 		inputReliableMessageBuffer = new Dictionary<string, List<byte[]>>();
 		rpcList = new Dictionary<string, Func<byte[], bool>>();
 		rpcList.Add(LordeNorParticipant.METHOD_CLOCK_ASK, ResponseSendTimeStamp);
+		hostParticipant = null;
+		isServer = false;
+		isClient = false;
+		gameControllerInstance = null;
 	}
 
     /* Messaging Methods */
@@ -300,7 +304,8 @@ public class MultiplayerController
 
         foreach (LordeNorNetworkIdentity networkId in cachedRegisterNetworks)
         {
-            if (networkId.ownerParticipantId == participantId)
+            // The level's static objects stay; the new host drives them.
+            if (networkId.ownerParticipantId == participantId && !networkId.IsAssetStatic)
             {
                 UnRegisterNetworkIdentity(networkId);
                 LordeNorPlayer playerToKill = networkId.gameObject.GetComponent<LordeNorPlayer>();
@@ -343,6 +348,8 @@ public class MultiplayerController
 
     public void CloseNetworkedGame(bool leftEarly)
     {
+        // The match is over: the room is left, so Play again can ask for a new one.
+        GooglePlayGames.PlayGamesPlatform.Instance.RealTime.LeaveRoom();
     }
 
     //The actual logic
@@ -575,7 +582,9 @@ public class MultiplayerController
     
     private void MessageRecieved_InitPrefabWithCustomSpawn(bool isReliable, string senderId, byte[] data, UnitySerializer message)
     {
-        messageBuffer.Add(data);
+        // Kept for replay to those still loading, once (a buffered message comes back through here).
+        if (!messageBuffer.Contains(data) && networkedParticipants.Values.Any(p => !p.isReadyToAcceptMessages))
+            messageBuffer.Add(data);
         string spawningBehaviorNetId = message.DeserializeString();
         string networkId = message.DeserializeString();
         string id = message.DeserializeString();
@@ -619,7 +628,9 @@ public class MultiplayerController
 
     private void MessageRecieved_CustomUnSpawn(bool isReliable, string senderId, byte[] data, UnitySerializer message)
     {
-        messageBuffer.Add(data);
+        // Kept for replay to those still loading, once (a buffered message comes back through here).
+        if (!messageBuffer.Contains(data) && networkedParticipants.Values.Any(p => !p.isReadyToAcceptMessages))
+            messageBuffer.Add(data);
         string spawningBehaviorNetId = message.DeserializeString();
         string networkIdToRemove = message.DeserializeString();
         string id = message.DeserializeString();
@@ -647,7 +658,9 @@ public class MultiplayerController
 
     private void MessageRecieved_InitPrefab(bool isReliable, string senderId, byte[] data, UnitySerializer message)
     {
-        messageBuffer.Add(data);
+        // Kept for replay to those still loading, once (a buffered message comes back through here).
+        if (!messageBuffer.Contains(data) && networkedParticipants.Values.Any(p => !p.isReadyToAcceptMessages))
+            messageBuffer.Add(data);
         string prefabName = message.DeserializeString();
         string networkId = message.DeserializeString();
         string ownerParticipantId = message.DeserializeString();
@@ -713,7 +726,7 @@ public class MultiplayerController
 
         foreach(LordeNorNetworkIdentity networkId in gameControllerInstance.staticNetworkedObjects)
         {
-            SpawnStatic(networkId.gameObject);
+            Spawn(networkId.gameObject, networkId.gameObject.name);
         }
     }
 
@@ -768,6 +781,7 @@ public class MultiplayerController
         serializer.Serialize(prefabName);
         serializer.Serialize(networkIdentity.networkID);
         serializer.Serialize(owningclient);
+        serializer.Serialize("-1"); // not a static asset, as Spawn writes it
         serializer.Serialize(networkIdentity.Serialize()); //positionand rotation
 		SendMessageToAllReady(true, serializer.ByteArray);
     }
@@ -782,6 +796,7 @@ public class MultiplayerController
     public void SpawnWithCustomSpawnWithRemoteAuthority(LordeNorNetworkIdentity spawningScript, string id, GameObject gameobject, List<string> args, string owningClient)
     {
         LordeNorNetworkIdentity networkIdentity = gameobject.GetComponent<LordeNorNetworkIdentity>(); //This is the outward related network identity to this script, that will retained by all machine instances.
+        networkIdentity.networkID = owningClient + ":" + networkIdentity.GetInstanceID();
         RegisterNetworkIdentity(networkIdentity);
 
         if (owningClient == GetMyParticipantId())
@@ -828,7 +843,7 @@ public class MultiplayerController
             serializer.Serialize(arg);
         }
 
-		SendMessageToAll(true, serializer.ByteArray);
+		SendMessageToAllReady(true, serializer.ByteArray);
     }
 
 
@@ -854,7 +869,6 @@ public class MultiplayerController
         serializer.Serialize(behavior.scriptName);
         serializer.Serialize(methodName);
         serializer.Serialize(args);
-        messageBuffer.Add(serializer.ByteArray);
         SendMessageToServer(true, serializer.ByteArray);
     }
 
@@ -867,7 +881,6 @@ public class MultiplayerController
         cached_ToPartRPCSerializer.Serialize(behavior.scriptName);
         cached_ToPartRPCSerializer.Serialize(methodName);
         cached_ToPartRPCSerializer.Serialize(args);
-        messageBuffer.Add(cached_ToPartRPCSerializer.ByteArray);
         SendMessageToParticipant(true, particpantRecieving, cached_ToPartRPCSerializer.ByteArray);
     }
 
@@ -920,7 +933,8 @@ public class MultiplayerController
 
     public void AuthMessageBehavior(LordeNorNetworkIdentity networkID, string behaviorName, byte[] message)
     {
-		cached_MessageBehaviorSerializer.Clear();
+		// One serializer per call: the players' stats worker thread sends through here too.
+		UnitySerializer cached_MessageBehaviorSerializer = new UnitySerializer();
         cached_MessageBehaviorSerializer.Serialize(MultiplayerMessageTools.DEST_ALL);
 		cached_MessageBehaviorSerializer.SerializeMessageHeader(MultiplayerMessageTools.AUTH_CLIENT_BEHAVIORUPDATE);
         cached_MessageBehaviorSerializer.Serialize(networkID.networkID);

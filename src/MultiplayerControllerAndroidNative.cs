@@ -84,7 +84,7 @@ public class MultiplayerControllerAndroidNative : MultiplayerController, RealTim
 	/// <summary>
 	/// Every player from GetAllPlayers needs an entry in networkedParticipants, or the indexer
 	/// throws. Unreliable messages to participants that are not ready are dropped; reliable ones
-	/// are buffered.
+	/// are buffered, once however many are not ready.
 	/// </summary>
 	public override void SendMessageToAllReady(bool isreliable, byte[] message) 
 	{
@@ -95,7 +95,7 @@ public class MultiplayerControllerAndroidNative : MultiplayerController, RealTim
 				SendMessageToParticipant(isreliable, p.ParticipantID, message);
 				
 			} 
-            else if (isreliable) 
+            else if (isreliable && !messageBuffer.Contains(message)) 
             {
 				messageBuffer.Add(message);
 			}
@@ -167,6 +167,8 @@ public class MultiplayerControllerAndroidNative : MultiplayerController, RealTim
 	{
 		// OnLeftRoom also calls CleanupTasks, so one leave can run it twice.
 		CleanupTasks();
+		GameController.isOnlineMultiplayer = false;
+		myParticipant = null;
 		IsMatchmakingInprogress = false;
 		NotifyMatchmakingDataChangedListeners();
         PlayGamesPlatform.Instance.RealTime.LeaveRoom();

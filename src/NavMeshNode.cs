@@ -332,10 +332,14 @@ public class NavMeshNode
             
             while (end.Right != null && end.Right.Node.IsPlatformNode == true)
             {
-                if (end.Right.Node.Left != null)
+                if (end.Right.Node.Right != null)
                 {
                     end = end.Right.Node;
                     EndPosition = end.Position;
+                }
+                else
+                {
+                    break;
                 }
             }
 

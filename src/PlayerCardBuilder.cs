@@ -160,10 +160,13 @@ public class PlayerCardBuilder : MonoBehaviour, SignInObserver
         {
             preference = asset;
 
-            // The dictionary is built but never sent or stored, so only the in-memory preference
-            // changes.
-            Dictionary<string, object> cardData = new Dictionary<string, object>();          
+            // A signed-in player's choice is also kept in the PlayFab user data.
+            Dictionary<string, string> cardData = new Dictionary<string, string>();          
             cardData[TaldetoCustomAssetWrapper.PLAYERCARD] = playerCardName;
+            if (LordeNorUserAccount.Instance.IsAuthenticated())
+            {
+                LordeNorUserAccount.Instance.UpdatePlayerData(cardData);
+            }
         }
         else
         {
@@ -171,8 +174,32 @@ public class PlayerCardBuilder : MonoBehaviour, SignInObserver
         }
     }
 
-    public void LoadPreferencesFromFirebase()
+    public void LoadPreferencesFromFirebase(string playerCardName)
     {
+        TaldetoPlayerCardInfo asset = ScriptRef.cardInfos.Find(v => v.PlayFab_ItemID == playerCardName);
+        if (asset != null)
+        {
+            preference = asset;
+        }
+    }
+
+    /// <summary>
+    /// An owned card (an item of the player's inventory) is unlocked; false if the item is no card.
+    /// </summary>
+    public bool SyncPlayerCardInventory(ItemInstance item)
+    {
+        TaldetoPlayerCardInfo card = ScriptRef.cardInfos.Find(v => v.PlayFab_ItemID == item.ItemId);
+        if (card == null)
+        {
+            return false;
+        }
+        if (card.generalAssetWrapper == null)
+        {
+            card.generalAssetWrapper = new TaldetoCustomAssetWrapper(item.DisplayName, item.ItemId, TaldetoCustomAssetWrapper.PLAYERCARD, item.UnitPrice, true, card.IsDefault);
+        }
+        card.generalAssetWrapper.IsUnlocked = true;
+        card.generalAssetWrapper.PlayFab_Item = item;
+        return true;
     }
 
     public void TryPurchaseAsset(TaldetoCustomAssetWrapper asset)
@@ -201,6 +228,8 @@ public class PlayerCardBuilder : MonoBehaviour, SignInObserver
     {
         foreach (var item in result.Items)
         {
+            SyncPlayerCardInventory(item);
+            LordeNorUserAccount.Instance.DecreasePlayerCreditValue(item.UnitPrice);
         }
     }
     public void PurchaseItemFailureCallback(PlayFabError error)

@@ -198,8 +198,10 @@ public class BT_UtilityDecisionDefenseLoction : Decorator
                 if (player != selfCharacter.MyPlayer){
                     Debug_LastUtilValues.Clear();
                     int contextsMultiplied = 1;
+                    BehaviorData.Contexts[0].TargetGameCharacter = player.gameCharacterScript;
                     float contextUtility = BehaviorData.Contexts[0].GetUtility();
                     for (int i = 1; i < BehaviorData.Contexts.Count; i++) {
+                        BehaviorData.Contexts[i].TargetGameCharacter = player.gameCharacterScript;
                         contextUtility = contextUtility * BehaviorData.Contexts[i].GetUtility();
                         contextsMultiplied++;
                         Debug_LastUtilValues.Add(BehaviorData.Contexts[i].Name, contextUtility);

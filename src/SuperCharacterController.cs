@@ -234,6 +234,7 @@ public class SuperCharacterController : MonoBehaviour
 		{
 			// This uses the ground transform's pivot, not the hit point.
 			newTransform = new Vector2(position.x, currentGround.transform.position.y) + (new Vector2(0, height / 2));
+			lastGroundPosition = currentGround.transform.position;
 		}
 		else
 		{
@@ -333,6 +334,7 @@ public class SuperCharacterController : MonoBehaviour
 		{
 			DestinationTargetPosition = Vector3.Lerp(lastCalculatedState, nextCalculatedState, deltaTimeCounter / fixedDeltaTime);
 			transform.position = DestinationTargetPosition;
+			CurrentVelocity = (nextCalculatedState - lastCalculatedState) / fixedDeltaTime;
 		}
 		else
 		{
@@ -356,6 +358,12 @@ public class SuperCharacterController : MonoBehaviour
 			{
 				clampedTransform = currentGround.transform;
 			}
+		}
+
+		// Ground that moved since the last step carries the fighter standing on it.
+		if (clampToMovingGround && clampedTransform != null && currentGround.Distance() < 0.05f)
+		{
+			nextCalculatedState += (Vector2)clampedTransform.position - lastGroundPosition;
 		}
 
 		// Ground is probed and diffFromLastState taken before lastCalculatedState is overwritten;
@@ -1053,10 +1061,11 @@ public class SuperCharacterController : MonoBehaviour
 		}
 
 		/// <summary>
-		/// Cleared hits read distance 0 and a zero normal.
+		/// Cleared hits read distance 0 and a zero normal, and no ground transform.
 		/// </summary>
 		private void ResetGrounds()
 		{
+			transform = null;
 			primaryGround.ClearGroundHit();
 			nearGround.ClearGroundHit();
 			farGround.ClearGroundHit();

@@ -570,6 +570,9 @@ public class TheiaStateMachine : LordeNorPlayerMachineWithStates
 
 	protected override void PrimaryFrontTiltHold_StartDowntime_SuperUpdate()
 	{
+		// The orbs' charge fills over chargePrimaryOrbTime.
+		MoveChargedAmount = Mathf.Min(TimeIntoState / chargePrimaryOrbTime, 1f);
+
 		// The charge phase ends when alt is released or after 1.4 seconds, whichever comes first.
 		// Either way it moves to the firing state.
 		if (IsAltHold == false || TimeIntoState > 1.4f)
@@ -637,6 +640,9 @@ public class TheiaStateMachine : LordeNorPlayerMachineWithStates
 
 	protected void PrimaryFrontTiltHold_ExitState()
 	{
+		// The orbs are thrown, so the next move does not start from their charge.
+		MoveChargedAmount = 0;
+
 		//Allow flip again
 		controller.IsLockFacingDirection = false;
 

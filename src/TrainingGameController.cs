@@ -262,10 +262,11 @@ public class TrainingGameController : GameController, SignInObserver
     /// Clears the static instance and the sign-in listener, so a later scene does not call back
     /// into a destroyed controller.
     /// </summary>
-    void OnDestroy()
+    protected override void OnDestroy()
     {
         GameController.Instance = null;
         LordeNorUserAccount.Instance.UnRegisterSignInListener(this);
+        base.OnDestroy();
     }
 
     /// <summary>
@@ -508,7 +509,7 @@ public class TrainingGameController : GameController, SignInObserver
 
         public override void DoBeforeEntering(TrainingGameController controller)
         {
-            string description = "When your character dies they will automatically respawn after 3 seconds. Move off screen in any direction.";
+            string description = "When your character dies they will automatically respawn after " + controller.GAMERESPAWNTIME + " seconds. Move off screen in any direction.";
             controller.SetStageText(description);
             controller.TurnOnRegularPanel();
             controller.TurnOffWaypoints();
@@ -786,12 +787,14 @@ public class TrainingGameController : GameController, SignInObserver
 
     public void MoveToNextState()
     {
+        StateID lastStateID = fsm.CurrentStateID;
         SetTransition(Transition.NextState);
 
 
         // Records the ID of the state just entered, read after the transition, as an integer step
-        // number.
-        AnalyticsEvent.TutorialStep(((int)fsm.CurrentStateID), TUTORIAL_NANE);
+        // number; a refused transition enters nothing and records nothing.
+        if (fsm.CurrentStateID != lastStateID)
+            AnalyticsEvent.TutorialStep(((int)fsm.CurrentStateID), TUTORIAL_NANE);
 
     }
 

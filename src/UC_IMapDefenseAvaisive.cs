@@ -40,6 +40,7 @@ public class UC_IMapDefenseAvaisive : UtilityConsideration
         }
 
         Value = 0f;
+        DangerValue = 0f;
         num = 0;
 
         // At or below the platform limit, Value stays 0, so the curve is fed 0.
@@ -67,9 +68,8 @@ public class UC_IMapDefenseAvaisive : UtilityConsideration
             }
         }
 
-        // Value holds the danger from the last character-move vector that had a placed end cell,
-        // or 0.
-        float newValue = context.Curve.GetNormalizedValue(Value, context.CurveParameter);
+        // DangerValue holds the highest danger among the placed end cells, or 0.
+        float newValue = context.Curve.GetNormalizedValue(DangerValue, context.CurveParameter);
         
         return newValue;
     }

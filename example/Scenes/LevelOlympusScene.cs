@@ -35,6 +35,7 @@ namespace LordeNor.Example
 			controller.AmbientAudioIDForLevel = "Ambience_Olympus";
 			LevelTraversalAIHelper navigation = LevelKit.Navigation(stage, controller);
 			LevelKit.WireGameController(controller, stage, hud, navigation);
+			controller.staticNetworkedObjects.Add(MovingPlatform(stage));
 
 			controller.LeftGameEarlyMessage = SceneKit.Text("LeftGameEarlyMessage", hud.Canvas, "You left the game.").gameObject;
 
@@ -43,6 +44,21 @@ namespace LordeNor.Example
 
 			controller.localSelectPane = SelectionPane(hud.Canvas, moveList);
 			controller.gameOverPanel = GameOverPanel(hud.Canvas, controller);
+		}
+
+		/// <summary>
+		/// The platform that drifts across the sky above the top platform, a static networked
+		/// object: online, the host moves it and the others follow. It sits above any jump and has
+		/// no collider, so the fighters' stage and the bots' grid are those of the fixed stage.
+		/// </summary>
+		static LordeNorNetworkIdentity MovingPlatform(LevelKit.Stage stage)
+		{
+			GameObject platform = SceneKit.Object("SkyPlatform", stage.Root, new Vector2(-6f, 60f));
+			LordeNorNetworkIdentity identity = SceneKit.Add<LordeNorNetworkIdentity>(platform);
+			identity.IsAssetStatic = true;
+			identity.StaticAssetID = "Olympus_MovingPlatform";
+			SceneKit.Add<LordeNorWalkableMover>(platform);
+			return identity;
 		}
 
 		/// <summary>

@@ -21,6 +21,7 @@ namespace LordeNor.Example
 			ProfileMenu(canvas);
 			ChampionsScreen(canvas);
 			PlayerCardsScreen(canvas);
+			OnlinePlay(canvas);
 
 			TaldetoAdWidget adWidget = SceneKit.Add<TaldetoAdWidget>("RewardVideoButton", canvas);
 			adWidget.Text_OpenRewardVideo = SceneKit.Text("RewardVideoLabel", adWidget.gameObject);
@@ -60,6 +61,10 @@ namespace LordeNor.Example
 			GameObject loadingIconObject = SceneKit.Object("ProfileLoadingIcon", menuObject);
 			menu.LoadingIcon = SceneKit.Add<LoadingIcon>(loadingIconObject);
 			menu.LoadingIcon.animator = SceneKit.Add<Animator>(loadingIconObject);
+			// The spinner that the icon's tween opens while loading and closes after.
+			GameObject spinner = SceneKit.Image("Spinner", loadingIconObject, "UI_Spinner").gameObject;
+			spinner.SetActive(false);
+			menu.LoadingIcon.TweenEffector = SceneKit.Tween("SpinnerTween", loadingIconObject, spinner);
 			return menu;
 		}
 
@@ -79,6 +84,9 @@ namespace LordeNor.Example
 			champions.ScrollablePrefab = SceneKit.Asset<GameObject>("UI/CharacterSelectCell");
 			champions.moveListDisplay = LevelKit.MoveList(screen);
 			champions.SpawnLocationForCharacterPreview = SceneKit.Object("CharacterPreviewSpot", null, new Vector2(0f, 0f));
+			// The preview fighter stands on a plinth and turns towards the centre of the view.
+			SceneKit.Block("PreviewPlinth", null, LevelKit.SolidLayer, new Vector2(0f, 0f), new Vector2(20f, 4f));
+			LevelKit.CenterOfGame(new Vector2(-20f, 0f));
 
 			GameObject extended = SceneKit.Object("CharacterCustomizeExtendedPanel", screen);
 			champions.CharacterCustomizeExtendedPanel = extended;
@@ -113,6 +121,50 @@ namespace LordeNor.Example
 			champions.SavePreferenceIcon = SceneKit.Image("SavePreferenceIcon", champions.OptionsPanel, "UI_Save").gameObject;
 			champions.PurchaseOKButton = SceneKit.Button("PurchaseOKButton", champions.OptionsPanel, champions.OptionsAcceptButtonPressed);
 			return champions;
+		}
+
+		/// <summary>
+		/// Online play: the builder of the multiplayer controller, the quick match and invite
+		/// buttons, and the searching widget (a small "searching" badge that opens a panel with
+		/// Cancel). The buttons call the controller, as the scene's OnClick lists do.
+		/// </summary>
+		static AsyncMatchmakingDisplay OnlinePlay(GameObject canvas)
+		{
+			SceneKit.Add<MultiplayerControllerBuilder>(SceneKit.Object("MultiplayerControllerBuilder"));
+			SceneKit.Button("QuickMatchButton", canvas, () => MultiplayerController.Instance.SignInAndStartMPGame(true));
+			SceneKit.Button("InviteFriendsButton", canvas, () => MultiplayerController.Instance.SignInAndStartMPGame(false));
+
+			GameObject displayObject = SceneKit.Object("MatchmakingDisplay");
+			SceneKit.Add<Canvas>(displayObject);
+			AsyncMatchmakingDisplay display = SceneKit.Add<AsyncMatchmakingDisplay>(displayObject);
+			display.MainContainerDisplay = SceneKit.Object("MatchmakingContainer", displayObject);
+			display.MiniIsWaitingWidget = SceneKit.Button("SearchingBadge", display.MainContainerDisplay, display.ShowExtendPanel).gameObject;
+			display.ExtendOptionsWidget = SceneKit.Object("SearchingOptions", display.MainContainerDisplay);
+			SceneKit.Button("CancelSearchButton", display.ExtendOptionsWidget, display.CancelMatchmaking);
+			SceneKit.Button("CloseOptionsButton", display.ExtendOptionsWidget, display.HideExtendPanel);
+			display.MainContainerDisplay.SetActive(false);
+			return display;
+		}
+
+		/// <summary>Taps a button of the main menu or of the searching widget by its name.</summary>
+		public static bool Tap(string button)
+		{
+			foreach (Button b in Object.FindObjectsOfType<Button>())
+			{
+				if (b.name == button && b.gameObject.activeInHierarchy && b.interactable)
+				{
+					b.onClick.Invoke();
+					return true;
+				}
+			}
+			return false;
+		}
+
+		/// <summary>The searching widget is showing.</summary>
+		public static bool IsSearchShown()
+		{
+			AsyncMatchmakingDisplay display = Object.FindObjectOfType<AsyncMatchmakingDisplay>();
+			return display != null && display.MainContainerDisplay.activeInHierarchy;
 		}
 
 		static CustomizePlayerCardsController PlayerCardsScreen(GameObject canvas)

@@ -29,6 +29,13 @@ namespace PlayFab
             return sessionTicket != null;
         }
 
+        // Ends the session: later calls need a new login.
+        public static void ForgetAllCredentials()
+        {
+            sessionTicket = null;
+            sessionAccountKey = null;
+        }
+
         public static void LoginWithGoogleAccount(LoginWithGoogleAccountRequest request, Action<LoginResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
         {
             Login("/Client/LoginWithGoogleAccount", "Google", request.ServerAuthCode, request.TitleId, request.CreateAccount, resultCallback, errorCallback);

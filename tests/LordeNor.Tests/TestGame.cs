@@ -64,6 +64,9 @@ namespace LordeNor.Tests
 			GameController.gameControllerState = GameController.GameControllerState.GameSetup;
 			GameController.CurrentLevelPlayed = string.Empty;
 			SettingsPreferences.preferenceObservers.Clear();
+			SetStatic(typeof(SettingsPreferences), "isMusicOn", true);
+			SetStatic(typeof(SettingsPreferences), "isSFXOn", true);
+			SetStatic(typeof(SettingsPreferences), "language", null);
 		}
 
 		static void SetStatic(Type type, string field, object value)

@@ -75,7 +75,9 @@ namespace UnityEngine.StandIn
 		static int Rank(Assembly a)
 		{
 			string n = a.GetName().Name;
-			return n == "Assembly-CSharp" ? 0 : n == "Stubs" ? 1 : 2;
+			int rank = n == "Assembly-CSharp" ? 0 : n == "Stubs" ? 1 : 2;
+			// this load context's copies before the default context's (Sort is not stable)
+			return AssemblyLoadContext.GetLoadContext(a) == AssemblyLoadContext.GetLoadContext(typeof(AssetLoader).Assembly) ? rank : rank + 3;
 		}
 
 		static Type[] SafeTypes(Assembly a)

@@ -260,7 +260,31 @@ namespace UnityEngine.StandIn
 				if (mb.started && !mb.isDestroyed && mb.enabled) Messages.Call(mb, message, null);
 		}
 
+		// Unity's main thread has a synchronization context that hands work posted from other
+		// threads (a BackgroundWorker's completion) to the main thread's next frame.
+		sealed class MainThreadContext : System.Threading.SynchronizationContext
+		{
+			public override void Post(System.Threading.SendOrPostCallback d, object state) { Host.Post(() => d(state)); }
+			public override System.Threading.SynchronizationContext CreateCopy() { return this; }
+		}
+
+		static readonly MainThreadContext mainThreadContext = new MainThreadContext();
+
 		internal static void Frame()
+		{
+			System.Threading.SynchronizationContext previous = System.Threading.SynchronizationContext.Current;
+			System.Threading.SynchronizationContext.SetSynchronizationContext(mainThreadContext);
+			try
+			{
+				RunFrame();
+			}
+			finally
+			{
+				System.Threading.SynchronizationContext.SetSynchronizationContext(previous);
+			}
+		}
+
+		static void RunFrame()
 		{
 			Time.BeginFrame(Host.FrameDeltaTime);
 			Host.RunPosted();
