@@ -30,18 +30,6 @@ public class AudioController : MonoBehaviour
 	/// <summary>Stand-in's own: the id of the last sound started by Play.</summary>
 	public static string LastPlayed { get; private set; }
 
-	/// <summary>Stand-in's own: the playlist PlayMusicPlaylist last started, or null.</summary>
-	public static string CurrentPlaylist
-	{
-		get { return currentMusic != null && currentMusic.IsPlaying() ? currentMusic.audioID : null; }
-	}
-
-	/// <summary>Stand-in's own: the ambience sound last started, or null.</summary>
-	public static string CurrentAmbienceSound
-	{
-		get { return currentAmbience != null && currentAmbience.IsPlaying() ? currentAmbience.audioID : null; }
-	}
-
 	public static AudioObject Play(string audioID)
 	{
 		LastPlayed = audioID;

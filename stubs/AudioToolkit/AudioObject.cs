@@ -13,16 +13,6 @@ public class AudioObject
 	bool stopped;
 	bool destroyed;
 
-	public bool IsPlaying()
-	{
-		return !stopped && !destroyed && !AudioController.IsPausedAll;
-	}
-
-	public bool IsPaused()
-	{
-		return !stopped && !destroyed && AudioController.IsPausedAll;
-	}
-
 	public void Stop()
 	{
 		stopped = true;

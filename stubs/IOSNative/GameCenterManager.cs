@@ -2,8 +2,7 @@
 // leaderboards. No Game Center: Init signs the local player in (id and alias from the environment
 // variables LORDENOR_GAMECENTER_ID and LORDENOR_GAMECENTER_ALIAS, defaults "G:local" and the user
 // name) and reports OnAuthFinished at the start of the next frame on the main thread. Reported
-// achievements and scores are kept in memory; the stand-in's own readbacks (not in the library)
-// are StandInAchievementProgress and StandInScore.
+// achievements and scores are kept in memory.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -105,19 +104,5 @@ public static class GameCenterManager
 				OnScoreSubmitted(new GK_LeaderboardResult(leaderboardId, succeeded));
 			}
 		});
-	}
-
-	/// <summary>Stand-in's own: the progress kept for an achievement (0 if none).</summary>
-	public static float StandInAchievementProgress(string achievementId)
-	{
-		float value;
-		return achievements.TryGetValue(achievementId, out value) ? value : 0f;
-	}
-
-	/// <summary>Stand-in's own: the best score kept for a leaderboard (0 if none).</summary>
-	public static long StandInScore(string leaderboardId)
-	{
-		long value;
-		return scores.TryGetValue(leaderboardId, out value) ? value : 0L;
 	}
 }

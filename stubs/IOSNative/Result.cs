@@ -9,6 +9,5 @@ namespace SA.Common.Models
 		}
 
 		public bool IsSucceeded { get; private set; }
-		public bool IsFailed { get { return !IsSucceeded; } }
 	}
 }

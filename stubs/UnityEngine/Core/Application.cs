@@ -22,10 +22,8 @@ namespace UnityEngine
 
 		public static bool isPlaying { get { return true; } }
 		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return true; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
 		public static string version { get { return "1.0"; } }
 
 		public static SystemLanguage systemLanguage
@@ -50,13 +48,9 @@ namespace UnityEngine
 			}
 		}
 
-		public static string dataPath { get { return AppContext.BaseDirectory; } }
-
 		public static void LoadLevel(int index) { SceneManagement.SceneManager.LoadScene(index); }
 		public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
 
 		public static void Quit() { Debug.Log("Application.Quit"); }
-
-		public static void OpenURL(string url) { Debug.Log("Application.OpenURL " + url); }
 	}
 }

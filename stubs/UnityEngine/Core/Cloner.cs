@@ -53,7 +53,6 @@ namespace UnityEngine.StandIn
 			copy.activeSelfFlag = source.activeSelfFlag;
 			copy.tag = source.tag;
 			copy.layer = source.layer;
-			copy.isStatic = source.isStatic;
 			Transform t = copy.transform;
 			t.localPosition = source.transform.localPosition;
 			t.localRotation = source.transform.localRotation;

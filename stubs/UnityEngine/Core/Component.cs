@@ -71,8 +71,6 @@ namespace UnityEngine
 		internal bool started;
 		internal bool enableCalled;
 
-		public bool useGUILayout { get; set; }
-
 		public static void print(object message) { Debug.Log(message); }
 
 		public Coroutine StartCoroutine(IEnumerator routine)

@@ -17,37 +17,6 @@ namespace UnityEngine
 
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
-
-	public abstract class CustomYieldInstruction : IEnumerator
-	{
-		public abstract bool keepWaiting { get; }
-		public object Current { get { return null; } }
-		public bool MoveNext() { return keepWaiting; }
-		public virtual void Reset() { }
-	}
-
-	public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		readonly float until;
-		public WaitForSecondsRealtime(float time) { until = Time.realtimeSinceStartup + time; }
-		public override bool keepWaiting { get { return Time.realtimeSinceStartup < until; } }
-	}
-
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-		public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-		public override bool keepWaiting { get { return !predicate(); } }
-	}
-
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-		public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-		public override bool keepWaiting { get { return predicate(); } }
-	}
-
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
@@ -133,7 +102,7 @@ namespace UnityEngine.StandIn
 				}
 				object current = top.Current;
 				IEnumerator nested = current as IEnumerator;
-				if (nested != null && !(current is CustomYieldInstruction))
+				if (nested != null)
 				{
 					co.stack.Push(nested);
 					continue;
@@ -150,10 +119,9 @@ namespace UnityEngine.StandIn
 			object w = co.waitingOn;
 			if (w == null) return co.lastFrame < Time.frameCount;
 			if (w is WaitForSeconds) return Time.time >= co.resumeAt;
-			if (w is WaitForEndOfFrame || w is WaitForFixedUpdate) return false;
+			if (w is WaitForEndOfFrame) return false;
 			if (w is Coroutine) return ((Coroutine)w).done;
 			if (w is AsyncOperation) return ((AsyncOperation)w).isDone;
-			if (w is CustomYieldInstruction) return !((CustomYieldInstruction)w).keepWaiting;
 			return co.lastFrame < Time.frameCount;
 		}
 
@@ -167,12 +135,6 @@ namespace UnityEngine.StandIn
 		{
 			foreach (Coroutine co in coroutines.ToArray())
 				if (!co.done && co.waitingOn is WaitForEndOfFrame) Advance(co);
-		}
-
-		internal static void RunFixed()
-		{
-			foreach (Coroutine co in coroutines.ToArray())
-				if (!co.done && co.waitingOn is WaitForFixedUpdate) Advance(co);
 		}
 
 		internal static void Stop(MonoBehaviour owner, IEnumerator routine)

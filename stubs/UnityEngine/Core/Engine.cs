@@ -295,7 +295,6 @@ namespace UnityEngine.StandIn
 				RunStarts();
 				RunMessage("FixedUpdate");
 				PhysicsStep();
-				Scheduler.RunFixed();
 				Time.EndFixedStep();
 			}
 			RunStarts();

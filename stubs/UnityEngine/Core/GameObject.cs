@@ -37,7 +37,6 @@ namespace UnityEngine
 		public int layer { get; set; }
 		public string tag { get; set; } = "Untagged";
 		public bool activeSelf { get { return activeSelfFlag; } }
-		public bool isStatic { get; set; }
 		public SceneManagement.Scene scene { get { return SceneManagement.SceneManager.GetActiveScene(); } }
 
 		public bool activeInHierarchy
@@ -161,12 +160,6 @@ namespace UnityEngine
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 
-		public void BroadcastMessage(string methodName, SendMessageOptions options)
-		{
-			foreach (GameObject go in Engine.Hierarchy(this))
-				if (go.activeInHierarchy) go.SendMessage(methodName, null, SendMessageOptions.DontRequireReceiver);
-		}
-
 		public static GameObject Find(string name)
 		{
 			string[] path = name.Trim('/').Split('/');
@@ -183,21 +176,6 @@ namespace UnityEngine
 				if (match && (!name.StartsWith("/") || t.parent == null)) return go;
 			}
 			return null;
-		}
-
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			GameObject[] all = FindGameObjectsWithTag(tag);
-			return all.Length > 0 ? all[0] : null;
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> list = new List<GameObject>();
-			foreach (GameObject go in Engine.AllGameObjects()) if (go.activeInHierarchy && go.tag == tag) list.Add(go);
-			return list.ToArray();
 		}
 	}
 

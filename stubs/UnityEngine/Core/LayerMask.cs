@@ -35,8 +35,6 @@ namespace UnityEngine
 			return -1;
 		}
 
-		public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? layers[layer] ?? "" : ""; }
-
 		public static int GetMask(params string[] layerNames)
 		{
 			int m = 0;

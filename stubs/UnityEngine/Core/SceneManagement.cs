@@ -41,7 +41,6 @@ namespace UnityEngine.SceneManagement
 
 		public string name { get { return sceneName; } }
 		public int buildIndex { get { return sceneName == null ? -1 : index; } }
-		public bool isLoaded { get { return sceneName != null; } }
 		public bool IsValid() { return sceneName != null; }
 	}
 
@@ -53,9 +52,6 @@ namespace UnityEngine.SceneManagement
 		static string pendingLoad;
 
 		public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-
-		public static int sceneCount { get { return active.IsValid() ? 1 : 0; } }
-		public static int sceneCountInBuildSettings { get { return scenes.Count; } }
 
 		public static Scene GetActiveScene() { return active; }
 
@@ -146,7 +142,6 @@ namespace UnityEngine.SceneManagement
 			}
 			Engine.UnloadScene(false);
 			active = new Scene(name, index);
-			Time.MarkLevelLoad();
 			Engine.constructing++;
 			try
 			{

@@ -12,12 +12,8 @@ namespace UnityEngine
 		public static float time { get { return (float)(inFixedStep ? fixedTimeD : frameTime); } }
 		public static float unscaledTime { get { return (float)unscaledTimeD; } }
 		public static float realtimeSinceStartup { get { return unscaledTime; } }
-		public static float timeSinceLevelLoad { get { return (float)(frameTime - levelLoadTime); } }
-		public static float fixedTime { get { return (float)fixedTimeD; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float unscaledDeltaTime { get; private set; }
 		public static int frameCount { get; private set; }
-		public static float maximumDeltaTime { get; set; } = 0.3333333f;
 
 		public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : frameDelta; } }
 
@@ -27,18 +23,13 @@ namespace UnityEngine
 			set { scale = value < 0f ? 0f : value; }
 		}
 
-		internal static double levelLoadTime;
-
 		// True while another fixed step is due in this frame.
 		internal static bool FixedStepDue { get { return fixedTimeD + fixedDeltaTime <= frameTime + 1e-9; } }
-
-		internal static void MarkLevelLoad() { levelLoadTime = frameTime; }
 
 		internal static void Reset()
 		{
 			frameTime = unscaledTimeD = fixedTimeD = 0d;
-			frameDelta = unscaledDeltaTime = 0f;
-			levelLoadTime = 0d;
+			frameDelta = 0f;
 			frameCount = 0;
 			scale = 1f;
 			fixedDeltaTime = 0.02f;
@@ -48,7 +39,6 @@ namespace UnityEngine
 		internal static void BeginFrame(float unscaledDelta)
 		{
 			frameCount++;
-			unscaledDeltaTime = unscaledDelta;
 			unscaledTimeD += unscaledDelta;
 			frameDelta = unscaledDelta * scale;
 			frameTime += frameDelta;

@@ -1,15 +1,7 @@
-// Stand-in for Unity's UnityEngine.BoneWeight (mesh skinning data).
+// Stand-in for Unity's UnityEngine.BoneWeight (mesh skinning data): the game only copies a mesh's weights.
 namespace UnityEngine
 {
     public struct BoneWeight
     {
-        public int boneIndex0 { get; set; }
-        public int boneIndex1 { get; set; }
-        public int boneIndex2 { get; set; }
-        public int boneIndex3 { get; set; }
-        public float weight0 { get; set; }
-        public float weight1 { get; set; }
-        public float weight2 { get; set; }
-        public float weight3 { get; set; }
     }
 }

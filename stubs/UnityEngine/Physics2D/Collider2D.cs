@@ -124,7 +124,6 @@ namespace UnityEngine
 		public Transform transform { get { return collider == null ? null : collider.transform; } }
 		public Vector2 point { get; set; }
 		public Vector2 normal { get; set; }
-		public Vector2 centroid { get; set; }
 		public float distance { get; set; }
 		public float fraction { get; set; }
 

@@ -9,16 +9,13 @@ namespace UnityEngine
 	public static class Physics2D
 	{
 		public const int DefaultRaycastLayers = ~(1 << 2);
-		public const int AllLayers = -1;
 
 		// Enabled colliders on active scene objects, in the order they came alive.
 		internal static readonly List<Collider2D> live = new List<Collider2D>();
 
-		public static bool queriesHitTriggers { get; set; } = true;
-
 		static Physics2D()
 		{
-			Host.Resetting += () => { live.Clear(); Triggers.Clear(); queriesHitTriggers = true; };
+			Host.Resetting += () => { live.Clear(); Triggers.Clear(); };
 		}
 
 		static IEnumerable<Collider2D> Candidates(int layerMask)
@@ -26,7 +23,6 @@ namespace UnityEngine
 			foreach (Collider2D c in live.ToArray())
 			{
 				if (c.isDestroyed || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
-				if (c.isTrigger && !queriesHitTriggers) continue;
 				yield return c;
 			}
 		}
@@ -39,12 +35,6 @@ namespace UnityEngine
 			foreach (Collider2D c in Candidates(layerMask))
 				if (Geometry.CircleOverlaps(point, radius, c)) found.Add(c);
 			return found.ToArray();
-		}
-
-		public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask = DefaultRaycastLayers)
-		{
-			Collider2D[] all = OverlapCircleAll(point, radius, layerMask);
-			return all.Length > 0 ? all[0] : null;
 		}
 
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) { return Raycast(origin, direction, Mathf.Infinity, DefaultRaycastLayers); }
@@ -89,7 +79,6 @@ namespace UnityEngine
 				best.distance = t;
 				best.normal = normal;
 				best.point = point;
-				best.centroid = origin + dir * t;
 				best.fraction = float.IsInfinity(distance) || distance <= 0f ? 0f : t / distance;
 			}
 			return best;
