@@ -730,6 +730,11 @@ public class GameController : MonoBehaviour, OnLeftEarlyListener {
         // Update the UI so everyone knwos were starting now
         localSelectPane.StartGameStatus("Starting game...");
 
+        // Every player starts the match with no score, sharing first place.
+        foreach (LordeNorPlayer p in players.Values.ToList()) {
+            p.ClearPublicScoreInfo();
+        }
+
         // Disable the selection toggles
         foreach (Toggle selectToogle in localSelectPane.ToggleForCharacterSelection) {
             selectToogle.interactable = false;

@@ -236,6 +236,8 @@ namespace LordeNor.Tests
 				{
 					Assert.True(p.isAlive && p.gameCharacter.activeInHierarchy);
 					Assert.False(p.ControlEnabled);
+					// Nobody has scored yet: all share first place.
+					Assert.Equal(1, p.PlacementInCurrentGame);
 				}
 				float x = me.gameCharacter.transform.position.x;
 				UltimateJoystick stick = UltimateJoystick.GetJoystick("LeftDPad");
