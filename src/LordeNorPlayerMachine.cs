@@ -605,12 +605,15 @@ public abstract class LordeNorPlayerMachine : MonoBehaviour, LordeNorNetworkBeha
 	}
 
 	/// <summary>
-	/// Grounded when the controller's last ground probe found the floor within 0.05 units, the
-	/// same test the controller reports in its PlayerState.
+	/// Grounded when the controller's last ground probe found ground within 0.05 units whose top
+	/// is below the centre of the feet. A probe that starts inside a one-way platform the fighter
+	/// passes through reads 0, but like the controller's pushback the platform holds only feet
+	/// above it.
 	/// </summary>
 	public bool IsCharacterGrounded()
 	{
-		return controller != null && controller.currentGround != null && controller.currentGround.Distance() < 0.05f;
+		return controller != null && controller.currentGround != null && controller.currentGround.Distance() < 0.05f
+			&& controller.currentGround.transform.GetComponent<Collider2D>().bounds.max.y <= controller.SpherePosition(controller.feet).y;
 	}
 
 	/// <summary>

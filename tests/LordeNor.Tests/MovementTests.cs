@@ -67,6 +67,37 @@ namespace LordeNor.Tests
 			}
 		}
 
+		// F1 (with M4): the bot, hit by the player, is launched up and away from under the low left
+		// platform, as a full-charge arrow does; it rises into the one-way platform without being
+		// held by it, falls past the floor's edge, and the KO counts for the player.
+		[Fact]
+		public void F1_LaunchedUpIntoAPlatformFromBelowIsNotHeldByIt()
+		{
+			using (new TestGame())
+			{
+				Fight fight = Fight.Start("Atlas", "Atlas");
+				fight.Place(fight.Me, 60f);
+				fight.Place(fight.Bot, -30f, 1f);
+				LordeNorPlayerMachineWithStates bot = fight.BotMachine;
+				// What the arrow's hitbox leaves on the machine it hits.
+				fight.BotFighter.TakeDamage(1f, fight.Me);
+				bot.Punish_XDir = -200f;
+				bot.Punish_YDir = 80f;
+				bot.Punish_TotalDisance = 26f;
+				bot.PunishAcceleration = 150f;
+				bot.Min_StunTime = 0.3f;
+				bot.IsPunishedThisUpdate = true;
+
+				TestGame.StepUntil(() => bot.currentState == PlayerStates.Fall, 0.5f, "the end of the launch");
+				// Its body (8 tall) is up in the platform (10 to 12), its feet below the top.
+				Assert.InRange(fight.BotBody.transform.position.y, LevelKit.PlatformHeight - 10f, LevelKit.PlatformHeight);
+				Assert.False(bot.IsCharacterGrounded());
+				TestGame.StepUntil(() => !fight.Bot.isAlive, 4f, "the bot's KO");
+				Assert.Equal(1, fight.Me.GetNumberOfKOs());
+				Assert.Equal(0, fight.Bot.GetDeathsFromSelf());
+			}
+		}
+
 		// F1: knocked beside the stage (with no ground below), the fighter steers back to the side of
 		// the floor and hangs on its wall, sliding slowly; a jump pushes it off the wall and up, away
 		// from the wall.
