@@ -64,11 +64,13 @@ namespace LordeNor.Example
 			stage.Platforms.Add(PlatformInfo(right, true));
 			stage.Platforms.Add(PlatformInfo(top, true));
 
-			// Unique names: players are sent to a spawn point by looking its name up.
-			stage.SpawnPoints.Add(SceneKit.Object("SpawnPoint1", stage.Root, new Vector2(-half * 0.6f, 8f)));
-			stage.SpawnPoints.Add(SceneKit.Object("SpawnPoint2", stage.Root, new Vector2(half * 0.6f, 8f)));
-			stage.SpawnPoints.Add(SceneKit.Object("SpawnPoint3", stage.Root, new Vector2(-floorWidth * 0.28f, PlatformHeight + 8f)));
-			stage.SpawnPoints.Add(SceneKit.Object("SpawnPoint4", stage.Root, new Vector2(floorWidth * 0.28f, PlatformHeight + 8f)));
+			// Unique names: players are sent to a spawn point by looking its name up. A fighter spawns
+			// on the first ground below its point: 1 and 2 on the side platforms, 3 and 4 on the
+			// floor between them.
+			stage.SpawnPoints.Add(SceneKit.Object("SpawnPoint1", stage.Root, new Vector2(-half * 0.6f, PlatformHeight + 8f)));
+			stage.SpawnPoints.Add(SceneKit.Object("SpawnPoint2", stage.Root, new Vector2(half * 0.6f, PlatformHeight + 8f)));
+			stage.SpawnPoints.Add(SceneKit.Object("SpawnPoint3", stage.Root, new Vector2(-half * 0.25f, 8f)));
+			stage.SpawnPoints.Add(SceneKit.Object("SpawnPoint4", stage.Root, new Vector2(half * 0.25f, 8f)));
 
 			// Leaving this box is a KO: well beyond the floor's sides, below it and above the top.
 			stage.BoundsMin = new Vector2(-half - 90f, 3f - 9f * 7.5f * Mathf.Sqrt(3f));

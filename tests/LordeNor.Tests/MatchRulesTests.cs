@@ -68,20 +68,21 @@ namespace LordeNor.Tests
 		}
 
 		// M3 (and a bot per NumAIPlayersOnSinglePlayer): each player's fighter appears at the spawn
-		// point of its number with its name tag over it, the camera follows every fighter, and once
-		// the match runs the stick moves the local fighter.
+		// point of its number (1 and 2 on the side platforms, 3 and 4 on the floor) with its name
+		// tag over it, the camera follows every fighter, and once the match runs the stick moves
+		// the local fighter.
 		[Fact]
 		public void M3_FightersSpawnAtTheirPointsWithNameTagCameraAndControl()
 		{
 			using (new TestGame())
 			{
-				StartMatch(2);
-				Assert.Equal(3, GameController.players.Count);
+				StartMatch(3);
+				Assert.Equal(4, GameController.players.Count);
 				LordeNorPlayer me = GameController.localPlayer;
 				Assert.Equal(0, me.PlayerNum);
 				Assert.False(me.isAIController);
 				ProCamera2D camera = ProCamera2D.Instance;
-				Assert.Equal(3, camera.CameraTargets.Count);
+				Assert.Equal(4, camera.CameraTargets.Count);
 				foreach (LordeNorPlayer p in GameController.players.Values)
 				{
 					if (p != me)
@@ -92,6 +93,7 @@ namespace LordeNor.Tests
 					LordeNorGameCharacter fighter = p.gameCharacterScript;
 					Assert.True(p.isAlive && p.ControlEnabled && fighter.gameObject.activeInHierarchy);
 					Assert.Equal(GameController.Instance.spawnLocations[p.PlayerNum].transform.position.x, fighter.transform.position.x, 1);
+					Assert.Equal(new[] { "PlatformLeft", "PlatformRight", "MainFloor", "MainFloor" }[p.PlayerNum], fighter.playerMachine.controller.currentGround.transform.name);
 					Assert.Equal(LayerMask.NameToLayer("Player" + (p.PlayerNum + 1)), fighter.gameObject.layer);
 					Assert.Equal(p.UserAccount_NetworkName, fighter.PlayerNameIndicator.text);
 					Assert.True(fighter.AbovePlayerInfoCanvas.activeInHierarchy);
