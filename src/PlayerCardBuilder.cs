@@ -126,10 +126,12 @@ public class PlayerCardBuilder : MonoBehaviour, SignInObserver
         // read from generic asset wrappers
         List<TaldetoCustomAssetWrapper> wrappers = new List<TaldetoCustomAssetWrapper>();
 
-        // One entry per card in list order; a card that was never synced adds a null entry.
+        // One entry per card in list order; a card never synced (signed out) has no wrapper yet
+        // and is left out.
         foreach (var card in ScriptRef.cardInfos)
         {
-            wrappers.Add(card.generalAssetWrapper);
+            if (card.generalAssetWrapper != null)
+                wrappers.Add(card.generalAssetWrapper);
         }
         return wrappers;
     }

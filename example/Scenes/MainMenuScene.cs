@@ -92,7 +92,9 @@ namespace LordeNor.Example
 			champions.CharacterCustomizeExtendedPanel = extended;
 			champions.CharacterCustomize_CharacterName = SceneKit.Text("CharacterName", extended);
 			champions.OptionsPanelHeader = SceneKit.Text("OptionsPanelHeader", extended);
-			SceneKit.Button("CloseButton", extended, champions.CloseCharacterCustomizeExtendPanel);
+			// The fighter's panel always opens on its options; closing it closes them, which clears
+			// the generated option toggles and ends with CloseCharacterCustomizeExtendPanel.
+			SceneKit.Button("CloseButton", extended, champions.CustomizeOptionsClosed);
 
 			champions.OptionsOverviewPanel = SceneKit.Object("OptionsOverviewPanel", extended);
 			champions.TextSkinsButton = SceneKit.Button("SkinsButton", champions.OptionsOverviewPanel, champions.SkinsOpened).GetComponentInChildren<Text>();

@@ -162,6 +162,25 @@ namespace LordeNor.Tests
 			}
 		}
 
+		// A5: a fighter's panel closed with its close button leaves none of its skins behind: the
+		// next fighter opened lists only its own.
+		[Fact]
+		public void A5_NextFighterOpenedListsOnlyItsOwnSkins()
+		{
+			using (new TestGame())
+			{
+				StartInMainMenu();
+				CustomizeChampionsController champions = Object.FindObjectOfType<CustomizeChampionsController>();
+				Tap(ToggleNamed(champions.CharacterCustomToggleGroup, "Atlas"));
+				ButtonNamed("CloseButton", champions.CharacterCustomizeExtendedPanel).onClick.Invoke();
+				Host.Step(1);
+				Tap(ToggleNamed(champions.CharacterCustomToggleGroup, "Prometheus"));
+				Host.Step(1);
+				Toggle[] skins = champions.SkinsOptionContentHolder.GetComponentsInChildren<Toggle>();
+				Assert.Equal(new[] { "", "Prometheus_Ember", "Prometheus_Frost" }, System.Array.ConvertAll(skins, t => t.name));
+			}
+		}
+
 		/// <summary>One fighter stands on the preview spot: the one being customised.</summary>
 		static void AssertPreview(string fighter, CustomizeChampionsController champions)
 		{
@@ -264,6 +283,30 @@ namespace LordeNor.Tests
 				Assert.Equal("400", cards.TotalUserCredits.text);
 			}
 		}
+
+		// A6 signed out: after a failed login the menu opens offline, with no cards synced for the
+		// cards screen; it starts all the same, and shows the credits once the player signs in
+		// from the profile button.
+		[Fact]
+		public void A6_CardsScreenOpenedSignedOutShowsTheCreditsAfterSignIn()
+		{
+			using (new TestGame())
+			{
+				string title = PlayFabSettings.TitleId;
+				PlayFabSettings.TitleId = "NOT-THIS-TITLE";
+				StartInMainMenu();
+				Assert.False(LordeNorUserAccount.Instance.IsAuthenticated());
+				CustomizePlayerCardsController cards = Object.FindObjectOfType<CustomizePlayerCardsController>();
+				Assert.Empty(cards.PlayerCardsContentHolder.GetComponentsInChildren<Toggle>());
+
+				PlayFabSettings.TitleId = title;
+				ButtonNamed("ProfileButton").onClick.Invoke();
+				TestGame.StepUntil(() => LordeNorUserAccount.Instance.IsAuthenticated(), 5f, "the sign-in");
+				Host.Step(2);
+				Assert.Equal("500", cards.TotalUserCredits.text);
+			}
+		}
+
 			// A8: the reward video button plays the rewarded video; watched to the end it grants 15
 		// credits, shown at once; a video left early grants nothing.
 		[Fact]
