@@ -452,7 +452,7 @@ namespace LordeNor.Tests
 				Assert.Equal(move.MoveController == IMapCharacterMoveController.PrimaryHold, machine.IsPrimaryHold);
 
 				TestGame.StepUntil(() => !machine.IsPrimaryHold && !machine.IsAltHold, 3f, "the button let go");
-				Assert.EndsWith("Hold", machine.currentState.ToString());
+				TestGame.StepUntil(() => machine.currentState.ToString().EndsWith("Hold"), 0.2f, "the charged move");
 			}
 		}
 

@@ -176,28 +176,37 @@ namespace LordeNor.Tests
 				Assert.Equal(ai.defaultDifficultySettings.BehaviorUpdateInterval, BehaviorManager.instance.UpdateIntervalSeconds);
 				Assert.Equal(TaskStatus.Failure, chargeGate.OnUpdate());
 
+				// A utility node scores again when a roll of 0-99 is above the percentage: 79 rolls
+				// in 100 for Easy's 20.
+				BotMatch.Stop(bot);
+				BT_UtilityDecisionMoveSet strike = BotMatch.Task<BT_UtilityDecisionMoveSet>(bot, BotMatch.StrikeSelector);
+				System.Func<int> rescored = () =>
+				{
+					int count = 0;
+					for (int i = 0; i < 300; i++)
+					{
+						Host.Step();
+						strike.GetUtility();
+						if (strike.TimeForLastUtilityRecalc == Time.time)
+						{
+							count++;
+						}
+					}
+					return count;
+				};
+				int easy = rescored();
+
 				ai.SetDifficultyLevel(AIDifficultLevel.Hard);
 				Assert.NotEqual(ai.defaultDifficultySettings.BehaviorUpdateInterval, hard.BehaviorUpdateInterval);
 				Assert.Equal(hard.BehaviorUpdateInterval, BehaviorManager.instance.UpdateIntervalSeconds);
 				Assert.Equal(TaskStatus.Success, chargeGate.OnUpdate());
 				Assert.Equal(TaskStatus.Success, retreatGate.OnUpdate());
 
-				// A utility node scores again when a roll of 0-99 is above the percentage: 29 rolls
-				// in 100 for 70.
-				BotMatch.Stop(bot);
-				BT_UtilityDecisionMoveSet strike = BotMatch.Task<BT_UtilityDecisionMoveSet>(bot, BotMatch.StrikeSelector);
-				int rescored = 0;
-				for (int i = 0; i < 300; i++)
-				{
-					Host.Step();
-					strike.GetUtility();
-					if (strike.TimeForLastUtilityRecalc == Time.time)
-					{
-						rescored++;
-					}
-				}
+				// A harder bot scores again more often.
+				int hardRescored = rescored();
 				float expected = 3f * (99f - Mathf.Floor(hard.PercentChanceToRecalcUtility));
-				Assert.InRange(rescored, expected - 30f, expected + 30f);
+				Assert.InRange(hardRescored, expected - 30f, expected + 30f);
+				Assert.True(hardRescored > easy, "Hard scores again " + hardRescored + " times in 300, Easy " + easy);
 			}
 		}
 
