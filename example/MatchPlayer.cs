@@ -7,8 +7,9 @@ namespace LordeNor.Example
 	/// <summary>
 	/// A person at the touch controls during a match: walks the local fighter towards the closest
 	/// opponent with the left joystick, jumps when the opponent is above, and attacks with the
-	/// primary button when close (every fourth attack held to charge). Steps away from the floor's
-	/// edges. Works only through the on-screen controls, like a player.
+	/// primary button when close (every fourth attack held to charge, every fifth the special held
+	/// on the alt button). Steps away from the floor's edges. Works only through the on-screen
+	/// controls, like a player.
 	/// </summary>
 	public sealed class MatchPlayer
 	{
@@ -16,6 +17,7 @@ namespace LordeNor.Example
 		int frame;
 		int attacks;
 		int holdUntilFrame = -1;
+		UltimateButton held;
 
 		public MatchPlayer(float floorHalfWidth)
 		{
@@ -55,17 +57,6 @@ namespace LordeNor.Example
 				return;
 			}
 
-			if (holdUntilFrame >= 0)
-			{
-				// Holding a charged attack: let go when the charge time is over.
-				if (frame >= holdUntilFrame)
-				{
-					primary.StandInRelease();
-					holdUntilFrame = -1;
-				}
-				return;
-			}
-
 			Vector2 position = me.gameCharacter.transform.position;
 			GameObject target = ClosestOpponent(me, position);
 			if (target == null)
@@ -74,6 +65,22 @@ namespace LordeNor.Example
 				return;
 			}
 			Vector2 toTarget = (Vector2)target.transform.position - position;
+
+			if (holdUntilFrame >= 0)
+			{
+				// Holding a charged attack or the special: keep facing the opponent and let go when
+				// the charge time is over.
+				if (frame >= holdUntilFrame)
+				{
+					held.StandInRelease();
+					holdUntilFrame = -1;
+				}
+				else if (frame % 6 == 0)
+				{
+					stick.StandInMove(new Vector2(Mathf.Sign(toTarget.x) * 0.5f, 0f));
+				}
+				return;
+			}
 
 			// Only every sixth frame decides, as a thumb does not change course every frame.
 			if (frame % 6 != 0)
@@ -95,9 +102,10 @@ namespace LordeNor.Example
 				// Close: face the opponent and attack.
 				stick.StandInMove(new Vector2(Mathf.Sign(toTarget.x) * 0.5f, 0f));
 				attacks++;
-				if (attacks % 4 == 0)
+				if (attacks % 5 == 0 || attacks % 4 == 0)
 				{
-					primary.StandInPress();
+					held = attacks % 5 == 0 ? UltimateButton.GetUltimateButton("AltButton") : primary;
+					held.StandInPress();
 					holdUntilFrame = frame + 45;
 				}
 				else
@@ -135,14 +143,13 @@ namespace LordeNor.Example
 		void Release()
 		{
 			UltimateJoystick stick = UltimateJoystick.GetJoystick("LeftDPad");
-			UltimateButton primary = UltimateButton.GetUltimateButton("PrimaryButton");
 			if (stick != null)
 			{
 				stick.StandInRelease();
 			}
-			if (primary != null)
+			if (held != null)
 			{
-				primary.StandInRelease();
+				held.StandInRelease();
 			}
 			holdUntilFrame = -1;
 		}

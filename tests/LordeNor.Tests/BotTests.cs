@@ -278,8 +278,8 @@ namespace LordeNor.Tests
 			}
 		}
 
-		// B4: with the player knocked out, each bot turns to the other bot and leaves the dead
-		// player alone until it is back.
+		// B4: with the player knocked out, each bot turns to the other bot (once it is done with
+		// what the other's hits made it do) and leaves the dead player alone until it is back.
 		[Fact]
 		public void B4_BotsTurnFromAKnockedOutPlayerToTheOtherBot()
 		{
@@ -294,17 +294,20 @@ namespace LordeNor.Tests
 				Host.StepSeconds(2.5f);
 				// The player is back after the respawn time (5 s); watch until shortly before.
 				float until = Time.time + 2f;
+				bool[] turned = new bool[2];
 				while (Time.time < until)
 				{
 					Assert.False(me.isAlive);
 					for (int i = 0; i < 2; i++)
 					{
 						LordeNorGameCharacter target = BotMatch.Variable<SharedLordeNorGameCharacter>(bots[i], "Target").Value;
-						Assert.Same(bots[1 - i].gameCharacterScript, target);
+						Assert.NotSame(me.gameCharacterScript, target);
+						turned[i] |= target == bots[1 - i].gameCharacterScript;
 						Assert.NotSame(me.gameCharacterScript, BotMatch.Task<BT_UtilityDesicionTargetCharacter>(bots[i], BotMatch.HuntSelector).TargetCharacter);
 					}
 					Host.Step();
 				}
+				Assert.Equal(new[] { true, true }, turned);
 			}
 		}
 
@@ -341,7 +344,7 @@ namespace LordeNor.Tests
 		}
 
 		// B6: next to the player the bot picks a move of its strike set and presses that move's
-		// button and direction: its fighter starts that move.
+		// button and direction: its fighter starts that move (one: a hit sends the player away).
 		[Fact]
 		public void B6_BotNextToThePlayerPerformsTheMoveItChose()
 		{
@@ -352,7 +355,7 @@ namespace LordeNor.Tests
 				LordeNorPlayerMachineWithStates machine = BotMatch.Machine(bot);
 				int moves = 0;
 				string last = machine.currentState.ToString();
-				for (int i = 0; i < TestGame.Frames(12f) && moves < 3; i++)
+				for (int i = 0; i < TestGame.Frames(12f) && moves < 1; i++)
 				{
 					Host.Step();
 					string state = machine.currentState.ToString();
@@ -372,20 +375,20 @@ namespace LordeNor.Tests
 					}
 					last = state;
 				}
-				Assert.True(moves >= 3, "the bot started " + moves + " moves");
+				Assert.Equal(1, moves);
 			}
 		}
 
 		// B7: the player's blackboard follows its fighter (its position, and its cell, where it is
-		// listed and nowhere else), its moves' influences lie where their hitboxes reach, and
-		// switching a hitbox on makes them active, with the cell's danger raised to the hit's full
-		// value.
+		// listed and nowhere else), its moves' influences lie where their hitboxes reach, and while
+		// the charged slash's clip has its hitbox on they are active, with the cell's danger raised
+		// to the hit's full value.
 		[Fact]
 		public void B7_BlackboardAndInfluencesFollowTheFighterAndItsHitbox()
 		{
 			using (new TestGame())
 			{
-				BotMatch.Start(1);
+				BotMatch.Stop(BotMatch.Start(1)[0]);
 				LordeNorPlayer me = BotMatch.Me;
 				NavMeshGrid grid = BotMatch.Grid;
 				UltimateJoystick stick = UltimateJoystick.GetJoystick("LeftDPad");
@@ -420,12 +423,15 @@ namespace LordeNor.Tests
 				NavMeshNode tip = vector.InfluencedNodes[vector.InfluencedNodes.Count - 1].WorldNode;
 				Assert.True(tip.X > node.X);
 
-				// The swing switches the hitbox on (its clip does in the game).
-				vector.Hitbox.gameObject.SetActive(true);
+				UltimateButton primary = UltimateButton.GetUltimateButton("PrimaryButton");
+				primary.StandInPress();
+				Host.StepSeconds(0.5f);
+				primary.StandInRelease();
+				TestGame.StepUntil(() => vector.Hitbox.gameObject.activeSelf, 0.5f, "the slash's hitbox");
 				Assert.All(vector.InfluencedNodes, i => Assert.Equal(IMapMoveInfluenceType.ActiveHitbox, i.InfluenceType));
-				Host.StepSeconds(0.6f);
-				Assert.Equal(vector.Hitbox.GetProjectedDamage() / 150f, tip.NodeDangerValueFromMoves, 4);
-				vector.Hitbox.gameObject.SetActive(false);
+				float danger = vector.Hitbox.GetProjectedDamage() / 150f;
+				TestGame.StepUntil(() => Mathf.Abs(tip.NodeDangerValueFromMoves - danger) < 1e-4f, 0.4f, "the cell's danger at the hit's value");
+				TestGame.StepUntil(() => !vector.Hitbox.gameObject.activeSelf, 0.4f, "the end of the slash");
 				Assert.All(vector.InfluencedNodes, i => Assert.Equal(IMapMoveInfluenceType.PotentialHitbox, i.InfluenceType));
 			}
 		}

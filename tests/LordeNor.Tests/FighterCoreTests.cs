@@ -82,11 +82,11 @@ namespace LordeNor.Tests
 			}
 		}
 
-		// F3: the player jabs the bot standing in reach; the jab's hitbox, switched on as the jab's
-		// animation clip would (clips are art and do not play here), meets the bot's hurtbox in the
-		// physics step. The bot loses the jab's damage, is launched away from the attacker (harder
-		// for the health it has lost), the hit smoke turns along the launch, the bot's HUD bar
-		// follows its health and the player is on record as the last attacker.
+		// F3: the player jabs the bot standing in reach; the jab's hitbox, switched on by the jab's
+		// clip, meets the bot's hurtbox in the physics step. The bot loses the jab's damage, is
+		// launched away from the attacker (harder for the health it has lost), the hit smoke turns
+		// along the launch, the bot's HUD bar follows its health and the player is on record as the
+		// last attacker.
 		[Fact]
 		public void F3_HitDealsDamageKnockbackAndTellsTheHud()
 		{
@@ -101,8 +101,7 @@ namespace LordeNor.Tests
 				TestGame.StepUntil(() => fight.MeMachine.currentState == PlayerStates.PrimaryFrontTiltTap, 0.2f, "the jab");
 				GameObject jab = Fight.Part(fight.MeFighter, "Body/Hitbox_QuickJab");
 				LordeNorHitbox hitbox = jab.GetComponent<LordeNorHitbox>();
-				jab.SetActive(true);
-				TestGame.StepUntil(() => fight.BotMachine.currentState == PlayerStates.Punished, 0.2f, "the bot to be launched");
+				TestGame.StepUntil(() => fight.BotMachine.currentState == PlayerStates.Punished, 0.3f, "the bot to be launched");
 
 				LordeNorGameCharacter bot = fight.BotFighter;
 				Assert.Equal(bot.maxHealth - hitbox.Damage, bot.GetHealthValue());
@@ -125,7 +124,7 @@ namespace LordeNor.Tests
 				Host.StepSeconds(0.6f);
 				Assert.Equal(bot.HealthPercent, Panel(fight.Bot).healthSlider.fillAmount, 3);
 				Assert.Equal(1f, Panel(fight.Me).healthSlider.fillAmount);
-				// The jab is over and its exit switched the hitbox off again.
+				// The jab is over and the hitbox is off again.
 				Assert.False(jab.activeSelf);
 			}
 		}
@@ -146,13 +145,10 @@ namespace LordeNor.Tests
 				fight.BotMachine.PrimaryTapped();
 				TestGame.StepUntil(() => fight.MeMachine.currentState == PlayerStates.PrimaryFrontTiltTap
 					&& fight.BotMachine.currentState == PlayerStates.PrimaryFrontTiltTap, 0.2f, "both jabs");
-				// Switched on as the jab clips would.
 				GameObject myJab = Fight.Part(fight.MeFighter, "Body/Hitbox_QuickJab");
 				GameObject botJab = Fight.Part(fight.BotFighter, "Body/Hitbox_QuickJab");
-				myJab.SetActive(true);
-				botJab.SetActive(true);
 				TestGame.StepUntil(() => fight.MeMachine.currentState == PlayerStates.MoveCancelled
-					&& fight.BotMachine.currentState == PlayerStates.MoveCancelled, 0.2f, "both moves to be cancelled");
+					&& fight.BotMachine.currentState == PlayerStates.MoveCancelled, 0.3f, "both moves to be cancelled");
 				float cancelledAt = Time.time;
 				float downtime = myJab.GetComponent<LordeNorHitbox>().DowntimeIfMoveCancelled;
 
@@ -188,9 +184,7 @@ namespace LordeNor.Tests
 				Fight.Stick.StandInRelease();
 				TestGame.StepUntil(() => fight.MeMachine.currentState == PlayerStates.Idle, 0.2f, "the player to stop");
 				Fight.Button("PrimaryButton").StandInTap();
-				TestGame.StepUntil(() => fight.MeMachine.currentState == PlayerStates.PrimaryFrontTiltTap, 0.2f, "the jab");
-				Fight.Part(fight.MeFighter, "Body/Hitbox_QuickJab").SetActive(true);
-				TestGame.StepUntil(() => fight.BotMachine.currentState == PlayerStates.Punished, 0.2f, "the bot to be launched");
+				TestGame.StepUntil(() => fight.BotMachine.currentState == PlayerStates.Punished, 0.4f, "the bot to be launched");
 				Assert.True(fight.BotMachine.Punish_XDir < -200f, "a bot with no health left was not launched hard towards the edge");
 
 				TestGame.StepUntil(() => !fight.Bot.isAlive, 4f, "the bot to be knocked out");
@@ -212,7 +206,8 @@ namespace LordeNor.Tests
 			using (new TestGame())
 			{
 				Fight fight = Fight.Start("Triton", "Atlas");
-				fight.Place(fight.Bot, 1f);
+				// The bot stands out of the thrust's reach.
+				fight.Place(fight.Bot, 60f);
 				fight.Place(fight.Me, -4f);
 				TritonStateMachine triton = (TritonStateMachine)fight.MeMachine;
 				List<PlayerStates> steps = new List<PlayerStates>();
@@ -237,9 +232,7 @@ namespace LordeNor.Tests
 				TestGame.StepUntil(() => triton.currentState == PlayerStates.PrimaryNeutralHold_StartDowntime, 1f, "the second charge");
 				Assert.True(triton.FX_ChargeMoveIsChargingFX.isPlaying);
 				fight.BotMachine.PrimaryTapped();
-				TestGame.StepUntil(() => fight.BotMachine.currentState == PlayerStates.PrimaryFrontTiltTap, 0.1f, "the bot's jab");
-				Fight.Part(fight.BotFighter, "Body/Hitbox_QuickJab").SetActive(true);
-				TestGame.StepUntil(() => triton.currentState == PlayerStates.Punished, 0.2f, "the hit");
+				TestGame.StepUntil(() => triton.currentState == PlayerStates.Punished, 0.4f, "the bot's jab");
 				Assert.False(triton.FX_ChargeMoveIsChargingFX.isPlaying);
 				primary.StandInRelease();
 				TestGame.StepUntil(() => triton.IsCharacterGrounded() && triton.currentState == PlayerStates.Idle, 3f, "the player back on its feet");

@@ -8,9 +8,8 @@ namespace LordeNor.Tests
 {
 	/// <summary>
 	/// One move of each fighter, from the touch controls through its state machine to its effect on
-	/// the bot (jobs F5-F9). Melee hitboxes are switched on by the moves' animation clips, which are
-	/// art and do not play here, so these tests switch them on as the clip would; projectiles are
-	/// fired by the state code itself.
+	/// the bot (jobs F5-F9). Melee hitboxes are switched on and off by the moves' clips; projectiles
+	/// are fired by the state code itself.
 	/// </summary>
 	public class HeroMoveTests
 	{
@@ -101,9 +100,9 @@ namespace LordeNor.Tests
 			}
 		}
 
-		// F6: Prometheus holds Primary to charge the rising slash and lets go; the slash's hitbox
-		// (switched on as its clip would) hits the bot, and the move's end starts the primary
-		// downtime.
+		// F6: Prometheus holds Primary to charge the rising slash and lets go; the slash's hitbox,
+		// switched on by its clip once the button is let go, hits the bot, and the move's end starts
+		// the primary downtime.
 		[Fact]
 		public void F6_PrometheusChargedSlashHitsTheBot()
 		{
@@ -126,8 +125,8 @@ namespace LordeNor.Tests
 				Assert.False(prometheus.IsMoveCharging);
 
 				GameObject slash = Fight.Part(fight.MeFighter, "Body/Hitbox_ChargeSlashUp");
-				slash.SetActive(true);
-				TestGame.StepUntil(() => fight.BotMachine.currentState == PlayerStates.Punished, 0.2f, "the slash to hit");
+				Assert.False(slash.activeSelf);
+				TestGame.StepUntil(() => fight.BotMachine.currentState == PlayerStates.Punished, 0.4f, "the slash to hit");
 				Assert.Equal(fight.BotFighter.maxHealth - slash.GetComponent<LordeNorHitbox>().Damage, fight.BotFighter.GetHealthValue());
 				Assert.True(fight.BotMachine.Punish_YDir > fight.BotMachine.Punish_XDir && fight.BotMachine.Punish_XDir > 0f, "the rising slash did not launch the bot up and away");
 
@@ -138,9 +137,9 @@ namespace LordeNor.Tests
 			}
 		}
 
-		// F7: Kratos holds Alt and breathes fire; its particles reach the bot's hurtbox (the engine
-		// reports each particle hit to the fire's particle hitbox) and burn it. Letting go stops the
-		// fire.
+		// F7: Kratos holds Alt and breathes fire; the flames reach the bot's hurtbox in front of him
+		// (the engine reports the colliders his particles reach to the fire's particle hitbox) and
+		// burn it, again each frame it stays in them. Letting go stops the fire.
 		[Fact]
 		public void F7_KratosFireBreathBurnsTheBot()
 		{
@@ -157,14 +156,13 @@ namespace LordeNor.Tests
 				ParticleSystem fire = kratos.FX_SpitFire[0];
 				Assert.True(fire.isPlaying);
 
-				LordeNorParticleHitbox flames = fire.GetComponent<LordeNorParticleHitbox>();
-				GameObject botHurtbox = fight.BotMachine.PlayerHurbox.gameObject;
-				fire.gameObject.SendMessage("OnParticleCollision", botHurtbox);
+				float damage = fire.GetComponent<LordeNorParticleHitbox>().Damage;
 				TestGame.StepUntil(() => fight.BotMachine.currentState == PlayerStates.Punished, 0.1f, "the bot to be burnt");
-				Assert.Equal(fight.BotFighter.maxHealth - flames.Damage, fight.BotFighter.GetHealthValue());
+				float burnt = fight.BotFighter.maxHealth - fight.BotFighter.GetHealthValue();
+				Assert.True(burnt >= damage && burnt % damage == 0f, "burnt " + burnt);
 				Assert.Same(fight.Me, fight.BotFighter.lastPlayerToDealMeDamage);
-				// Kratos's own hurtbox is no target for his fire.
-				fire.gameObject.SendMessage("OnParticleCollision", kratos.PlayerHurbox.gameObject);
+				Host.StepSeconds(0.1f);
+				Assert.True(fight.BotFighter.maxHealth - fight.BotFighter.GetHealthValue() > burnt, "the flames burnt only once");
 				Assert.Equal(kratos.gameCharacterScript.maxHealth, kratos.gameCharacterScript.GetHealthValue());
 
 				alt.StandInRelease();
@@ -257,8 +255,8 @@ namespace LordeNor.Tests
 		}
 
 		// F9: Triton holds Primary to charge the pike and lets go: the thrust lunges at the bot and
-		// its hitbox (switched on as the clip would) runs it through; the charge effect plays until
-		// the thrust is over.
+		// its hitbox, switched on by its clip, runs it through; the charge effect plays until the
+		// thrust is over.
 		[Fact]
 		public void F9_TritonPikeThrustHitsTheBot()
 		{
@@ -279,8 +277,7 @@ namespace LordeNor.Tests
 				primary.StandInRelease();
 				TestGame.StepUntil(() => triton.currentState == PlayerStates.PrimaryNeutralHold, 0.1f, "the thrust");
 				GameObject pike = Fight.Part(fight.MeFighter, "Body/Hitbox_PikeThrust");
-				pike.SetActive(true);
-				TestGame.StepUntil(() => fight.BotMachine.currentState == PlayerStates.Punished, 0.2f, "the thrust to hit");
+				TestGame.StepUntil(() => fight.BotMachine.currentState == PlayerStates.Punished, 0.4f, "the thrust to hit");
 				Assert.Equal(fight.BotFighter.maxHealth - pike.GetComponent<LordeNorHitbox>().Damage, fight.BotFighter.GetHealthValue());
 				Assert.True(fight.MeBody.transform.position.x > x + 1f, "the thrust did not lunge forward");
 

@@ -123,15 +123,10 @@ namespace LordeNor.Tests
 			WaitUntilStill(GameController.localPlayer);
 		}
 
-		/// <summary>
-		/// Steps while the fighter is in `state`; the hitbox is switched on as the move's animation
-		/// clip would (clips are art and do not play here).
-		/// </summary>
-		static void SwingWithHitbox(LordeNorPlayer player, PlayerStates state, string hitbox)
+		/// <summary>Steps while the fighter is in `state` (its clip swings the hitbox).</summary>
+		static void Swing(LordeNorPlayer player, PlayerStates state)
 		{
-			GameObject box = player.gameCharacter.transform.Find("Body/" + hitbox).gameObject;
 			TestGame.StepUntil(() => Machine(player).currentState == state, 2f, "the move " + state);
-			box.SetActive(true);
 			TestGame.StepUntil(() => Machine(player).currentState != state, 3f, "the end of " + state);
 		}
 
@@ -195,11 +190,11 @@ namespace LordeNor.Tests
 				WalkTo(Position(rival).x + 5f);
 				Face(-1f);
 				UltimateButton.GetUltimateButton("PrimaryButton").StandInTap();
-				SwingWithHitbox(me, PlayerStates.PrimaryFrontTiltTap, "Hitbox_QuickJab");
+				Swing(me, PlayerStates.PrimaryFrontTiltTap);
 				Assert.Equal(StateID.SpecialAttack, Step(tutorial));
 				Assert.True(rival.gameCharacterScript.GetHealthValue() < fullHealth);
 
-				// Special: Atlas's bow; the arrow is a projectile, so nothing stands in for art.
+				// Special: Atlas's bow; the state code fires the arrow.
 				WaitUntilStill(rival);
 				WalkTo(Position(rival).x + 12f * Mathf.Sign(Position(me).x - Position(rival).x));
 				WaitUntilStill(me);
@@ -221,7 +216,7 @@ namespace LordeNor.Tests
 					primary.StandInPress();
 					Host.Step(TestGame.Frames(0.75f));
 					primary.StandInRelease();
-					SwingWithHitbox(me, PlayerStates.PrimaryNeutralHold, "Hitbox_ChargeSlash");
+					Swing(me, PlayerStates.PrimaryNeutralHold);
 					Host.StepUntil(() => !rival.isAlive || Machine(rival).currentState == PlayerStates.Idle, TestGame.Frames(5f));
 				}
 				Assert.False(rival.isAlive);

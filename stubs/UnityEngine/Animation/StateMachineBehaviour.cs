@@ -1,5 +1,5 @@
-// Stand-in for Unity's UnityEngine.StateMachineBehaviour: callbacks an animator state would send; since clips
-// and states do not run here, they run only when a host or test calls them.
+// Stand-in for Unity's UnityEngine.StateMachineBehaviour: callbacks an animator state would send; since animator
+// states do not run here (the Animator plays only its clips' keys), they run only when a host or test calls them.
 namespace UnityEngine
 {
 	public abstract class StateMachineBehaviour : ScriptableObject

@@ -16,6 +16,12 @@ namespace UnityEngine.StandIn
 		// Implemented by the physics stand-in: moves nothing, sends the trigger messages of one fixed step.
 		static partial void PhysicsStep();
 
+		// Implemented by the Animator stand-in: plays the keys of the clips that run.
+		static partial void AnimationStep();
+
+		// Implemented by the ParticleSystem stand-in: sends the particle collision messages of one frame.
+		static partial void ParticleStep();
+
 		internal static int Register(GameObject go)
 		{
 			objects.Add(go);
@@ -301,6 +307,8 @@ namespace UnityEngine.StandIn
 			RunMessage("Update");
 			Scheduler.RunInvokes();
 			Scheduler.RunCoroutines();
+			AnimationStep();
+			ParticleStep();
 			RunMessage("LateUpdate");
 			SceneManagement.SceneManager.AdvanceAsyncLoads();
 			Scheduler.RunEndOfFrame();

@@ -1,6 +1,5 @@
 // Stand-in for Unity's 2D colliders: world-space shapes (boxes as oriented quads, circles) for the queries
 // and trigger messages of the Physics2D stand-in. Edge and polygon colliders have no shape here.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -79,18 +78,7 @@ namespace UnityEngine
 
 		internal override bool WorldPolygon(out Vector2[] corners)
 		{
-			Vector2 h = m_Size * 0.5f;
-			Vector2 o = offset;
-			Transform t = transform;
-			corners = new Vector2[]
-			{
-				t.TransformPoint(new Vector3(o.x - h.x, o.y - h.y, 0f)),
-				t.TransformPoint(new Vector3(o.x + h.x, o.y - h.y, 0f)),
-				t.TransformPoint(new Vector3(o.x + h.x, o.y + h.y, 0f)),
-				t.TransformPoint(new Vector3(o.x - h.x, o.y + h.y, 0f)),
-			};
-			// A mirrored transform (negative scale) turns the winding around.
-			if (StandIn.Geometry.Cross(corners[1] - corners[0], corners[2] - corners[1]) < 0f) Array.Reverse(corners);
+			corners = StandIn.Geometry.Box(transform, offset, m_Size);
 			return true;
 		}
 	}

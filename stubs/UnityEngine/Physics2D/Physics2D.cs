@@ -92,6 +92,23 @@ namespace UnityEngine.StandIn
 	{
 		internal static float Cross(Vector2 a, Vector2 b) { return a.x * b.y - a.y * b.x; }
 
+		// The corners (counter-clockwise) of a box of `size` at `offset` in t's space, in world space.
+		internal static Vector2[] Box(Transform t, Vector2 offset, Vector2 size)
+		{
+			Vector2 h = size * 0.5f;
+			Vector2 o = offset;
+			Vector2[] corners =
+			{
+				t.TransformPoint(new Vector3(o.x - h.x, o.y - h.y, 0f)),
+				t.TransformPoint(new Vector3(o.x + h.x, o.y - h.y, 0f)),
+				t.TransformPoint(new Vector3(o.x + h.x, o.y + h.y, 0f)),
+				t.TransformPoint(new Vector3(o.x - h.x, o.y + h.y, 0f)),
+			};
+			// A mirrored transform (negative scale) turns the winding around.
+			if (Cross(corners[1] - corners[0], corners[2] - corners[1]) < 0f) Array.Reverse(corners);
+			return corners;
+		}
+
 		static Vector2 ClosestOnSegment(Vector2 p, Vector2 a, Vector2 b)
 		{
 			Vector2 e = b - a;
@@ -127,6 +144,11 @@ namespace UnityEngine.StandIn
 			Vector2[] poly;
 			if (c.WorldCircle(out cc, out cr)) return (cc - center).sqrMagnitude <= (cr + radius) * (cr + radius);
 			if (!c.WorldPolygon(out poly)) return false;
+			return CircleOverlapsPolygon(center, radius, poly);
+		}
+
+		static bool CircleOverlapsPolygon(Vector2 center, float radius, Vector2[] poly)
+		{
 			return Inside(center, poly) || (ClosestOnPolygon(center, poly) - center).sqrMagnitude <= radius * radius;
 		}
 
@@ -150,10 +172,18 @@ namespace UnityEngine.StandIn
 			Vector2 c;
 			float r;
 			if (a.WorldCircle(out c, out r)) return CircleOverlaps(c, r, b);
-			if (b.WorldCircle(out c, out r)) return CircleOverlaps(c, r, a);
-			Vector2[] pa, pb;
-			if (!a.WorldPolygon(out pa) || !b.WorldPolygon(out pb)) return false;
-			return !Separated(pa, pb) && !Separated(pb, pa);
+			Vector2[] pa;
+			return a.WorldPolygon(out pa) && Overlaps(pa, b);
+		}
+
+		// A convex polygon (counter-clockwise) against a collider.
+		internal static bool Overlaps(Vector2[] pa, Collider2D b)
+		{
+			Vector2 c;
+			float r;
+			if (b.WorldCircle(out c, out r)) return CircleOverlapsPolygon(c, r, pa);
+			Vector2[] pb;
+			return b.WorldPolygon(out pb) && !Separated(pa, pb) && !Separated(pb, pa);
 		}
 
 		// Earliest t in [0, maxT] at which a circle of `radius` at o + d * t touches the collider.
