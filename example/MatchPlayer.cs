@@ -7,9 +7,9 @@ namespace LordeNor.Example
 	/// <summary>
 	/// A person at the touch controls during a match: walks the local fighter towards the closest
 	/// opponent with the left joystick, jumps when the opponent is above, and attacks with the
-	/// primary button when close (every fourth attack held to charge, every fifth the special held
-	/// on the alt button). Steps away from the floor's edges. Works only through the on-screen
-	/// controls, like a player.
+	/// primary button when close and facing it (every fourth attack held to charge, every fifth the
+	/// special held on the alt button). Steps away from the floor's edges. Works only through the
+	/// on-screen controls, like a player.
 	/// </summary>
 	public sealed class MatchPlayer
 	{
@@ -97,9 +97,14 @@ namespace LordeNor.Example
 			{
 				stick.StandInMove(new Vector2(Mathf.Sign(toTarget.x), 0f));
 			}
+			else if (Mathf.Sign(me.gameCharacter.transform.localScale.x) != Mathf.Sign(toTarget.x))
+			{
+				// Close but facing away: turn to the opponent first.
+				stick.StandInMove(new Vector2(Mathf.Sign(toTarget.x) * 0.5f, 0f));
+			}
 			else
 			{
-				// Close: face the opponent and attack.
+				// Close and facing the opponent: attack.
 				stick.StandInMove(new Vector2(Mathf.Sign(toTarget.x) * 0.5f, 0f));
 				attacks++;
 				if (attacks % 5 == 0 || attacks % 4 == 0)
