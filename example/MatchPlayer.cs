@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityEngine.StandIn;
 
 namespace LordeNor.Example
 {
@@ -33,7 +32,7 @@ namespace LordeNor.Example
 					return true;
 				}
 				Act();
-				Host.Step();
+				Program.Step();
 			}
 			Release();
 			return done();

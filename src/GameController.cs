@@ -830,6 +830,7 @@ public class GameController : MonoBehaviour, OnLeftEarlyListener {
                 {
                     MultiplayerController.Instance.CloseNetworkedGame(false);
                 }
+                return;
             }
         }
         

@@ -160,11 +160,11 @@ namespace LordeNor.Example
 			return false;
 		}
 
-		/// <summary>The searching widget is showing.</summary>
-		public static bool IsSearchShown()
+		/// <summary>The profile menu's badge counts an invitation.</summary>
+		public static bool IsInvitationShown()
 		{
-			AsyncMatchmakingDisplay display = Object.FindObjectOfType<AsyncMatchmakingDisplay>();
-			return display != null && display.MainContainerDisplay.activeInHierarchy;
+			UserAcountViewGlobalProfileMenu menu = Object.FindObjectOfType<UserAcountViewGlobalProfileMenu>();
+			return menu != null && menu.gameInviteCount.text != "" && menu.gameInviteCount.text != "0";
 		}
 
 		static CustomizePlayerCardsController PlayerCardsScreen(GameObject canvas)

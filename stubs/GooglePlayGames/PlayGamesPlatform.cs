@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using GooglePlayGames.BasicApi;
 using GooglePlayGames.BasicApi.Multiplayer;
+using GooglePlayGames.OurUtils;
 using GooglePlayGames.Relay;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
@@ -57,6 +58,7 @@ namespace GooglePlayGames
 
         public static PlayGamesPlatform Activate()
         {
+            PlayGamesHelperObject.CreateObject();
             Social.Active = Instance;
             return Instance;
         }

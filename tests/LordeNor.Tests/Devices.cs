@@ -13,13 +13,14 @@ namespace LordeNor.Tests
 {
 	/// <summary>
 	/// Several phones in this process for the online tests. The game's and the stand-ins' singletons
-	/// are static, so each phone loads its own copy of Assembly-CSharp, Stubs and Example (the scene
-	/// setups and the OnlineDevice entry point) from the test's output folder into a collectible
-	/// assembly load context; everything else (the framework, Newtonsoft.Json) is shared.
+	/// are static, so each phone loads its own copy of Assembly-CSharp, Stubs, Example (the scene
+	/// setups) and these tests (the OnlineDevice entry point) from the test's output folder into a
+	/// collectible assembly load context; everything else (the framework, Newtonsoft.Json, xunit)
+	/// is shared.
 	/// </summary>
 	public sealed class Device : IDisposable
 	{
-		static readonly string[] OwnAssemblies = { "Assembly-CSharp", "Stubs", "Example" };
+		static readonly string[] OwnAssemblies = { "Assembly-CSharp", "Stubs", "Example", "LordeNor.Tests" };
 
 		sealed class Context : AssemblyLoadContext
 		{
@@ -54,7 +55,7 @@ namespace LordeNor.Tests
 			Directory.CreateDirectory(DataFolder);
 			string folder = Path.GetDirectoryName(typeof(Device).Assembly.Location);
 			context = new Context("device-" + playerId, folder);
-			entry = context.LoadFromAssemblyName(new AssemblyName("Example")).GetType("LordeNor.Example.OnlineDevice", true);
+			entry = context.LoadFromAssemblyName(new AssemblyName("LordeNor.Tests")).GetType(typeof(OnlineDevice).FullName, true);
 		}
 
 		/// <summary>This phone's environment: process-wide, so set before every call into it.</summary>
@@ -452,18 +453,6 @@ namespace LordeNor.Tests
 					return;
 				}
 				Step(1);
-			}
-			Assert.True(done(), "Timed out waiting for: " + what);
-		}
-
-		/// <summary>Steps one phone on its own, off the network (what it sends waits for the next
-		/// lock-step frame), until `done` holds; fails with `what` if it does not within `seconds`.</summary>
-		public void StepAlone(Device device, Func<bool> done, float seconds, string what)
-		{
-			int frames = Frames(seconds);
-			for (int i = 0; i < frames && !done(); i++)
-			{
-				device.Step(1);
 			}
 			Assert.True(done(), "Timed out waiting for: " + what);
 		}

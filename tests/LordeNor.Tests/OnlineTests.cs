@@ -89,13 +89,26 @@ namespace LordeNor.Tests
 
 		// O2: both phones know both participants and the same host; each has a player per
 		// participant in the same order, its own marked local; the leader's level is loaded on
-		// both; once both have said so the host starts the pre-game and the other follows.
+		// both; once both have said so the host starts the pre-game and the other follows, even
+		// when that phone is slow to run its first frame in the level, so the pre-game reaches it
+		// before its GameController has started.
 		[Fact]
 		public void O2_RoomAgreesOnPlayersAndHostAndStartsOnceAllHaveLoaded()
 		{
 			using (Phones phones = new Phones(2))
 			{
-				QuickMatch(phones);
+				foreach (Device d in phones.All)
+				{
+					Assert.True(d.Call("Tap", "QuickMatchButton"));
+				}
+				phones.StepUntil(() => phones.All.Exists(d => d.Multiplayer.hostParticipant != null), 3f, "the leader to pick a host");
+				string hostId = phones.All.Find(d => d.Multiplayer.hostParticipant != null).Multiplayer.hostParticipant.ParticipantID;
+				Device slow = phones.All.Find(d => d.MyId != hostId);
+				phones.StepUntil(() => slow.Scene == Level, 1f, "the other phone to load the level");
+				phones.Pause(slow);
+				phones.StepUntil(() => phones.All.Exists(d => d.MyId == hostId && d.Call("GameState") == "PreGame"), 3f, "the host's pre-game");
+				phones.StepSeconds(0.5f);
+				phones.Resume(slow);
 				ToPreGame(phones);
 				Device a = phones[0], b = phones[1];
 				List<string> ids = new List<string> { a.MyId, b.MyId };
@@ -239,6 +252,39 @@ namespace LordeNor.Tests
 				Assert.True(late[0].Call("ChooseFighterAndPlay", "Prometheus"));
 				phones.StepUntil(() => phones.All.TrueForAll(d => d.Player(late[0].MyId).isAlive), 2f, "the new fighter on every phone");
 				Assert.Equal(kept, phones.All.ConvertAll(d => (int)Device.Field(d.Multiplayer, "messageBuffer").Count).ToArray());
+				phones.AssertNoProblems();
+			}
+		}
+
+		// O3/M5: a timed match ends once on each phone. The phone whose time runs out first leaves
+		// the room; the other finds itself alone on a tick that is also past its end time, and
+		// still ends its match once: one game end sent (one match counted), the panel stays up.
+		[Fact]
+		public void O3_TimedMatchEndsOnceOnEachPhone()
+		{
+			using (Phones phones = new Phones(2))
+			{
+				Device a = phones[0], b = phones[1];
+				// B is slow to take in the room, so it loads the level half a second after A, the
+				// leader, and the phones' once-a-second ticks fall half a second apart. The match
+				// lasts 5 s.
+				Assert.True(a.Call("Tap", "QuickMatchButton"));
+				phones.StepSeconds(0.25f);
+				Assert.True(b.Call("Tap", "QuickMatchButton"));
+				phones.Pause(b);
+				phones.StepUntil(() => a.Scene == Level, 3f, "A in the level");
+				a.Call("Find", "SceneController").GetComponent("GameController").GAMEEND_COUNTDOWNTIME = 5f;
+				phones.StepSeconds(0.5f);
+				phones.Resume(b);
+				phones.StepUntil(() => b.Scene == Level, 3f, "B in the level");
+				b.Call("Find", "SceneController").GetComponent("GameController").GAMEEND_COUNTDOWNTIME = 5f;
+				ToPreGame(phones);
+				ChooseAndStart(phones, "Atlas", "Prometheus");
+				phones.StepUntil(() => phones.All.TrueForAll(d => d.Call("IsGameOverShown")), 20f, "the game over panel on every phone");
+				foreach (Device d in phones.All)
+				{
+					Assert.Equal(1L, (long)d.Call("Account").Get_Leaderboard_GamesPlayed());
+				}
 				phones.AssertNoProblems();
 			}
 		}

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using GooglePlayGames.Relay;
 using LordeNor.Example;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -14,13 +15,17 @@ namespace LordeNor.Tests
 {
 	/// <summary>
 	/// One run of the game for a test, as a fresh launch of the app: its own temporary data folder
-	/// (LORDENOR_DATA, where PlayerPrefs and the stand-in PlayFab accounts are kept), the engine
-	/// reset, the game's process-wide singletons and statics back to their start values, and the
-	/// example's scenes registered. Relaunch() starts the app again on the same data folder.
+	/// (LORDENOR_DATA, where PlayerPrefs and the stand-in PlayFab accounts are kept), the relay of
+	/// this test run (LORDENOR_RELAY, on a free port, so that test runs of other checkouts never
+	/// meet), the engine reset, the game's process-wide singletons and statics back to their start
+	/// values, and the example's scenes registered. Relaunch() starts the app again on the same
+	/// data folder.
 	/// </summary>
 	public sealed class TestGame : IDisposable
 	{
-		static readonly string[] Variables = { "LORDENOR_DATA", "LORDENOR_PLAYFAB_DATA", "LORDENOR_PLAYER_ID", "LORDENOR_PLAYER_NAME" };
+		static readonly string[] Variables = { "LORDENOR_DATA", "LORDENOR_PLAYFAB_DATA", "LORDENOR_PLAYER_ID", "LORDENOR_PLAYER_NAME", "LORDENOR_RELAY" };
+
+		static readonly RelayServer relay = RelayServer.Start(0);
 
 		readonly Dictionary<string, string> savedVariables = new Dictionary<string, string>();
 
@@ -38,6 +43,7 @@ namespace LordeNor.Tests
 			Environment.SetEnvironmentVariable("LORDENOR_PLAYFAB_DATA", null);
 			Environment.SetEnvironmentVariable("LORDENOR_PLAYER_ID", null);
 			Environment.SetEnvironmentVariable("LORDENOR_PLAYER_NAME", null);
+			Environment.SetEnvironmentVariable("LORDENOR_RELAY", "127.0.0.1:" + relay.Port);
 			Relaunch();
 		}
 

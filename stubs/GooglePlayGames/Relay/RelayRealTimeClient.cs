@@ -1,14 +1,15 @@
 // Stand-in for Google Play Games' real-time multiplayer client (PlayGamesPlatform.Instance.RealTime), backed by RelayServer.
 // It connects to LORDENOR_RELAY (default 127.0.0.1:7790) at sign-in, starting a relay in-process when nothing answers
-// on a loopback address. Callbacks always arrive later on the game thread (Host.Post), in the order the relay sent them.
+// on a loopback address. Callbacks always arrive later on the game thread, from PlayGamesHelperObject's Update as the
+// plugin delivers them, in the order the relay sent them.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Sockets;
 using System.Threading;
 using GooglePlayGames.BasicApi.Multiplayer;
+using GooglePlayGames.OurUtils;
 using UnityEngine;
-using UnityEngine.StandIn;
 
 namespace GooglePlayGames.Relay
 {
@@ -146,7 +147,7 @@ namespace GooglePlayGames.Relay
             Invitation[] all;
             lock (gate)
                 all = invitations.ToArray();
-            Host.Post(() => callback(all));
+            PlayGamesHelperObject.RunOnGameThread(() => callback(all));
         }
 
         /// <summary>No inbox to pick from: accepts the oldest pending invitation, or fails when there is none.</summary>
@@ -159,7 +160,7 @@ namespace GooglePlayGames.Relay
                     oldest = invitations[0];
             }
             if (oldest == null)
-                Host.Post(() => listener.OnRoomConnected(false));
+                PlayGamesHelperObject.RunOnGameThread(() => listener.OnRoomConnected(false));
             else
                 AcceptInvitation(oldest.InvitationId, listener);
         }
@@ -227,7 +228,7 @@ namespace GooglePlayGames.Relay
                 EndRoom();
             }
             Write(s, RelayWire.Frame(RelayWire.Leave, null));
-            Host.Post(() => left.OnLeftRoom());
+            PlayGamesHelperObject.RunOnGameThread(() => left.OnLeftRoom());
         }
 
         // ---- internals ----
@@ -236,7 +237,7 @@ namespace GooglePlayGames.Relay
         {
             if (!platform.localUser.authenticated || !Connect())
             {
-                Host.Post(() => newListener.OnRoomConnected(false));
+                PlayGamesHelperObject.RunOnGameThread(() => newListener.OnRoomConnected(false));
                 return;
             }
             int req;
@@ -246,7 +247,7 @@ namespace GooglePlayGames.Relay
                 if (phase != Phase.None || socket == null)
                 {
                     // one room at a time: the room already in progress is left as it is
-                    Host.Post(() => newListener.OnRoomConnected(false));
+                    PlayGamesHelperObject.RunOnGameThread(() => newListener.OnRoomConnected(false));
                     return;
                 }
                 phase = Phase.Waiting;
@@ -320,7 +321,7 @@ namespace GooglePlayGames.Relay
                 invitations.Clear();
             }
             s.Dispose();
-            Host.Post(() =>
+            PlayGamesHelperObject.RunOnGameThread(() =>
             {
                 RealTimeMultiplayerListener l;
                 Phase was;
@@ -339,7 +340,7 @@ namespace GooglePlayGames.Relay
             });
         }
 
-        /// <summary>Runs on the reader thread; everything the game sees is posted to the game thread in arrival order.</summary>
+        /// <summary>Runs on the reader thread; everything the game sees is queued for the game thread in arrival order.</summary>
         void Receive(TcpClient s, BinaryReader r)
         {
             switch (r.ReadByte())
@@ -348,7 +349,7 @@ namespace GooglePlayGames.Relay
                 {
                     int req = r.ReadInt32();
                     float percent = r.ReadSingle();
-                    Host.Post(() =>
+                    PlayGamesHelperObject.RunOnGameThread(() =>
                     {
                         RealTimeMultiplayerListener l = Current(s, Phase.Waiting, req);
                         if (l != null)
@@ -368,7 +369,7 @@ namespace GooglePlayGames.Relay
                         members.Add(new Participant(r.ReadString(), id));
                     }
                     members.Sort((a, b) => string.CompareOrdinal(a.ParticipantId, b.ParticipantId));
-                    Host.Post(() =>
+                    PlayGamesHelperObject.RunOnGameThread(() =>
                     {
                         RealTimeMultiplayerListener l;
                         lock (gate)
@@ -388,7 +389,7 @@ namespace GooglePlayGames.Relay
                 case RelayWire.Fail:
                 {
                     int req = r.ReadInt32();
-                    Host.Post(() =>
+                    PlayGamesHelperObject.RunOnGameThread(() =>
                     {
                         RealTimeMultiplayerListener l;
                         lock (gate)
@@ -407,7 +408,7 @@ namespace GooglePlayGames.Relay
                     string[] ids = new string[r.ReadInt32()];
                     for (int i = 0; i < ids.Length; i++)
                         ids[i] = r.ReadString();
-                    Host.Post(() =>
+                    PlayGamesHelperObject.RunOnGameThread(() =>
                     {
                         RealTimeMultiplayerListener l;
                         lock (gate)
@@ -426,7 +427,7 @@ namespace GooglePlayGames.Relay
                     bool reliable = r.ReadBoolean();
                     string sender = r.ReadString();
                     byte[] data = RelayWire.ReadBytes(r);
-                    Host.Post(() =>
+                    PlayGamesHelperObject.RunOnGameThread(() =>
                     {
                         RealTimeMultiplayerListener l;
                         lock (gate)
@@ -444,7 +445,7 @@ namespace GooglePlayGames.Relay
                     Invitation invitation = new Invitation(r.ReadString());
                     lock (gate)
                         invitations.Add(invitation);
-                    Host.Post(() =>
+                    PlayGamesHelperObject.RunOnGameThread(() =>
                     {
                         lock (gate)
                         {

@@ -1,7 +1,7 @@
 // Stand-in for Google's real-time multiplayer service (retired): a small TCP relay on this machine.
 // It matches quick games by variant, carries invitations, and forwards room messages between the members.
 // Frames: see RelayWire. RelayRealTimeClient starts one in-process when nothing answers on a loopback address,
-// and a host or test may start one itself with RelayServer.Start(port).
+// and a host or test may start one itself with RelayServer.Start(port), or where LORDENOR_RELAY points with StartAtSetting().
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -68,7 +68,21 @@ namespace GooglePlayGames.Relay
         /// <summary>Listens on 127.0.0.1:port (0 picks a free port). Throws SocketException when the port is taken.</summary>
         public static RelayServer Start(int port)
         {
-            TcpListener listener = new TcpListener(IPAddress.Loopback, port);
+            return Start(IPAddress.Loopback, port);
+        }
+
+        /// <summary>Listens where LORDENOR_RELAY points (default 127.0.0.1:7790), as a relay of its own.</summary>
+        public static RelayServer StartAtSetting()
+        {
+            string host;
+            int port;
+            RelayWire.Address(out host, out port);
+            return Start(RelayWire.IsLoopback(host) ? IPAddress.Loopback : Dns.GetHostAddresses(host)[0], port);
+        }
+
+        static RelayServer Start(IPAddress address, int port)
+        {
+            TcpListener listener = new TcpListener(address, port);
             listener.Start();
             RelayServer server = new RelayServer(listener);
             Thread thread = new Thread(server.AcceptLoop);

@@ -1,16 +1,17 @@
 using System.Collections.Generic;
+using LordeNor.Example;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 
-namespace LordeNor.Example
+namespace LordeNor.Tests
 {
 	/// <summary>
-	/// One phone of an online match, for a host that runs several in one process. Every singleton
-	/// of the game and of the stand-ins is static, so each phone needs its own copy of the game's
-	/// assemblies (an assembly load context of its own); this is the entry point the host calls in
-	/// that copy. It boots the phone signed in at the main menu, steps its frames, taps what its
-	/// player taps and hands out the game's objects to look at. The host sets the phone's
+	/// One phone of an online match, for the online tests that run several in one process. Every
+	/// singleton of the game and of the stand-ins is static, so each phone needs its own copy of the
+	/// game's assemblies (an assembly load context of its own); this is the entry point a Device
+	/// calls in that copy. It boots the phone signed in at the main menu, steps its frames, taps what
+	/// its player taps and hands out the game's objects to look at. The Device sets the phone's
 	/// environment (LORDENOR_DATA, LORDENOR_PLAYER_ID, LORDENOR_RELAY) before each call.
 	/// </summary>
 	public static class OnlineDevice
@@ -59,9 +60,11 @@ namespace LordeNor.Example
 			return MainMenuScene.Tap(button);
 		}
 
+		/// <summary>The searching widget is showing.</summary>
 		public static bool IsSearchShown()
 		{
-			return MainMenuScene.IsSearchShown();
+			AsyncMatchmakingDisplay display = Object.FindObjectOfType<AsyncMatchmakingDisplay>();
+			return display != null && display.MainContainerDisplay.activeInHierarchy;
 		}
 
 		/// <summary>In the level: picks the fighter in the selection pane and presses Play.</summary>
