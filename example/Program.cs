@@ -124,7 +124,11 @@ namespace LordeNor.Example
 			else
 			{
 				string button = mode == "invite" ? "InviteFriendsButton" : "QuickMatchButton";
-				MainMenuScene.Tap(button);
+				if (!MainMenuScene.Tap(button))
+				{
+					Say("no " + button + " to tap");
+					return 1;
+				}
 				Say("tapped " + button);
 			}
 			if (!StepUntil(() => GameScenes.IsLevel(SplashScene.ActiveScene), settings))
