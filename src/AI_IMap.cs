@@ -153,13 +153,17 @@ public class IMapVector : HitboxOnObserver
     private int TargetY;
 
     /// <summary>
-    /// Origin is raised by half the controller height each time Init runs.
+    /// The influences start from Origin raised by half the controller height.
     /// </summary>
     public void Init(IMapCharacterMove owner)
     {
-        Origin.y += (owner.OwnerBlackboard.SelfGameCharacter.playerMachine.controller.height / 2);
+        Vector2 origin = Origin;
+        origin.y += (owner.OwnerBlackboard.SelfGameCharacter.playerMachine.controller.height / 2);
 
-        // Clearing prevents duplicate influences when the vector is initialised again.
+        // Taking the old influences off the grid and clearing prevents duplicate influences when
+        // the vector is initialised again.
+        foreach (IMapMoveWorldInfluence influencedNode in InfluencedNodes)
+            influencedNode.RemoveFromWorld();
         InfluencedNodes.Clear();
         float hitboxValue           = GlobalAIHelper.IMAP_StartingHitboxValueSelfChar;
         float hitboxValueDropOff    = GlobalAIHelper.IMap_ActiveHitboxChanceDropoffWDist;
@@ -173,9 +177,9 @@ public class IMapVector : HitboxOnObserver
             // One step per 15 world units plus one. For a distance of 45 the loop runs 4 times,
             // giving 5 influences. MoveTowards stops at the target, so extra steps repeat the end
             // point.
-            float           unitDist = (Vector2.Distance(Origin, SimpleDistance) / 15f) + 1;
+            float           unitDist = (Vector2.Distance(origin, SimpleDistance) / 15f) + 1;
             IMapMoveWorldInfluence node = new IMapMoveWorldInfluence();
-            Vector2         nextWorldUnitVector = Origin;
+            Vector2         nextWorldUnitVector = origin;
 
             // Cell offsets truncate toward zero, so -7 units maps to cell 0.
             node.Init(OwnerMove.OwnerBlackboard, IMapMoveInfluenceType.CharacterMove, null, 0, (int)(nextWorldUnitVector.x / 15f), 
@@ -197,9 +201,9 @@ public class IMapVector : HitboxOnObserver
         }
         else
         {
-            float           unitDist = (Vector2.Distance(Origin, SimpleDistance) / 15f) + 1;
+            float           unitDist = (Vector2.Distance(origin, SimpleDistance) / 15f) + 1;
             IMapMoveWorldInfluence node = new IMapMoveWorldInfluence();
-            Vector2         nextWorldUnitVector = Origin;
+            Vector2         nextWorldUnitVector = origin;
 
             if (Hitbox != null)
             {
@@ -253,8 +257,9 @@ public class IMapVector : HitboxOnObserver
         modifierX = 0;
         modifierY = 0;
 
+        // Counted forward like the offsets, so moving against the facing gives -1.
         if (Mathf.Abs(OwnerMove.OwnerBlackboard.SelfGameCharacter.playerMachine.controller.CurrentVelocity.x) > 0.1f)
-            modifierX = 1;
+            modifierX = (OwnerMove.OwnerBlackboard.SelfGameCharacter.playerMachine.controller.CurrentVelocity.x > 0f) == OwnerMove.OwnerBlackboard.SelfGameCharacter.playerMachine.facingRight ? 1 : -1;
 
         if (Mathf.Abs(OwnerMove.OwnerBlackboard.SelfGameCharacter.playerMachine.controller.CurrentVelocity.y) > 0.1f)
         {

@@ -25,9 +25,9 @@ public class BT_ActionMoveTowards : Action
     public override void OnStart()
     {
         NumberOfTimesDegredation = 0;
-        // Starting at 0 makes the first update count as a failure to get closer, since any
-        // distance is at least 0.
-        DistanceOnLastUpdate = 0;
+        // Starting at the largest distance keeps the first update from counting as a failure to
+        // get closer.
+        DistanceOnLastUpdate = float.MaxValue;
         DistanceAtStart = float.MaxValue;
         LocalTarget = Vector2.zero;
         TargetLevelNode = null;

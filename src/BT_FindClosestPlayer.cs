@@ -32,9 +32,9 @@ public class BT_FindClosestPlayer : BehaviorDesigner.Runtime.Tasks.Conditional
         //Find closest enemy
         foreach (LordeNorPlayer p in GameController.players.Values)
         {
-            // Skips this fighter and any player without a character. A tie keeps the first player
-            // found.
-            if (p.gameCharacter != null && p.gameCharacter.gameObject != gameObject)
+            // Skips this fighter, defeated players and any player without a character. A tie
+            // keeps the first player found.
+            if (p.gameCharacter != null && p.isAlive && p.gameCharacter.gameObject != gameObject)
             {
                 Vector2 diff = (Vector2)p.gameCharacter.transform.position - position;
                 float curDistance = diff.sqrMagnitude;

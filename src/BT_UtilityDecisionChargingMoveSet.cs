@@ -116,7 +116,8 @@ public class BT_UtilityDecisionChargingMoveSet : BT_UtilityDecisionMoveSet
 
     /// <summary>
     /// The first child start locks in the current choice with a 100x multiplier and records the
-    /// start time and utility for the inertia test.
+    /// start time and utility for the inertia test; the start time and step count are reset
+    /// first, so the scoring here does not measure the hold from an earlier start.
     /// </summary>
     public override void OnChildStarted()
     {
@@ -124,19 +125,20 @@ public class BT_UtilityDecisionChargingMoveSet : BT_UtilityDecisionMoveSet
         {
             IsInertiaEnabled = true;
             CurrentFinalMultiplier = 100f;
+            LastTimeStartedCooldown = Time.time;
+            NumStepsDegradingUtility = 0;
 
             GetUtility();
 
-            LastTimeStartedCooldown = Time.time;
             LastStepUtility = CurrentUtility;
         }
     }
 
     public override float GetUtility()
     {
-        // Recalculates only when a roll from 0 to 99 is above the difficulty percentage, so a
-        // higher setting means fewer recalculations.
-        if (UnityEngine.Random.Range(0, 100) > GlobalAIHelper.Instance.currentDifficulty.PercentChanceToRecalcUtility)
+        // Recalculates only when a roll from 0 to 99 is among the top difficulty-percentage
+        // values, so a higher setting means more recalculations.
+        if (UnityEngine.Random.Range(0, 100) >= 100 - GlobalAIHelper.Instance.currentDifficulty.PercentChanceToRecalcUtility)
         {
             TimeForLastUtilityRecalc = Time.time;
             CalculateUtility();
@@ -171,9 +173,9 @@ public class BT_UtilityDecisionChargingMoveSet : BT_UtilityDecisionMoveSet
             return;
         }
 
-        // This starts true, so inertia is cleared and the hold released on every recalculation,
-        // whatever the step count or elapsed time.
-        bool doInertiaCheck = true;
+        // Inertia is cleared and the hold released once the utility has fallen below its start on
+        // three recalculations, or the move has been held for more than 1.5 seconds.
+        bool doInertiaCheck = false;
 
         //first check if Inertia needs to be turned off
         float timeSinceMoveStarted = Time.time - LastTimeStartedCooldown;
@@ -249,9 +251,8 @@ public class BT_UtilityDecisionChargingMoveSet : BT_UtilityDecisionMoveSet
         CurrentUtility = currentBest + (currentBest * CurrentFinalMultiplier);
         TargetMove = bestTarget;
 
-        // The counter goes up when utility does not fall, despite its name, and is never reset in
-        // the code shown.
-        if(CurrentUtility >= LastStepUtility)
+        // Counts the recalculations whose utility fell below the one at the start of the hold.
+        if(CurrentUtility < LastStepUtility)
         {
             NumStepsDegradingUtility++;
         }

@@ -37,6 +37,23 @@ public class MinHeap<T> where T : IComparable<T>
 	}
 
 	/// <summary>
+	/// Moves an item already in the heap up to its place after its value fell.
+	/// </summary>
+	public void Decreased(T item)
+	{
+		int index = items.IndexOf(item);
+		while (index > 0)
+		{
+			int parent = (index - 1) / 2;
+			if (items[index].CompareTo(items[parent]) >= 0)
+				break;
+
+			Swap(index, parent);
+			index = parent;
+		}
+	}
+
+	/// <summary>
 	/// Removes and returns the smallest item. The heap must not be empty.
 	/// </summary>
 	public T ExtractFirst()

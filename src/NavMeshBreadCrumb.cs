@@ -22,6 +22,12 @@ public class NavMeshBreadCrumb : IComparable<NavMeshBreadCrumb>
 	/// </summary>
 	public float cost = float.MaxValue;
 
+	/// <summary>
+	/// The search's estimate of the cost still to go from this crumb to the destination, never
+	/// more than the real cost.
+	/// </summary>
+	public float remaining;
+
 	public bool onClosedList;
 	public bool onOpenList;
 
@@ -50,10 +56,10 @@ public class NavMeshBreadCrumb : IComparable<NavMeshBreadCrumb>
 	}
 
 	/// <summary>
-	/// Orders crumbs by cost, cheapest first.
+	/// Orders crumbs by cost plus the estimate still to go, cheapest first.
 	/// </summary>
 	public int CompareTo(NavMeshBreadCrumb other)
 	{
-		return cost.CompareTo(other.cost);
+		return (cost + remaining).CompareTo(other.cost + other.remaining);
 	}
 }

@@ -360,8 +360,8 @@ public class NavMeshNode
         }
         else if(IsWallToLeft || IsWallToRight)
         {
-            Vector2 StartPosition = Vector2.zero;
-            Vector2 EndPosition = Vector2.zero;
+            Vector2 StartPosition = Position;
+            Vector2 EndPosition = Position;
             NavMeshNode start = this;
             NavMeshNode end = this;
             while (start.Bottom != null && (start.Bottom.Node.IsWallToLeft == true || start.Bottom.Node.IsWallToRight == true))
@@ -373,17 +373,17 @@ public class NavMeshNode
             while (end.Top != null && (end.Top.Node.IsWallToLeft == true || end.Top.Node.IsWallToRight == true))
             {//go up until we find the top most node next to a level wall
                 end = end.Top.Node;
-                EndPosition = start.Position;
+                EndPosition = end.Position;
             }
 
-            // Midpoint default. It is kept when the walked positions give no positive x span.
+            // Midpoint default. It is kept when the walked positions give no positive y span.
             float lerpT = 0.5f;
 
-            if (EndPosition.x - StartPosition.x > 0)
+            if (EndPosition.y - StartPosition.y > 0)
             {
                 // A straight 0..1 fraction between the walked start and end positions. It is not
                 // folded like the platform case.
-                lerpT = (this.Position.x - StartPosition.x) / (EndPosition.x - StartPosition.x);
+                lerpT = (this.Position.y - StartPosition.y) / (EndPosition.y - StartPosition.y);
             }
 
             lerpT = Mathf.Lerp(GlobalAIHelper.NavMeshNode_WallDangerMinValue, GlobalAIHelper.NavMeshNode_WallDangerMaxValue, lerpT);

@@ -134,7 +134,7 @@ public static class PathFinder
 	}
 
 	/// <summary>
-	/// A* over node connections. It returns the end crumb as soon as it is discovered, linked
+	/// A* over node connections. It returns the end crumb once it comes off the open list, linked
 	/// through next back to the start. It returns null once the open list is empty.
 	/// </summary>
 	private static NavMeshBreadCrumb FindPathRev(NavMeshGrid world, NavMeshNode start, NavMeshNode end, PlayerCharacterAIHelper characterAIInfo)
@@ -176,6 +176,10 @@ public static class PathFinder
         {
 			currentCrumb = open.ExtractFirst();
 
+			// Nothing left on the open list is cheaper, so the route to the end is the cheapest.
+			if (currentCrumb.Equals(endCrumb))
+				return currentCrumb;
+
 			//Take off open list and add to closed list.
 			currentCrumb.onClosedList = true;
 			foreach (NavMeshNodeConnection connection in currentCrumb.position.NavMeshNode.Connections)
@@ -208,37 +212,30 @@ public static class PathFinder
 					if (currentCrumb.position.Y != grid[temp.X, temp.Y].position.Y)
 						hDifference++;
 
-					// The goal distance is folded into cost, and cost carries into the next step,
-					// so a crumb's cost also includes the goal distances of the crumbs before it.
-					float hdistance = Vector2.Distance(end.Position, grid[temp.X, temp.Y].position.NavMeshNode.Position);
+					// The goal distance only orders the open list. Counted in lengths of the longest
+					// link (two rows straight up or down), each costing at least 1, it never exceeds
+					// the cost still to go.
+					float hdistance = Vector2.Distance(end.Position, grid[temp.X, temp.Y].position.NavMeshNode.Position) / (2f * world.TriangleHeight);
 
 					fDangerValue = GlobalAIHelper.NavMeshRoute_LevelDangerMultiplier;
-					// Danger is read from the end node, not the neighbour, so it adds the same
-					// amount at every step of one search.
-					hDangerAndCosts = (end.NodeDangerValue * fDangerValue);
+					// Each step costs the danger of the node it enters.
+					hDangerAndCosts = (grid[temp.X, temp.Y].position.NavMeshNode.NodeDangerValue * fDangerValue);
 
-					newPathLength = currentCrumb.cost + hDifference + hdistance + hDangerAndCosts;
+					newPathLength = currentCrumb.cost + hDifference + hDangerAndCosts;
 
 					// The predecessor changes only on a cheaper cost, so next always records the
 					// best route found so far.
 					if (newPathLength < grid[temp.X, temp.Y].cost)
 					{
 						grid[temp.X, temp.Y].cost = newPathLength;
+						grid[temp.X, temp.Y].remaining = hdistance;
 						grid[temp.X, temp.Y].next = currentCrumb;
+						if (grid[temp.X, temp.Y].onOpenList)
+							open.Decreased(grid[temp.X, temp.Y]);
 					}
 
-					// The goal test runs when a node is first discovered, not when it is
-					// extracted, so the search stops on first sight of the end.
 					if (!grid[temp.X, temp.Y].onOpenList)
 					{
-						if (grid[temp.X, temp.Y].Equals(endCrumb))
-						{
-							// Always links the end to the crumb that discovered it, even if the
-							// cost test above did not.
-							grid[temp.X, temp.Y].next = currentCrumb;
-							return grid[temp.X, temp.Y];
-						}
-
 						grid[temp.X, temp.Y].onOpenList = true;
 						open.Add(grid[temp.X, temp.Y]);
 					}
@@ -260,7 +257,8 @@ public static class PathFinder
 
 		NavMeshBreadCrumb last = FindPathReversedNoDomainInformation(world, start, end);
 
-		NavMeshBreadCrumb[] stack = new NavMeshBreadCrumb[256];
+		// A path visits each node of the grid at most once.
+		NavMeshBreadCrumb[] stack = new NavMeshBreadCrumb[world.Right * world.Top];
 
 		if(last != null)
 		{
@@ -318,6 +316,9 @@ public static class PathFinder
 		{
 			currentCrumb = open.ExtractFirst();
 
+			if (currentCrumb.Equals(endCrumb))
+				return currentCrumb;
+
 			//Take off open list and add to closed list.
 			currentCrumb.onClosedList = true;
 
@@ -349,25 +350,22 @@ public static class PathFinder
 					if (currentCrumb.position.Y != grid[temp.X, temp.Y].position.Y)
 						hDifference++;
 
-					float hdistance = Vector2.Distance(end.Position, grid[temp.X, temp.Y].position.NavMeshNode.Position);
+					float hdistance = Vector2.Distance(end.Position, grid[temp.X, temp.Y].position.NavMeshNode.Position) / (2f * world.TriangleHeight);
 
 					// Identical to FindPathRev except that no danger cost is added.
-					newPathLength = currentCrumb.cost + hDifference + hdistance;
+					newPathLength = currentCrumb.cost + hDifference;
 
 					if (newPathLength < grid[temp.X, temp.Y].cost)
 					{
 						grid[temp.X, temp.Y].cost = newPathLength;
+						grid[temp.X, temp.Y].remaining = hdistance;
 						grid[temp.X, temp.Y].next = currentCrumb;
+						if (grid[temp.X, temp.Y].onOpenList)
+							open.Decreased(grid[temp.X, temp.Y]);
 					}
 
 					if (!grid[temp.X, temp.Y].onOpenList)
 					{
-						if (grid[temp.X, temp.Y].Equals(endCrumb))
-						{
-							grid[temp.X, temp.Y].next = currentCrumb;
-							return grid[temp.X, temp.Y];
-						}
-
 						grid[temp.X, temp.Y].onOpenList = true;
 						open.Add(grid[temp.X, temp.Y]);
 					}

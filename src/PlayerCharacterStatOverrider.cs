@@ -56,9 +56,9 @@ public class BT_UtilityDecisionAction : Decorator
 
     public override float GetUtility() {
         // Random.Range with ints returns 0..99. A recalculation happens only when the roll is
-        // above PercentChanceToRecalcUtility: at 100 it never happens, at 0 it happens 99 times in
-        // 100. Otherwise the cached score is reused.
-        if (Random.Range(0,100) > GlobalAIHelper.Instance.currentDifficulty.PercentChanceToRecalcUtility) {
+        // among the top PercentChanceToRecalcUtility values: at 100 it always happens, at 0
+        // never. Otherwise the cached score is reused.
+        if (Random.Range(0,100) >= 100 - GlobalAIHelper.Instance.currentDifficulty.PercentChanceToRecalcUtility) {
             TimeForLastUtilityRecalc = Time.time;
             CalculateUtility();
         }
@@ -165,9 +165,9 @@ public class BT_UtilityDecisionDefenseLoction : Decorator
     }
 
     public override float GetUtility() {
-        // Int roll of 0..99. The score is recalculated only when the roll exceeds the difficulty
-        // percentage, otherwise the cached value is returned.
-        if (Random.Range(0,100) > GlobalAIHelper.Instance.currentDifficulty.PercentChanceToRecalcUtility) {
+        // Int roll of 0..99. The score is recalculated only when the roll is among the top
+        // difficulty-percentage values, otherwise the cached value is returned.
+        if (Random.Range(0,100) >= 100 - GlobalAIHelper.Instance.currentDifficulty.PercentChanceToRecalcUtility) {
             CalculateUtility();
             TimeForLastUtilityRecalc = Time.time;
         }
@@ -334,9 +334,9 @@ public class BT_UtilityDecisionMoveSet : Decorator
     }
 
     public override float GetUtility() {
-        // Int roll of 0..99. At a setting of 100 the cached score and TargetMove never change
+        // Int roll of 0..99. At a setting of 0 the cached score and TargetMove never change
         // here.
-        if (Random.Range(0,100) > GlobalAIHelper.Instance.currentDifficulty.PercentChanceToRecalcUtility) {
+        if (Random.Range(0,100) >= 100 - GlobalAIHelper.Instance.currentDifficulty.PercentChanceToRecalcUtility) {
             TimeForLastUtilityRecalc = Time.time;
             CalculateUtility();
         }
@@ -582,8 +582,8 @@ public class BT_UtilityDesicionTargetCharacter : Decorator
     }
 
     public override float GetUtility() {
-        // Int roll of 0..99. At a setting of 100 the cached target is kept.
-        if (Random.Range(0,100) > GlobalAIHelper.Instance.currentDifficulty.PercentChanceToRecalcUtility) {
+        // Int roll of 0..99. At a setting of 0 the cached target is kept.
+        if (Random.Range(0,100) >= 100 - GlobalAIHelper.Instance.currentDifficulty.PercentChanceToRecalcUtility) {
             CalculateUtility();
             TimeForLastUtilityRecalc = Time.time;
         }

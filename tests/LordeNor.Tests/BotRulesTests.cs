@@ -136,6 +136,38 @@ namespace LordeNor.Tests
 			}
 		}
 
+		// B3: the search finds the cheapest path, a step costing 1 per grid axis it changes plus
+		// ten times the danger of the cell it enters: no stop on the way makes it cheaper, and from
+		// the void beside the stage up to the void higher up it keeps over the stage's safe cells.
+		[Fact]
+		public void B3_PathsAreTheCheapestAndKeepToSafeCells()
+		{
+			using (new TestGame())
+			{
+				BotMatch.OpenLevel(1);
+				NavMeshGrid grid = BotMatch.Grid;
+				System.Func<Vector2, Vector2, float> cost = (from, to) =>
+				{
+					float sum = 0f;
+					for (NavMeshBreadCrumb p = PathFinder.FindPath(grid, grid.WorldToGrid(from), grid.WorldToGrid(to), null); p.next != null; p = p.next)
+					{
+						NavMeshPoint a = p.position, b = p.next.position;
+						sum += (a.X != b.X ? 1 : 0) + (a.Y != b.Y ? 1 : 0) + GlobalAIHelper.NavMeshRoute_LevelDangerMultiplier * b.NavMeshNode.NodeDangerValue;
+					}
+					return sum;
+				};
+				Vector2 overFloor = new Vector2(-67.5f, 16f), onFloor = new Vector2(-75f, 3f), further = new Vector2(-45f, 3f);
+				Assert.True(cost(overFloor, further) <= cost(overFloor, onFloor) + cost(onFloor, further) + 0.001f);
+
+				bool overStage = false;
+				for (NavMeshBreadCrumb p = PathFinder.FindPath(grid, grid.WorldToGrid(new Vector2(-115f, 40f)), grid.WorldToGrid(new Vector2(-115f, 145f)), null); p != null; p = p.next)
+				{
+					overStage |= p.position.NavMeshNode.NodeDangerValue < GlobalAIHelper.NavMeshNode_NotAbovePlatformDangerMinValue;
+				}
+				Assert.True(overStage);
+			}
+		}
+
 		// B3: when no path can be found the search fails and leaves no path behind: the follower
 		// then fails too, rather than walking an old path or breaking.
 		[Fact]
@@ -184,12 +216,24 @@ namespace LordeNor.Tests
 				Assert.Equal(nodes[3].Position, follower.Target);
 				Assert.Equal(TaskStatus.Failure, follower.OnUpdate());
 				Assert.Equal(Vector2.zero, follower.Target);
+
+				// Far from the world's origin as well: one step right, then two straight up.
+				NavMeshNode b = grid.WorldToGrid(new Vector2(-120f, 3f));
+				NavMeshNode turn = grid.Nodes[b.X + 1, b.Y];
+				head = new NavMeshBreadCrumb(new NavMeshPoint(b.X, b.Y, b));
+				head.next = new NavMeshBreadCrumb(new NavMeshPoint(turn.X, turn.Y, turn));
+				head.next.next = new NavMeshBreadCrumb(new NavMeshPoint(turn.X, turn.Y + 2, turn.Top.Node));
+				head.next.next.next = new NavMeshBreadCrumb(new NavMeshPoint(turn.X, turn.Y + 4, turn.Top.Node.Top.Node));
+				follower.CurrentNodePath.Value = head;
+				Assert.Equal(TaskStatus.Success, follower.OnUpdate());
+				Assert.Equal(turn.Position, follower.Target);
 			}
 		}
 
 		// B3: the walking task presses toward its waypoint, succeeds once it is close and facing it,
 		// fails without a waypoint, and gives up after MaxNumberOfDegredationIterations + 2
-		// updates that bring it no closer; the closeness check waits until the fighter is near.
+		// updates that bring it no closer than the one before (the first update sets the
+		// distance); the closeness check waits until the fighter is near.
 		[Fact]
 		public void B3_WalkingTaskPressesTowardItsWaypointAndGivesUpWithoutProgress()
 		{
@@ -209,7 +253,7 @@ namespace LordeNor.Tests
 				Vector2 here = BotMatch.Helper(bot).Blackboard.GetCurrentNode().Position;
 				follower.Target = here + new Vector2(-60f, 0f);
 				walk.OnStart();
-				for (int i = 0; i < walk.MaxNumberOfDegredationIterations + 1; i++)
+				for (int i = 0; i < walk.MaxNumberOfDegredationIterations + 2; i++)
 				{
 					Assert.Equal(TaskStatus.Running, walk.OnUpdate());
 				}
@@ -261,6 +305,12 @@ namespace LordeNor.Tests
 				Assert.Equal(TaskStatus.Success, closest.OnUpdate());
 				Assert.Same(bots[1].gameCharacterScript, closest.TargetGameCharacter.Value);
 				Assert.Equal(BotMatch.Position(bots[1]), closest.TargetPoint.Value);
+				// The closest-enemy check skips the knocked out player as well, even right beside it.
+				GameObject besideMe = new GameObject("BesideTheKnockedOut");
+				besideMe.transform.position = BotMatch.Position(me);
+				BT_FindClosestPlayer nearest = OwnTask(besideMe, new BT_FindClosestPlayer());
+				Assert.Equal(TaskStatus.Success, nearest.OnUpdate());
+				Assert.NotSame(me.gameCharacter.transform, nearest.Target.Value);
 
 				BotMatch.Put(bots[1], new Vector2(400f, 0f));
 				TestGame.StepUntil(() => !bots[1].isAlive, 1f, "the other bot's KO");
@@ -456,6 +506,39 @@ namespace LordeNor.Tests
 			}
 		}
 
+		// B6: from the start of a hold the charge selector keeps its move locked in, its score a
+		// hundredfold, while re-scoring does not fall, for 1.5 s; then it lets go, and the next
+		// hold locks in again (here with a steady score of 0.5).
+		[Fact]
+		public void B6_ChargeSelectorKeepsItsHoldLockedInForAWhile()
+		{
+			using (new TestGame())
+			{
+				GameController.AIDifficulty = AIDifficultLevel.Hard;
+				LordeNorPlayer bot = BotMatch.Start(1)[0];
+				BotMatch.Stop(bot);
+				TestGame.StepUntil(BotMatch.Machine(bot).IsCharacterGrounded, 3f, "the bot on the ground");
+				UtilityContext steady = new UtilityContext();
+				steady.Name = "ChargeSteady";
+				steady.Consideration = SceneKit.Asset<UtilityConsideration>("AI/Considerations/Constant");
+				steady.Curve = Curve("ConstantHalf");
+				steady.CurveParameter = new UtilityCurveParameterData();
+				steady.Init(bot.gameCharacterScript);
+				BotMatch.Helper(bot).BehaviorDecisionData.Find(d => d.Name == "Charge").Contexts = new List<UtilityContext> { steady };
+				BT_UtilityDecisionChargingMoveSet charge = BotMatch.Task<BT_UtilityDecisionChargingMoveSet>(bot, BotMatch.ChargeSelector);
+				for (int hold = 0; hold < 2; hold++)
+				{
+					charge.OnChildStarted();
+					for (int i = 0; i < 10; i++)
+					{
+						Host.StepSeconds(0.2f);
+						charge.CalculateUtility();
+						Assert.Equal(i < 7 ? 50.5f : 0.5f, charge.CurrentUtility, 3);
+					}
+				}
+			}
+		}
+
 		// ---- B7 ----
 
 		// B7: every influence of the fighter's moves lies on the row of the point of the move it
@@ -473,7 +556,7 @@ namespace LordeNor.Tests
 				{
 					foreach (IMapVector vector in move.MoveVectors)
 					{
-						Vector2 point = vector.Origin;
+						Vector2 point = vector.Origin + new Vector2(0f, BotMatch.Machine(BotMatch.Me).controller.height / 2f);
 						for (int i = 0; i < vector.InfluencedNodes.Count; i++)
 						{
 							if (i > 0)

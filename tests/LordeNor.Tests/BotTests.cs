@@ -176,8 +176,8 @@ namespace LordeNor.Tests
 				Assert.Equal(ai.defaultDifficultySettings.BehaviorUpdateInterval, BehaviorManager.instance.UpdateIntervalSeconds);
 				Assert.Equal(TaskStatus.Failure, chargeGate.OnUpdate());
 
-				// A utility node scores again when a roll of 0-99 is above the percentage: 79 rolls
-				// in 100 for Easy's 20.
+				// A utility node scores again when a roll of 0-99 is among the top percentage of
+				// values: 79 rolls in 100 for Easy's 79.
 				BotMatch.Stop(bot);
 				BT_UtilityDecisionMoveSet strike = BotMatch.Task<BT_UtilityDecisionMoveSet>(bot, BotMatch.StrikeSelector);
 				System.Func<int> rescored = () =>
@@ -204,7 +204,7 @@ namespace LordeNor.Tests
 
 				// A harder bot scores again more often.
 				int hardRescored = rescored();
-				float expected = 3f * (99f - Mathf.Floor(hard.PercentChanceToRecalcUtility));
+				float expected = 3f * Mathf.Ceil(hard.PercentChanceToRecalcUtility);
 				Assert.InRange(hardRescored, expected - 30f, expected + 30f);
 				Assert.True(hardRescored > easy, "Hard scores again " + hardRescored + " times in 300, Easy " + easy);
 			}
@@ -245,6 +245,11 @@ namespace LordeNor.Tests
 				NavMeshNode byLeftSide = grid.WorldToGrid(new Vector2(-100f, -10f));
 				Assert.True(byLeftSide.IsWallToRight);
 				Assert.Same(GameObject.Find("MainFloorWallLeft").transform, byLeftSide.LevelWallElement);
+				// Along the side the danger rises from the lowest wall cell to the highest.
+				NavMeshNode lowOnSide = byLeftSide.Bottom.Node;
+				Assert.True(lowOnSide.IsWallToRight && !lowOnSide.Bottom.Node.IsWallToRight && !byLeftSide.Top.Node.IsWallToRight);
+				Assert.Equal(GlobalAIHelper.NavMeshNode_WallDangerMinValue, lowOnSide.NodeDangerValue, 4);
+				Assert.Equal(GlobalAIHelper.NavMeshNode_WallDangerMaxValue, byLeftSide.NodeDangerValue, 4);
 
 				// Under the left platform: up two rows through it is a jump, down is not.
 				NavMeshNode underPlatform = grid.WorldToGrid(new Vector2(-60f, 0f));
