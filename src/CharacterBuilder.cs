@@ -119,10 +119,13 @@ public class CharacterBuilder : MonoBehaviour {
 
                     // The skin sprite mesh takes on the base mesh's vertices, bone weights and
                     // bind poses, so it deforms with the same bones. Because sharedMesh is
-                    // written, every user of that skin sprite gets this geometry.
+                    // written, every user of that skin sprite gets this geometry. It is cleared
+                    // and given its vertices before its triangles, so that no index points past
+                    // the vertices, whichever mesh has more.
                     sm.spriteMesh = sp;
-                    sp.sharedMesh.triangles = tri;
+                    sp.sharedMesh.Clear();
                     sp.sharedMesh.vertices = vert;
+                    sp.sharedMesh.triangles = tri;
                     sp.sharedMesh.tangents = tan;
                     sp.sharedMesh.normals = norm;
                     sp.sharedMesh.uv = uvs1;
@@ -208,6 +211,8 @@ public class CharacterBuilder : MonoBehaviour {
         else {
             Debug.Log("CharacterBuilder::SwapAnimationAdvanced(), cannot find Victory anim Match for: " + VictoryAnim);
         }
+
+        anim.runtimeAnimatorController = animOverride;
     }
 
     public RuntimeAnimatorController GetEffectiveController(Animator animator)

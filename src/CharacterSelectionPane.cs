@@ -180,8 +180,8 @@ public class CharacterSelectionPane : MonoBehaviour
 
 				t.transform.localScale = new Vector3(1, 1, 1);
 
-				//Select the default character
-				if (CharacterBuilder.instance.ScriptRef.DefaultCharacterSelName == character.CharacterName)
+				//Select the player's character (the default one until another is chosen)
+				if (player.gameCharacterPrefabNameNextSpawn == character.CharacterName)
 				{
 					newToggle.GetComponent<Toggle>().isOn = true;
 				}

@@ -364,9 +364,9 @@ public class CustomizeChampionsController : MonoBehaviour, PlayerBasicDataUpdate
             Debug.Log("[Custmize Champ Controller] Creating skin prefab for: " + skin.PlayFab_ID);
 
             // A skin is pre-selected when it is first in the list and no skin was chosen yet
-            // (empty string, not null), or when it matches the saved preference. If both apply,
-            // the later match wins.
-            if ((CurrentSkinSelected == string.Empty && i == 0) ||
+            // (null or empty), or when it matches the saved preference. If both apply, the later
+            // match wins.
+            if ((string.IsNullOrEmpty(CurrentSkinSelected) && i == 0) ||
                 (CurrentCharacterEditing.Preference_SkinName == skin.PlayFab_ID))
             {
                 // Setting isOn raises onValueChanged, so the skin toggle handler runs here during
@@ -443,7 +443,7 @@ public class CustomizeChampionsController : MonoBehaviour, PlayerBasicDataUpdate
 
         for (int i = 0; i < panelHolder.transform.childCount; i++)
         {
-            GameObject go = SkinsOptionContentHolder.transform.GetChild(i).gameObject;
+            GameObject go = panelHolder.transform.GetChild(i).gameObject;
             Destroy(go);
         }
 
@@ -451,7 +451,7 @@ public class CustomizeChampionsController : MonoBehaviour, PlayerBasicDataUpdate
 
         for (int i = 0; i < panelHolder.transform.childCount; i++)
         {
-            GameObject go = SkinsOptionContentHolder.transform.GetChild(i).gameObject;
+            GameObject go = panelHolder.transform.GetChild(i).gameObject;
             Destroy(go);
         }
 
@@ -459,7 +459,7 @@ public class CustomizeChampionsController : MonoBehaviour, PlayerBasicDataUpdate
 
         for (int i = 0; i < panelHolder.transform.childCount; i++)
         {
-            GameObject go = SkinsOptionContentHolder.transform.GetChild(i).gameObject;
+            GameObject go = panelHolder.transform.GetChild(i).gameObject;
             Destroy(go);
         }
 

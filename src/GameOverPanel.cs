@@ -186,12 +186,12 @@ public class GameOverPanel : MonoBehaviour, IEnhancedScrollerDelegate, GameOverU
             float KOs = GameController.localPlayer.GetNumberOfKOs();
             float KOdBy = GameController.localPlayer.GetDeathsFromOtherPlayer();
             float SelfDestructs = GameController.localPlayer.GetDeathsFromSelf();
-            // This match's counts are divided by games played, for example 6 eliminations over 3
-            // games gives 2; with 0 games the raw counts stay.
+            // The averages are the lifetime counts divided by games played, for example 6
+            // eliminations over 3 games gives 2; with 0 games this match's counts stay.
             if (GamesPlayed > 0) {
-                KOs /= GamesPlayed;
-                KOdBy /= GamesPlayed;
-                SelfDestructs /= GamesPlayed;
+                KOs = (float) LordeNorUserAccount.Instance.Get_Leaderboard_Eliminations() / GamesPlayed;
+                KOdBy = (float) LordeNorUserAccount.Instance.Get_Leaderboard_BeingEliminated() / GamesPlayed;
+                SelfDestructs = (float) LordeNorUserAccount.Instance.Get_Leaderboard_SelfDestruct() / GamesPlayed;
             }
             ExperienceData.Add(new PlayerPostGameExperienceData("Eliminations", GameController.localPlayer.GetNumberOfKOs(),
                 null, KOs));

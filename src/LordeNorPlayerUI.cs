@@ -167,6 +167,9 @@ public class LordeNorPlayerUI : MonoBehaviour, EnhancedUI.EnhancedScroller.IEnha
 			player.RemovePlayerTotalScoreListener(this);
         }
 
+        if(character != null)
+            character.RemoveListener(this);
+
         player = null;
     }
 	
@@ -192,13 +195,13 @@ public class LordeNorPlayerUI : MonoBehaviour, EnhancedUI.EnhancedScroller.IEnha
 	/// <summary>
 	/// Tweens the bar from LastHealthPercent to newAmnt over SpeedToUpdateHealthShield seconds.
 	/// With 0.5 s and frames of 0.1 s, t runs 0.2, 0.4 … 1.0 over five frames. Mathf.Lerp clamps t,
-	/// so an overshoot on the last frame lands exactly on newAmnt. LastHealthPercent changes only
-	/// when a tween completes, so an interrupted tween's successor starts from the last settled
-	/// value.
+	/// so an overshoot on the last frame lands exactly on newAmnt. LastHealthPercent is first set
+	/// to what the bar shows, so an interrupted tween's successor goes on from where it stopped.
 	/// </summary>
 	IEnumerator UpdateHealth(float newAmnt)
     {
         float animationTime = 0f;
+        LastHealthPercent = healthSlider.fillAmount;
 
         if(LastHealthPercent != newAmnt)
         {
@@ -286,13 +289,13 @@ public class LordeNorPlayerUI : MonoBehaviour, EnhancedUI.EnhancedScroller.IEnha
             CharacterSelectedImage.sprite = CharacterBuilder.instance.GetPlayerToggleGroupIcon(player.GetSelectedCharacterName());
 
         //Lobby Multiplayer
-        if(player.GetIsReadyToSpawn() && GameController.isOnlineMultiplayer)
+        if(GameController.isOnlineMultiplayer)
         {
             if(isReadyToPlay != null)
-                isReadyToPlay.gameObject.SetActive(true);
+                isReadyToPlay.gameObject.SetActive(player.GetIsReadyToSpawn());
             
             if(IsNotReadyToPlay != null)
-                IsNotReadyToPlay.gameObject.SetActive(false);
+                IsNotReadyToPlay.gameObject.SetActive(!player.GetIsReadyToSpawn());
         }
 
         if(player.isAlive)

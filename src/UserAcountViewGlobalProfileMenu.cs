@@ -176,6 +176,7 @@ public class UserAcountViewGlobalProfileMenu : MonoBehaviour, SignInObserver, Ga
         LordeNorUserAccount.Instance.UnRegisterSignInListener(this);
         LordeNorUserAccount.Instance.UnRegisterGameInviteUpdateListener(this);
         LordeNorUserAccount.Instance.UnRegisterBasicDataListener(this);
+        LanguageManager.Instance.OnChangeLanguage -= UpdateUIText;
 
     }
 

@@ -260,7 +260,8 @@ namespace LordeNor.Tests
 		}
 
 		// M4's HUD: the health bar runs from full down to the health left after a hit, and a
-		// fighter that comes back starts full again, so its next hit shows the same way.
+		// fighter that comes back starts full again, so its next hit shows the same way. A hit
+		// landing while the bar still runs takes it on down from where it is.
 		[Fact]
 		public void M4_Rule_HealthBarFallsFromFullOnAHitAndIsFullAgainAfterARespawn()
 		{
@@ -286,6 +287,19 @@ namespace LordeNor.Tests
 					TestGame.StepUntil(() => me.isAlive, GameController.Instance.GAMERESPAWNTIME + 2f, "the respawn");
 					Host.Step(2);
 				}
+
+				me.gameCharacterScript.TakeDamage(50f, null);
+				Host.Step(5);
+				for (int i = 0; i < 40; i++)
+				{
+					float shown = hud.healthSlider.fillAmount;
+					if (i == 0)
+						me.gameCharacterScript.TakeDamage(50f, null);
+					Host.Step(1);
+					Assert.InRange(hud.healthSlider.fillAmount, 0.8f, shown);
+				}
+				Assert.Equal(0.8f, hud.healthSlider.fillAmount, 3);
+				Assert.False(hud.DamageAnimator.GetBool("IsTakingDamage"));
 			}
 		}
 

@@ -213,6 +213,11 @@ namespace LordeNor.Tests
 				Assert.Equal(2, account.Get_Leaderboard_GamesPlayed());
 				GameOverPanel panel = Object.FindObjectOfType<GameOverPanel>();
 				Assert.StartsWith("+", panel.XPEarned.text);
+				// Each row's average is the player's count over both games.
+				long[] totals = { account.Get_Leaderboard_Eliminations(), account.Get_Leaderboard_BeingEliminated(), account.Get_Leaderboard_SelfDestruct() };
+				Assert.True(totals[0] + totals[1] + totals[2] > 0);
+				Assert.Equal(System.Array.ConvertAll(totals, t => (t / 2f).ToString("0.##")),
+					System.Array.ConvertAll(panel.PlayerOverviewContainer.GetComponentsInChildren<PlayerPostGameExperienceCellView>(true), c => c.AverageText.text));
 				foreach (GameOverUpdateObserver observer in account.gameOverObservers)
 				{
 					Assert.True((observer as GameOverPanel) == panel, "a panel of an earlier match is still told about results");

@@ -181,6 +181,28 @@ namespace LordeNor.Tests
 			}
 		}
 
+		// A5: a fighter whose saved skin is no longer among its skins opens in the default skin,
+		// which OK saves.
+		[Fact]
+		public void A5_FighterWhoseSavedSkinIsGoneOpensInTheDefaultSkin()
+		{
+			using (new TestGame())
+			{
+				StartInMainMenu();
+				CustomizeChampionsController champions = Object.FindObjectOfType<CustomizeChampionsController>();
+				TaldetoCharacterInfos prometheus = CharacterBuilder.instance.GetCharacterInfos("Prometheus");
+				CharacterBuilder.instance.SavePreferences(prometheus, "Prometheus_Retired", null, null, null);
+				Host.Step(2);
+				Tap(ToggleNamed(champions.CharacterCustomToggleGroup, "Prometheus"));
+				Host.Step(1);
+				Assert.True(ToggleNamed(champions.SkinsOptionContentHolder, "").isOn);
+				Assert.Equal("", champions.CurrentSkinSelected);
+				AssertPreview("Prometheus", champions);
+				champions.PurchaseOKButton.onClick.Invoke();
+				Assert.Equal("", prometheus.Preference_SkinName);
+			}
+		}
+
 		/// <summary>One fighter stands on the preview spot: the one being customised.</summary>
 		static void AssertPreview(string fighter, CustomizeChampionsController champions)
 		{

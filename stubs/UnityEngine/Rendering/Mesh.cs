@@ -29,6 +29,14 @@ namespace UnityEngine
 		public Matrix4x4[] bindposes { get { return Copy(m_Bindposes); } set { m_Bindposes = Copy(value); } }
 		public Bounds bounds { get; set; }
 
+		// Clears the vertex data and the triangles.
+		public void Clear()
+		{
+			m_Vertices = new Vector3[0]; m_Normals = new Vector3[0]; m_Tangents = new Vector4[0];
+			m_UV = new Vector2[0]; m_UV2 = new Vector2[0]; m_UV3 = new Vector2[0]; m_UV4 = new Vector2[0];
+			m_Triangles = new int[0]; m_BoneWeights = new BoneWeight[0];
+		}
+
 		public void RecalculateBounds()
 		{
 			if (m_Vertices.Length == 0) { bounds = new Bounds(); return; }
