@@ -163,7 +163,8 @@ namespace LordeNor.Tests
 		}
 
 		// A5: a fighter's panel closed with its close button leaves none of its skins behind: the
-		// next fighter opened lists only its own.
+		// next fighter opened lists only its own. Its saved skin no longer among them, it opens in
+		// the default skin, which OK saves.
 		[Fact]
 		public void A5_NextFighterOpenedListsOnlyItsOwnSkins()
 		{
@@ -174,29 +175,13 @@ namespace LordeNor.Tests
 				Tap(ToggleNamed(champions.CharacterCustomToggleGroup, "Atlas"));
 				ButtonNamed("CloseButton", champions.CharacterCustomizeExtendedPanel).onClick.Invoke();
 				Host.Step(1);
+				TaldetoCharacterInfos prometheus = CharacterBuilder.instance.GetCharacterInfos("Prometheus");
+				CharacterBuilder.instance.SavePreferences(prometheus, "Prometheus_Retired", null, null, null);
 				Tap(ToggleNamed(champions.CharacterCustomToggleGroup, "Prometheus"));
 				Host.Step(1);
 				Toggle[] skins = champions.SkinsOptionContentHolder.GetComponentsInChildren<Toggle>();
 				Assert.Equal(new[] { "", "Prometheus_Ember", "Prometheus_Frost" }, System.Array.ConvertAll(skins, t => t.name));
-			}
-		}
-
-		// A5: a fighter whose saved skin is no longer among its skins opens in the default skin,
-		// which OK saves.
-		[Fact]
-		public void A5_FighterWhoseSavedSkinIsGoneOpensInTheDefaultSkin()
-		{
-			using (new TestGame())
-			{
-				StartInMainMenu();
-				CustomizeChampionsController champions = Object.FindObjectOfType<CustomizeChampionsController>();
-				TaldetoCharacterInfos prometheus = CharacterBuilder.instance.GetCharacterInfos("Prometheus");
-				CharacterBuilder.instance.SavePreferences(prometheus, "Prometheus_Retired", null, null, null);
-				Host.Step(2);
-				Tap(ToggleNamed(champions.CharacterCustomToggleGroup, "Prometheus"));
-				Host.Step(1);
-				Assert.True(ToggleNamed(champions.SkinsOptionContentHolder, "").isOn);
-				Assert.Equal("", champions.CurrentSkinSelected);
+				Assert.True(skins[0].isOn);
 				AssertPreview("Prometheus", champions);
 				champions.PurchaseOKButton.onClick.Invoke();
 				Assert.Equal("", prometheus.Preference_SkinName);

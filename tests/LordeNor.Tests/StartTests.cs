@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Globalization;
 using System.Threading;
 using LordeNor.Example;
@@ -23,25 +24,34 @@ namespace LordeNor.Tests
 				CustomSplashScreen splash = SplashScene.Screen;
 				Assert.False(splash.ClickAnywhereToContinue.gameObject.activeSelf);
 
-				// The bar moves on with the loading and is not full before the scene has loaded.
+				// The bar moves on with the loading and is not full before the scene has loaded; while
+				// the scene loads (in even steps here), it moves in even steps.
 				float lastFill = splash.LoadingProgress.fillAmount;
+				List<float> loading = new List<float>();
 				TestGame.StepUntil(() =>
 				{
 					Assert.True(splash.LoadingProgress.fillAmount >= lastFill, "the loading bar went back");
 					lastFill = splash.LoadingProgress.fillAmount;
 					Assert.True(splash.LoadNextSceneComplete || lastFill < 1f, "the bar was full before the scene had loaded");
+					if (splash.LoadingStageText.text == "Launching training scene..." && !splash.LoadNextSceneComplete)
+						loading.Add(lastFill);
 					return SplashScene.IsReadyForTap();
 				}, 30f, "the splash screen to be ready");
+				Assert.True(loading.Count >= 3);
+				for (int i = 2; i < loading.Count; i++)
+					Assert.Equal(loading[1] - loading[0], loading[i] - loading[i - 1], 3);
 
 				Assert.True(LordeNorUserAccount.Instance.IsAuthenticated());
 				Assert.Equal("Ready for battle.", splash.LoadingStageText.text);
 				Assert.Equal(1f, splash.LoadingProgress.fillAmount);
 				Assert.Equal(GameScenes.Splash, TestGame.ActiveScene);
 
-				// Held until the tap.
+				// Held until the tap; the ready prompt is not started again.
+				splash.TextAnimator.ResetTrigger("Play");
 				Host.Step(30);
 				Assert.Equal(GameScenes.Splash, TestGame.ActiveScene);
 				Assert.Equal(1f, splash.LoadingProgress.fillAmount);
+				Assert.False(splash.TextAnimator.GetBool("Play"));
 
 				SplashScene.TapToContinue();
 				TestGame.StepUntil(() => TestGame.ActiveScene != GameScenes.Splash, 5f, "the next scene to activate");
