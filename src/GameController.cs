@@ -182,6 +182,8 @@ public class GameController : MonoBehaviour, OnLeftEarlyListener {
 
         // Remove the RPC calls for game setup, lost reference
         MultiplayerController.Instance.UnRegisterGeneralRPC(GameController.RPC_CHANGESTATE_PREGAME);
+        MultiplayerController.Instance.UnRegisterGeneralRPC(GameController.RPC_SET_GAMECOUNTERS);
+        MultiplayerController.Instance.UnRegisterGeneralRPC(GameController.RPC_SET_SYNCTIMER);
 
         // Remove references to make sure cleanup
         AILevelHelperInstance = null;

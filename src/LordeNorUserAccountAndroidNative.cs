@@ -241,23 +241,21 @@ public class LordeNorUserAccountAndroidNative : LordeNorUserAccount
     }
 
     /// <summary>
-    /// Acts on mIncomingInvitation, which is set only by an invitation that arrived without
-    /// auto-accept.
+    /// Acts on the invitation with the given id.
     /// </summary>
     public void AcceptInvitation(string invitationId)
     {
-        PlayGamesPlatform.Instance.RealTime.AcceptInvitation(mIncomingInvitation.InvitationId, (MultiplayerControllerAndroidNative)MultiplayerController.Instance);
+        PlayGamesPlatform.Instance.RealTime.AcceptInvitation(invitationId, (MultiplayerControllerAndroidNative)MultiplayerController.Instance);
     }
 
     public void DenyInvitation(string invitationId)
     {
-        PlayGamesPlatform.Instance.RealTime.DeclineInvitation(mIncomingInvitation.InvitationId); // Deny it
+        PlayGamesPlatform.Instance.RealTime.DeclineInvitation(invitationId); // Deny it
     }
 
     /// <summary>
     /// The count goes up for every invitation, including auto-accepted ones. Only a
-    /// non-auto-accepted invitation is stored, and it replaces any earlier one, so only the latest
-    /// can be accepted or declined.
+    /// non-auto-accepted invitation is stored, and it replaces any earlier one.
     /// </summary>
     void OnInvitationReceived(Invitation invitation, bool shouldAutoAccept)
     {

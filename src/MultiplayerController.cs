@@ -277,7 +277,7 @@ public class MultiplayerController
                 gameControllerInstance.OnHostMigration();
             }
         }
-        if (ChooseLeaderParticipantId() == GetMyParticipantId())
+        if (hostParticipant == null && ChooseLeaderParticipantId() == GetMyParticipantId())
         {
             ChooseGameHost();
         }
