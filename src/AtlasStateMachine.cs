@@ -219,8 +219,7 @@ public class AtlasStateMachine : LordeNorPlayerMachineWithStates
 
     public override void CheckAllRightDPadInputForStateChange_InAir()
     {
-        // An in-air tap returns at once. A hold does not return, so the bow, defense and jump
-        // checks below can still overwrite the state set by DoInAirPrimaryHold in the same frame.
+        // An in-air tap or hold returns at once, so the checks below do not overwrite its state.
         if (currentInput.IsPrimaryTapped)
         {
             DoInAirPrimaryQuickSwordJab();
@@ -233,6 +232,7 @@ public class AtlasStateMachine : LordeNorPlayerMachineWithStates
                 if (currentInput.IsPrimaryHold)
                 {
                     DoInAirPrimaryHold();
+                    return;
                 }
 
             }
@@ -382,7 +382,7 @@ public class AtlasStateMachine : LordeNorPlayerMachineWithStates
         {
             ActionMoveCharacterX();
         }
-        else
+        else if (currentState == PlayerStates.Run)
         {
             currentState = PlayerStates.Idle;
             return;

@@ -239,12 +239,12 @@ public class FireKnightStateMachine : LordeNorPlayerMachineWithStates
             CheckAllRightDPadInputForStateChange_Grounded();
 
             // Keeps running only while the stick points the way the character faces. Letting go or
-            // reversing drops to Idle, which handles the turn.
+            // reversing drops to Idle, which handles the turn, unless the check above picked a move.
             if (currentInput.MoveInput.x != 0 && ((currentInput.MoveInput.x > 0) == facingRight))
             {
                 ActionMoveCharacterX();
             }
-            else
+            else if (currentState == PlayerStates.Run)
             {
                 currentState = PlayerStates.Idle;
             }
@@ -395,10 +395,9 @@ public class FireKnightStateMachine : LordeNorPlayerMachineWithStates
             fx.Play();
         }
 
-		// Starts the fully-charged effect timer with the in-air full charge time (1.2s), while the
-		// charge amount in this state fills over ChargeUpSwordFullChargeTime (0.45s), so the
-		// charge reaches 1.0 before the fully-charged effect plays.
-		PlayChargedAnimationInXSeconds(FX_ChargeMoveIsFullyChargedFX, FX_ChargeMoveIsChargingFX, ChargeUpInAirSwordFullChargeTime);
+		// The fully-charged effect plays when the charge reaches 1.0, after ChargeUpSwordFullChargeTime
+		// (0.45s).
+		PlayChargedAnimationInXSeconds(FX_ChargeMoveIsFullyChargedFX, FX_ChargeMoveIsChargingFX, ChargeUpSwordFullChargeTime);
 	}
 
     protected override void PrimaryNeutralHold_StartDowntime_SuperUpdate()

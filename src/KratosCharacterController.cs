@@ -213,17 +213,17 @@ public class KratosCharacterController : LordeNorPlayerMachineWithStates
         else
         {
             // Input is checked before the move, and a state change it makes is not returned from,
-            // so one more move or idle step runs this frame.
+            // so one more move step runs this frame.
             CheckAllRightDPadInputForStateChange_Grounded();
 
             // Input must point the way the character faces; pushing the other way drops to Idle,
-            // which turns the character round.
+            // which turns the character round, unless the check above picked a move.
             if (currentInput.MoveInput.x != 0 && ((currentInput.MoveInput.x > 0) == facingRight))
             {
                 ActionMoveCharacterX();
                 return;
             }
-            else
+            else if (currentState == PlayerStates.Run)
             {
                 currentState = PlayerStates.Idle;
                 return;
@@ -877,6 +877,7 @@ public class KratosCharacterController : LordeNorPlayerMachineWithStates
     }
     protected void PrimaryInAirNeutralHold_StartDowntime_ExitState()
     {
+        controller.IsLockFacingDirection = false;
         IsMoveCharging = false;
     }
 

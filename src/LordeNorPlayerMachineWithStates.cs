@@ -273,10 +273,6 @@ public class LordeNorPlayerMachineWithStates : LordeNorPlayerMachine
         CurrentParticleSystemToStop = null;
     }
 
-    /// <summary>
-    /// On deactivation only the neutral and neutral-hold alt moves are switched off. The up-hold
-    /// and down-hold moves that activation turns on stay active.
-    /// </summary>
     public void IsActivateAltChargeController(bool isActive)
     {
         if (isActive)
@@ -300,6 +296,12 @@ public class LordeNorPlayerMachineWithStates : LordeNorPlayerMachine
         {
             if (AIAltNeutral != null)
                 AIAltNeutral.DeactivateMove();
+
+            if (AIAltUpHold != null)
+                AIAltUpHold.DeactivateMove();
+
+            if (AIAltDownHold != null)
+                AIAltDownHold.DeactivateMove();
 
 			if (AIAltNeutralHold != null)
 				AIAltNeutralHold.DeactivateMove();
@@ -431,12 +433,12 @@ public class LordeNorPlayerMachineWithStates : LordeNorPlayerMachine
                 currentState = PlayerStates.PrimaryDownTap_StartDowntime;
                 return;
             }
-            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) == ((currentPlayerState.moveDirection.x > 0)))
+            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) != ((currentPlayerState.moveDirection.x > 0)))
             {
                 currentState = PlayerStates.PrimaryRearTiltTap_StartDowntime;
                 return;
             }
-            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) != ((currentPlayerState.moveDirection.x > 0)))
+            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) == ((currentPlayerState.moveDirection.x > 0)))
             {
                 currentState = PlayerStates.PrimaryFrontTiltTap_StartDowntime;
                 return;
@@ -459,12 +461,12 @@ public class LordeNorPlayerMachineWithStates : LordeNorPlayerMachine
                 currentState = PlayerStates.PrimaryDownHold_StartDowntime;
                 return;
             }
-            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) == ((currentPlayerState.moveDirection.x > 0)))
+            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) != ((currentPlayerState.moveDirection.x > 0)))
             {
                 currentState = PlayerStates.PrimaryRearTiltHold_StartDowntime;
                 return;
             }
-            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) != ((currentPlayerState.moveDirection.x > 0)))
+            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) == ((currentPlayerState.moveDirection.x > 0)))
             {
                 currentState = PlayerStates.PrimaryFrontTiltHold_StartDowntime;
                 return;
@@ -487,12 +489,12 @@ public class LordeNorPlayerMachineWithStates : LordeNorPlayerMachine
                 currentState = PlayerStates.AltDownTap_StartDowntime;
                 return;
             }
-            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) == ((currentPlayerState.moveDirection.x > 0)))
+            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) != ((currentPlayerState.moveDirection.x > 0)))
             {
                 currentState = PlayerStates.AltRearTiltTap_StartDowntime;
                 return;
             }
-            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) != ((currentPlayerState.moveDirection.x > 0)))
+            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) == ((currentPlayerState.moveDirection.x > 0)))
             {
                 currentState = PlayerStates.AltFrontTiltTap_StartDowntime;
                 return;
@@ -515,12 +517,12 @@ public class LordeNorPlayerMachineWithStates : LordeNorPlayerMachine
                 currentState = PlayerStates.AltDownHold_StartDowntime;
                 return;
             }
-            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) == ((currentPlayerState.moveDirection.x > 0)))
+            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) != ((currentPlayerState.moveDirection.x > 0)))
             {
                 currentState = PlayerStates.AltRearTiltHold_StartDowntime;
                 return;
             }
-            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) != ((currentPlayerState.moveDirection.x > 0)))
+            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) == ((currentPlayerState.moveDirection.x > 0)))
             {
                 currentState = PlayerStates.AltFrontTiltHold_StartDowntime;
                 return;
@@ -543,12 +545,12 @@ public class LordeNorPlayerMachineWithStates : LordeNorPlayerMachine
                 currentState = PlayerStates.DefenseDownTap_StartDowntime;
                 return;
             }
-            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) == ((currentPlayerState.moveDirection.x > 0)))
+            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) != ((currentPlayerState.moveDirection.x > 0)))
             {
                 currentState = PlayerStates.DefenseRearTiltTap_StartDowntime;
                 return;
             }
-            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) != ((currentPlayerState.moveDirection.x > 0)))
+            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) == ((currentPlayerState.moveDirection.x > 0)))
             {
                 currentState = PlayerStates.DefenseFrontTiltTap_StartDowntime;
                 return;
@@ -571,12 +573,12 @@ public class LordeNorPlayerMachineWithStates : LordeNorPlayerMachine
                 currentState = PlayerStates.DefenseDownHold_StartDowntime;
                 return;
             }
-            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) == ((currentPlayerState.moveDirection.x > 0)))
+            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) != ((currentPlayerState.moveDirection.x > 0)))
             {
                 currentState = PlayerStates.DefenseRearTiltHold_StartDowntime;
                 return;
             }
-            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) != ((currentPlayerState.moveDirection.x > 0)))
+            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) == ((currentPlayerState.moveDirection.x > 0)))
             {
                 currentState = PlayerStates.DefenseFrontTiltHold_StartDowntime;
                 return;
@@ -599,12 +601,12 @@ public class LordeNorPlayerMachineWithStates : LordeNorPlayerMachine
                 currentState = PlayerStates.JumpDownTap_StartDowntime;
                 return;
             }
-            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) == ((currentPlayerState.moveDirection.x > 0)))
+            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) != ((currentPlayerState.moveDirection.x > 0)))
             {
                 currentState = PlayerStates.JumpRearTiltTap_StartDowntime;
                 return;
             }
-            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) != ((currentPlayerState.moveDirection.x > 0)))
+            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) == ((currentPlayerState.moveDirection.x > 0)))
             {
                 currentState = PlayerStates.JumpFrontTiltTap_StartDowntime;
                 return;
@@ -627,12 +629,12 @@ public class LordeNorPlayerMachineWithStates : LordeNorPlayerMachine
                 currentState = PlayerStates.JumpDownHold_StartDowntime;
                 return;
             }
-            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) == ((currentPlayerState.moveDirection.x > 0)))
+            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) != ((currentPlayerState.moveDirection.x > 0)))
             {
                 currentState = PlayerStates.JumpRearTiltHold_StartDowntime;
                 return;
             }
-            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) != ((currentPlayerState.moveDirection.x > 0)))
+            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) == ((currentPlayerState.moveDirection.x > 0)))
             {
                 currentState = PlayerStates.JumpFrontTiltHold_StartDowntime;
                 return;
@@ -655,12 +657,12 @@ public class LordeNorPlayerMachineWithStates : LordeNorPlayerMachine
                 currentState = PlayerStates.UltimateDownTap_StartDowntime;
                 return;
             }
-            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) == ((currentPlayerState.moveDirection.x > 0)))
+            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) != ((currentPlayerState.moveDirection.x > 0)))
             {
                 currentState = PlayerStates.UltimateRearTiltTap_StartDowntime;
                 return;
             }
-            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) != ((currentPlayerState.moveDirection.x > 0)))
+            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) == ((currentPlayerState.moveDirection.x > 0)))
             {
                 currentState = PlayerStates.UltimateFrontTiltTap_StartDowntime;
                 return;
@@ -683,12 +685,12 @@ public class LordeNorPlayerMachineWithStates : LordeNorPlayerMachine
                 currentState = PlayerStates.UltimateDownHold_StartDowntime;
                 return;
             }
-            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) == ((currentPlayerState.moveDirection.x > 0)))
+            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) != ((currentPlayerState.moveDirection.x > 0)))
             {
                 currentState = PlayerStates.UltimateRearTiltHold_StartDowntime;
                 return;
             }
-            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) != ((currentPlayerState.moveDirection.x > 0)))
+            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) == ((currentPlayerState.moveDirection.x > 0)))
             {
                 currentState = PlayerStates.UltimateFrontTiltHold_StartDowntime;
                 return;
@@ -716,13 +718,13 @@ public class LordeNorPlayerMachineWithStates : LordeNorPlayerMachine
                 return;
             }
             // attacking forward?
-            else if ((currentInput.MoveInput.x > 0) == ((currentPlayerState.moveDirection.x > 0)))
+            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) == ((currentPlayerState.moveDirection.x > 0)))
             {
                 currentState = PlayerStates.PrimaryInAirFrontTiltTap_StartDowntime;
                 return;
             }
             // attacking backwards
-            else if ((currentInput.MoveInput.x > 0) != ((currentPlayerState.moveDirection.x > 0)))
+            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) != ((currentPlayerState.moveDirection.x > 0)))
             {
                 currentState = PlayerStates.PrimaryInAirRearTiltTap_StartDowntime;
                 return;
@@ -746,13 +748,13 @@ public class LordeNorPlayerMachineWithStates : LordeNorPlayerMachine
                 return;
             }
             // attacking forward?
-            else if ((currentInput.MoveInput.x > 0) == ((currentPlayerState.moveDirection.x > 0)))
+            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) == ((currentPlayerState.moveDirection.x > 0)))
             {
                 currentState = PlayerStates.PrimaryInAirFrontTiltHold_StartDowntime;
                 return;
             }
             // attacking backwards
-            else if ((currentInput.MoveInput.x > 0) != ((currentPlayerState.moveDirection.x > 0)))
+            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) != ((currentPlayerState.moveDirection.x > 0)))
             {
                 currentState = PlayerStates.PrimaryInAirRearTiltHold_StartDowntime;
                 return;
@@ -776,13 +778,13 @@ public class LordeNorPlayerMachineWithStates : LordeNorPlayerMachine
                 return;
             }
             // attacking forward?
-            else if ((currentInput.MoveInput.x > 0) == ((currentPlayerState.moveDirection.x > 0)))
+            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) == ((currentPlayerState.moveDirection.x > 0)))
             {
                 currentState = PlayerStates.AltInAirFrontTiltTap_StartDowntime;
                 return;
             }
             // attacking backwards
-            else if ((currentInput.MoveInput.x > 0) != ((currentPlayerState.moveDirection.x > 0)))
+            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) != ((currentPlayerState.moveDirection.x > 0)))
             {
                 currentState = PlayerStates.AltInAirRearTiltTap_StartDowntime;
                 return;
@@ -806,13 +808,13 @@ public class LordeNorPlayerMachineWithStates : LordeNorPlayerMachine
                 return;
             }
             // attacking forward?
-            else if ((currentInput.MoveInput.x > 0) == ((currentPlayerState.moveDirection.x > 0)))
+            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) == ((currentPlayerState.moveDirection.x > 0)))
             {
                 currentState = PlayerStates.AltInAirFrontTiltHold_StartDowntime;
                 return;
             }
             // attacking backwards
-            else if ((currentInput.MoveInput.x > 0) != ((currentPlayerState.moveDirection.x > 0)))
+            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) != ((currentPlayerState.moveDirection.x > 0)))
             {
                 currentState = PlayerStates.AltInAirRearTiltHold_StartDowntime;
                 return;
@@ -836,13 +838,13 @@ public class LordeNorPlayerMachineWithStates : LordeNorPlayerMachine
                 return;
             }
             // attacking forward?
-            else if ((currentInput.MoveInput.x > 0) == ((currentPlayerState.moveDirection.x > 0)))
+            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) == ((currentPlayerState.moveDirection.x > 0)))
             {
                 currentState = PlayerStates.DefenseInAirFrontTiltTap_StartDowntime;
                 return;
             }
             // attacking backwards
-            else if ((currentInput.MoveInput.x > 0) != ((currentPlayerState.moveDirection.x > 0)))
+            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) != ((currentPlayerState.moveDirection.x > 0)))
             {
                 currentState = PlayerStates.DefenseInAirRearTiltTap_StartDowntime;
                 return;
@@ -866,13 +868,13 @@ public class LordeNorPlayerMachineWithStates : LordeNorPlayerMachine
                 return;
             }
             // attacking forward?
-            else if ((currentInput.MoveInput.x > 0) == ((currentPlayerState.moveDirection.x > 0)))
+            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) == ((currentPlayerState.moveDirection.x > 0)))
             {
                 currentState = PlayerStates.DefenseInAirFrontTiltHold_StartDowntime;
                 return;
             }
             // attacking backwards
-            else if ((currentInput.MoveInput.x > 0) != ((currentPlayerState.moveDirection.x > 0)))
+            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) != ((currentPlayerState.moveDirection.x > 0)))
             {
                 currentState = PlayerStates.DefenseInAirRearTiltHold_StartDowntime;
                 return;
@@ -896,13 +898,13 @@ public class LordeNorPlayerMachineWithStates : LordeNorPlayerMachine
                 return;
             }
             // attacking forward?
-            else if ((currentInput.MoveInput.x > 0) == ((currentPlayerState.moveDirection.x > 0)))
+            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) == ((currentPlayerState.moveDirection.x > 0)))
             {
                 currentState = PlayerStates.JumpInAirFrontTiltTap_StartDowntime;
                 return;
             }
             // attacking backwards
-            else if ((currentInput.MoveInput.x > 0) != ((currentPlayerState.moveDirection.x > 0)))
+            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) != ((currentPlayerState.moveDirection.x > 0)))
             {
                 currentState = PlayerStates.JumpInAirRearTiltTap_StartDowntime;
                 return;
@@ -926,13 +928,13 @@ public class LordeNorPlayerMachineWithStates : LordeNorPlayerMachine
                 return;
             }
             // attacking forward?
-            else if ((currentInput.MoveInput.x > 0) == ((currentPlayerState.moveDirection.x > 0)))
+            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) == ((currentPlayerState.moveDirection.x > 0)))
             {
                 currentState = PlayerStates.JumpInAirFrontTiltHold_StartDowntime;
                 return;
             }
             // attacking backwards
-            else if ((currentInput.MoveInput.x > 0) != ((currentPlayerState.moveDirection.x > 0)))
+            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) != ((currentPlayerState.moveDirection.x > 0)))
             {
                 currentState = PlayerStates.JumpInAirRearTiltHold_StartDowntime;
                 return;
@@ -956,13 +958,13 @@ public class LordeNorPlayerMachineWithStates : LordeNorPlayerMachine
                 return;
             }
             // attacking forward?
-            else if ((currentInput.MoveInput.x > 0) == ((currentPlayerState.moveDirection.x > 0)))
+            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) == ((currentPlayerState.moveDirection.x > 0)))
             {
                 currentState = PlayerStates.UltimateInAirFrontTiltTap_StartDowntime;
                 return;
             }
             // attacking backwards
-            else if ((currentInput.MoveInput.x > 0) != ((currentPlayerState.moveDirection.x > 0)))
+            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) != ((currentPlayerState.moveDirection.x > 0)))
             {
                 currentState = PlayerStates.UltimateInAirRearTiltTap_StartDowntime;
                 return;
@@ -986,13 +988,13 @@ public class LordeNorPlayerMachineWithStates : LordeNorPlayerMachine
                 return;
             }
             // attacking forward?
-            else if ((currentInput.MoveInput.x > 0) == ((currentPlayerState.moveDirection.x > 0)))
+            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) == ((currentPlayerState.moveDirection.x > 0)))
             {
                 currentState = PlayerStates.UltimateInAirFrontTiltHold_StartDowntime;
                 return;
             }
             // attacking backwards
-            else if ((currentInput.MoveInput.x > 0) != ((currentPlayerState.moveDirection.x > 0)))
+            else if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x > 0) != ((currentPlayerState.moveDirection.x > 0)))
             {
                 currentState = PlayerStates.UltimateInAirRearTiltHold_StartDowntime;
                 return;
@@ -1177,9 +1179,8 @@ public class LordeNorPlayerMachineWithStates : LordeNorPlayerMachine
 
         CheckAllRightDPadInputForStateChange_Grounded();
 
-        // The attack check above only sets currentState and does not return from this method.
-        // Stick input can then overwrite it with Run in the same update.
-        if (currentInput.MoveInput.x != 0)
+        // Stick input starts a run only if the check above picked no attack.
+        if (currentInput.MoveInput.x != 0 && currentState == PlayerStates.Idle)
         {
             currentState = PlayerStates.Run;
             return;
@@ -1243,14 +1244,14 @@ public class LordeNorPlayerMachineWithStates : LordeNorPlayerMachine
             return;
         }
 
-        // The same applies here: with no stick x, Idle overwrites any attack state picked above.
         CheckAllRightDPadInputForStateChange_Grounded();
 
+        // With no stick x the run stops, unless the check above picked an attack.
         if (currentInput.MoveInput.x != 0)
         {
             ActionMoveCharacterX();
         }
-        else
+        else if (currentState == PlayerStates.Run)
         {
             currentState = PlayerStates.Idle;
             return;
@@ -2117,14 +2118,16 @@ public class LordeNorPlayerMachineWithStates : LordeNorPlayerMachine
         // only the OK-hit sound plays, and at 40 or below no crowd sound plays.
         if (levelPunishment > 65f)
         {
-            // FX_PunishedHitSmoke is used here without a null check, but the exit state does check
-            // it. A character without this effect that takes a hit above 65 fails at this line.
-            FX_PunishedHitSmoke.Play();
+            // A character without the smoke effect skips it, as the exit state does.
+            if (FX_PunishedHitSmoke != null)
+            {
+                FX_PunishedHitSmoke.Play();
 
-            var euler = FX_PunishedHitSmoke.transform.eulerAngles;
-            // The smoke is turned by the angle between the launch and the right.
-            euler.Set(Vector2.Angle(Vector2.right, moveDirection), FX_PunishedHitSmoke.transform.eulerAngles.y, FX_PunishedHitSmoke.transform.eulerAngles.z);
-            FX_PunishedHitSmoke.transform.eulerAngles = euler;
+                var euler = FX_PunishedHitSmoke.transform.eulerAngles;
+                // The smoke is turned by the angle between the launch and the right.
+                euler.Set(Vector2.Angle(Vector2.right, moveDirection), FX_PunishedHitSmoke.transform.eulerAngles.y, FX_PunishedHitSmoke.transform.eulerAngles.z);
+                FX_PunishedHitSmoke.transform.eulerAngles = euler;
+            }
 
             if (levelPunishment > 85f)
             {

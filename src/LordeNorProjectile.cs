@@ -293,10 +293,12 @@ public class LordeNorProjectile : MonoBehaviour, HitBoxOnCollisionObserver, Pool
         }
 
         CurrentNode = ownerBlackboard.NavGrid.WorldToGrid(transform.position);
-        // Off the nav grid the old nodes have already been removed on the previous pass or at
-        // destroy, so nothing is placed this tick.
+        // Off the nav grid the nodes of the previous pass are removed and nothing is placed.
         if (CurrentNode == null)
+        {
+            RemoveInfluenceNodePositions();
             return;
+        }
 
         Vector2 TargetMovetoward = (Vector2)transform.position;
         NavMeshNode ANavNode = null;

@@ -134,9 +134,10 @@ public class LordeNorWalkableMover : MonoBehaviour, LordeNorNetworkBehavior
 		}
 		else
 		{
-			// Vector3.Lerp clamps the factor to 1, so once the factor reaches 1 the platform holds
-			// the last received position until the next update arrives.
-			transform.position = Vector3.Lerp(lastPositionOfObj, positionOfObj, numOfUpdatesInterpolated * serverFixedDeltaTime / Time.deltaTime);
+			// The factor reaches 1 one server interval after an update arrives; Lerp clamps it, so
+			// the platform then holds the last received position until the next update arrives.
+			Vector2 interpolated = Vector2.Lerp(lastPositionOfObj, positionOfObj, numOfUpdatesInterpolated * Time.deltaTime / serverFixedDeltaTime);
+			transform.position = new Vector3(interpolated.x, interpolated.y, transform.position.z);
 			numOfUpdatesInterpolated++;
 		}
 	}
@@ -209,7 +210,7 @@ public class LordeNorWalkableMover : MonoBehaviour, LordeNorNetworkBehavior
 
 		positionOfObj = positionReceived;
 		lastPositionOfObj = positionReceived;
-		transform.position = positionReceived;
+		transform.position = new Vector3(positionReceived.x, positionReceived.y, transform.position.z);
 	}
 
 	public byte[] CallbackMessageRecieved()

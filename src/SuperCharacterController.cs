@@ -571,6 +571,7 @@ public class SuperCharacterController : MonoBehaviour
 	{
 		bool pushBackExists = false;
 		WallGrabbableInRange = null;
+		PushIgnoredColliders();
 		foreach (Collider2D col in Physics2D.OverlapCircleAll(SpherePosition(feet), radius, Walkable))
 		{
 
@@ -1194,7 +1195,7 @@ public class SuperCharacterController : MonoBehaviour
 		private bool SimulateSphereCast(Vector2 groundNormal, out RaycastHit2D hit)
 		{
 			float angle = (Vector2.Angle(groundNormal, controller.up)) * Mathf.Deg2Rad;
-			Vector2 position = controller.nextCalculatedState + (controller.up * 0.5f);
+			Vector2 position = controller.tempNextCalculatedState + (controller.up * 0.5f);
 			if (!Mathf.Approximately(angle, 0.0f))
 			{
 				float y = Mathf.Sin(angle) * (controller.radius);

@@ -38,10 +38,10 @@ public static class SuperCollider
     /// </summary>
     public static Vector2 ClosestPointOnSurface(CircleCollider2D collider, Vector2 to)
     {
-        Vector2 closestPoint = (Vector2)to - (Vector2)collider.transform.position;
+        Vector2 closestPoint = (Vector2)to - (Vector2)collider.transform.TransformPoint(collider.offset);
         closestPoint.Normalize();
         closestPoint = closestPoint * (collider.radius * collider.transform.localScale.x);
-        closestPoint += (Vector2)collider.transform.position;
+        closestPoint += (Vector2)collider.transform.TransformPoint(collider.offset);
         return closestPoint;
     }
 
@@ -96,11 +96,11 @@ public static class SuperCollider
         Vector3 closestPoint = Vector3.zero;
         Vector3 normal = Vector3.zero;
 
-        if (local.y < height * 0.5f && local.y > -height * 0.5f)
-            closestPoint = dir * local.y + collider.center;
-        else if (local.y > height * 0.5f)
+        if (local.y - collider.center.y < height * 0.5f && local.y - collider.center.y > -height * 0.5f)
+            closestPoint = dir * (local.y - collider.center.y) + collider.center;
+        else if (local.y - collider.center.y > height * 0.5f)
             closestPoint = c1;
-        else if (local.y < -height * 0.5f)
+        else if (local.y - collider.center.y < -height * 0.5f)
             closestPoint = c2;
 
         // Pushes the nearest segment point out to the capsule surface along the direction toward

@@ -256,7 +256,7 @@ public class TheiaStateMachine : LordeNorPlayerMachineWithStates
 		{
 			ActionMoveCharacterX();
 		}
-		else
+		else if (currentState == PlayerStates.Run)
 		{
 			currentState = PlayerStates.Idle;
 			return;
@@ -640,8 +640,10 @@ public class TheiaStateMachine : LordeNorPlayerMachineWithStates
 
 	protected void PrimaryFrontTiltHold_ExitState()
 	{
-		// The orbs are thrown, so the next move does not start from their charge.
+		// The orbs are thrown, so the next move does not start from their charge; shots still
+		// queued are dropped with the state.
 		MoveChargedAmount = 0;
+		CancelInvoke("ShootPrimaryOrb");
 
 		//Allow flip again
 		controller.IsLockFacingDirection = false;

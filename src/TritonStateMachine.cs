@@ -191,12 +191,12 @@ public class TritonStateMachine : LordeNorPlayerMachineWithStates
 		CheckAllRightDPadInputForStateChange_Grounded();
 
 		// Keeps running only while input points the way the character faces; releasing or
-		// reversing goes to Idle.
+		// reversing goes to Idle, unless the check above picked an attack or a jump.
 		if (currentInput.MoveInput.x != 0 && (currentInput.MoveInput.x>0)==facingRight)
 		{
 			ActionMoveCharacterX();
 		}
-		else
+		else if (currentState == PlayerStates.Run)
 		{
 			currentState = PlayerStates.Idle;
 			return;

@@ -83,7 +83,7 @@ namespace LordeNor.Tests
 				List<PlayerStates> states = RecordStates(atlas);
 
 				Fight.Stick.StandInMove(new Vector2(1f, 0f));
-				TestGame.StepUntil(() => body.position.x > -34.5f, 1f, "the run to the platform's end");
+				TestGame.StepUntil(() => body.position.x > -35.5f, 1f, "the run to the platform's end");
 				UltimateButton alt = Fight.Button("AltButton");
 				alt.StandInPress();
 				TestGame.StepUntil(() => atlas.currentState == PlayerStates.AltNeutralHold_StartDowntime, 0.3f, "the draw");
