@@ -82,6 +82,31 @@ namespace LordeNor.Tests
 			}
 		}
 
+		// F2 (with F9): a move pressed in the same frame as the stick is not lost to the run: a jab
+		// tapped as the stick starts Triton running from Idle, and one tapped as the stick lets go
+		// of his run, both swing.
+		[Fact]
+		public void F2_MovePressedAsTheStickStartsOrStopsARunIsKept()
+		{
+			using (new TestGame())
+			{
+				Fight fight = Fight.Start("Triton", "Atlas");
+				fight.Place(fight.Bot, 60f);
+				fight.Place(fight.Me, -4f);
+				LordeNorPlayerMachineWithStates me = fight.MeMachine;
+				UltimateButton primary = Fight.Button("PrimaryButton");
+
+				Fight.Stick.StandInMove(new Vector2(1f, 0f));
+				primary.StandInTap();
+				TestGame.StepUntil(() => me.currentState == PlayerStates.PrimaryNeutralTap, 0.2f, "the jab as the run starts");
+				TestGame.StepUntil(() => me.currentState == PlayerStates.Run, 1f, "the run");
+				Host.StepSeconds(0.2f);
+				Fight.Stick.StandInRelease();
+				primary.StandInTap();
+				TestGame.StepUntil(() => me.currentState == PlayerStates.PrimaryNeutralTap, 0.2f, "the jab as the run stops");
+			}
+		}
+
 		// F3: the player jabs the bot standing in reach; the jab's hitbox, switched on by the jab's
 		// clip, meets the bot's hurtbox in the physics step. The bot loses the jab's damage, is
 		// launched away from the attacker (harder for the health it has lost), the hit smoke turns

@@ -120,6 +120,8 @@ namespace LordeNor.Tests
 				StartMatch(1);
 				LordeNorPlayer me = GameController.localPlayer;
 				LordeNorPlayer bot = Player("AI-1");
+				// The bot stays where it spawned, alive, instead of chasing the player off the edge.
+				bot.AIBehaviorTree.DisableBehavior();
 				GameController controller = GameController.Instance;
 				Rect bounds = new Rect(controller.boundsTopLeft, new Vector2(controller.boundsWidth, controller.boundsHeight));
 				RunOffTheLeftEdge(() => !me.isAlive);

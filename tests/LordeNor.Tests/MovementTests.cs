@@ -42,6 +42,10 @@ namespace LordeNor.Tests
 				UltimateButton jump = Fight.Button("JumpButton");
 				states.Clear();
 				jump.StandInTap();
+				// Once the jump's first step has lifted it off the floor, it no longer reads grounded.
+				TestGame.StepUntil(() => me.currentState == PlayerStates.JumpFrontTiltTap, 0.2f, "the jump");
+				Assert.True(me.controller.nextCalculatedState.y > 1f);
+				Assert.False(me.IsCharacterGrounded());
 				TestGame.StepUntil(() => states.Contains(PlayerStates.Fall) && me.IsCharacterGrounded(), 2f, "the landing");
 				Host.StepSeconds(0.1f);
 				Assert.Equal(new[] { PlayerStates.JumpFrontTiltTap_StartDowntime, PlayerStates.JumpFrontTiltTap, PlayerStates.Fall }, states.GetRange(0, 3));
@@ -64,6 +68,15 @@ namespace LordeNor.Tests
 				Assert.True(highest > top + 20f, "the air jump did not add to the jump: " + (highest - top));
 				Assert.Equal(LevelKit.PlatformHeight, body.position.y, 1);
 				Assert.True(me.IsCharacterGrounded());
+
+				// Running off the platform's right end (x = -27.9), it stops reading grounded as soon
+				// as its middle is past the end, and falls.
+				Fight.Stick.StandInMove(new Vector2(1f, 0f));
+				TestGame.StepUntil(() =>
+				{
+					Assert.False(me.IsCharacterGrounded() && me.controller.nextCalculatedState.x > -27.5f, "grounded past the platform's end");
+					return me.controller.nextCalculatedState.y < 6f;
+				}, 2f, "the fall off the platform");
 			}
 		}
 
@@ -137,6 +150,29 @@ namespace LordeNor.Tests
 				Host.StepSeconds(0.1f);
 				Assert.True(body.position.x > x + 1f && body.position.y > y, "the fighter did not leave the wall");
 				Assert.False(me.controller.isClampToGrappleWall);
+			}
+		}
+
+		// F1: a round rock on the floor (a circle collider of the level, centred by its offset above
+		// its pivot) stops the fighter running into it at its surface.
+		[Fact]
+		public void F1_RoundRockStopsTheFighterAtItsSurface()
+		{
+			using (new TestGame())
+			{
+				Fight fight = Fight.Start("Atlas", "Atlas");
+				fight.Place(fight.Bot, 60f);
+				fight.Place(fight.Me, -10f);
+				GameObject rock = SceneKit.Object("Rock", null, new Vector2(10f, 0f));
+				rock.layer = LayerMask.NameToLayer(LevelKit.SolidLayer);
+				CircleCollider2D round = SceneKit.Add<CircleCollider2D>(rock);
+				round.radius = 3f;
+				round.offset = new Vector2(0f, 3f);
+
+				Fight.Stick.StandInMove(new Vector2(1f, 0f));
+				Host.StepSeconds(1.2f);
+				// The fighter's wall sphere (radius 2, 4 above its feet) touches the rock at x = 5.1.
+				Assert.InRange(fight.MeMachine.controller.nextCalculatedState.x, 4.5f, 5.5f);
 			}
 		}
 

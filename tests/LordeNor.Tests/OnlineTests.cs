@@ -181,6 +181,15 @@ namespace LordeNor.Tests
 				float platformHost = host.Call("Find", "SkyPlatform").transform.position.x;
 				Assert.NotEqual(platformBefore, platformHost);
 				Assert.InRange((float)other.Call("Find", "SkyPlatform").transform.position.x, platformHost - 0.5f, platformHost + 0.5f);
+				// Between the host's positions (15 a second) it glides on from frame to frame.
+				int moved = 0;
+				for (int i = 0; i < 12; i++)
+				{
+					float x = other.Call("Find", "SkyPlatform").transform.position.x;
+					phones.Step(1);
+					moved += (float)other.Call("Find", "SkyPlatform").transform.position.x != x ? 1 : 0;
+				}
+				Assert.True(moved >= 9, "the platform moved in " + moved + " of 12 frames");
 
 				// A runs off the level, B's hit the last it took as it falls (standing or running
 				// clears it).

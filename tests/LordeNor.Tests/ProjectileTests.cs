@@ -99,6 +99,28 @@ namespace LordeNor.Tests
 			}
 		}
 
+		// F4 (with B7): an arrow in level flight high up on the left of the level marks the cells
+		// ahead of it on its own row as danger for the bots.
+		[Fact]
+		public void F4_FlyingArrowMarksTheCellsAheadOnItsRow()
+		{
+			using (new TestGame())
+			{
+				Fight fight = Fight.Start("Atlas", "Atlas");
+				fight.Place(fight.Bot, 60f);
+				fight.Place(fight.Me, -20f);
+				LordeNorProjectile arrow = Take(fight.MeFighter, "AtlasArrowProjectile");
+				arrow.LaunchProjectile(fight.MeFighter, new Vector2(-60f, 40f), Vector2.left, 0.5f);
+				Host.StepSeconds(0.6f);
+				NavMeshNode at = arrow.ownerBlackboard.NavGrid.WorldToGrid(arrow.transform.position);
+				Assert.All(arrow.WorldInfluenceNodes, node =>
+				{
+					Assert.Equal(at.Y, node.WorldNode.Y);
+					Assert.True(node.WorldNode.X <= at.X, "a cell behind the arrow is marked");
+				});
+			}
+		}
+
 		// F4: Triton's snow bomb (TritonSnowBomb), dropped by his defense move in the air, lies
 		// harmless until its timer runs out, then explodes: the blast hits the bot beside it and
 		// is over a quarter of a second later; after its lag the bomb is back in Triton's pool.
