@@ -422,6 +422,12 @@ namespace LordeNor.Tests
 				{
 					Thread.Sleep(1);
 				}
+				// What the phones handed to background workers this frame (the players' stats)
+				// starts before the next frame, as a phone's frame would leave it the time to.
+				for (int wait = 0; wait < 20 && ThreadPool.PendingWorkItemCount > 0; wait++)
+				{
+					Thread.Sleep(1);
+				}
 			}
 		}
 

@@ -200,6 +200,9 @@ namespace LordeNor.Tests
 				StartInLevel(1);
 				LordeNorUserAccount account = LordeNorUserAccount.Instance;
 				Assert.True(LevelOlympusScene.ChooseFighterAndPlay("Atlas"));
+				// A fall in the first match, so the lifetime counts differ from the second match's.
+				TestGame.StepUntil(() => GameController.gameControllerState == GameController.GameControllerState.InGame, 10f, "the match to start");
+				MatchRulesTests.RunOffTheLeftEdge(() => !GameController.localPlayer.isAlive);
 				PlayToGameOver();
 				Object.FindObjectOfType<GameOverPanel>().PlayAgainPressed();
 
