@@ -22,18 +22,7 @@ public class MinHeap<T> where T : IComparable<T>
 	public void Add(T item)
 	{
 		items.Add(item);
-
-		// Move the new item up while it is smaller than its parent.
-		int index = items.Count - 1;
-		while (index > 0)
-		{
-			int parent = (index - 1) / 2;
-			if (items[index].CompareTo(items[parent]) >= 0)
-				break;
-
-			Swap(index, parent);
-			index = parent;
-		}
+		MoveUp(items.Count - 1);
 	}
 
 	/// <summary>
@@ -41,7 +30,12 @@ public class MinHeap<T> where T : IComparable<T>
 	/// </summary>
 	public void Decreased(T item)
 	{
-		int index = items.IndexOf(item);
+		MoveUp(items.IndexOf(item));
+	}
+
+	// Moves the item at index up while it is smaller than its parent.
+	private void MoveUp(int index)
+	{
 		while (index > 0)
 		{
 			int parent = (index - 1) / 2;
