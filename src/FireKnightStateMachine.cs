@@ -1072,7 +1072,7 @@ public class FireKnightStateMachine : LordeNorPlayerMachineWithStates
 			// jump used gives 1 - 1/1 = 0, an empty meter. If MaxNrInAirJumps is 0 this becomes a
 			// division of floats by zero, but DoAirJump is only called while CurrentNrInAirJumps <
 			// MaxNrInAirJumps.
-			float itemChargeMeterPercent = 1 - ((float)CurrentNrInAirJumps / (float)MaxNrInAirJumps);
+			float itemChargeMeterPercent = 1 - ((float)CurrentNrInAirJumps / MaxNrInAirJumps);
 			playerinputcontroller.JumpChargeController.ChangeChargeValueToTarget(itemChargeMeterPercent);		
 		}
 	}

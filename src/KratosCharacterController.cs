@@ -316,9 +316,7 @@ public class KratosCharacterController : LordeNorPlayerMachineWithStates
                 //Add acceleration if moving
                 movementOnTangent = Vector2.MoveTowards(movementOnTangent, new Vector2(currentInput.MoveInput.x,Mathf.Min(0,currentInput.MoveInput.y/4)) * runSpeedMod, InAirHorizontalAcceleration * controller.deltaTime);
 
-                Vector2 combinedMovementTermsAndApplyGravity = movementOnTangent + movementOnNormalOfGravity;
-
-                moveDirection = combinedMovementTermsAndApplyGravity;
+                moveDirection = movementOnTangent + movementOnNormalOfGravity;
 
                 CheckAllRightDPadInputForStateChange_InAir();
             }
@@ -348,7 +346,7 @@ public class KratosCharacterController : LordeNorPlayerMachineWithStates
         {
             // Energy left for the charge bar; with MaxNrInAirJumps 1 the first air jump drops it
             // from 1 to 0. A MaxNrInAirJumps of 0 divides by zero.
-            float EnergyPercent = 1.0f - ((float)CurrentNrInAirJumps / (float)MaxNrInAirJumps);
+            float EnergyPercent = 1.0f - ((float)CurrentNrInAirJumps / MaxNrInAirJumps);
             playerinputcontroller.JumpChargeController.ChangeChargeValueToTarget(EnergyPercent);
         }
     }
@@ -665,7 +663,7 @@ public class KratosCharacterController : LordeNorPlayerMachineWithStates
     protected void PrimaryInAirDownTap_SuperUpdate()
     {
         // Charge reaches full after 0.5 s of falling, e.g. 0.25 s gives 0.5.
-        MoveChargedAmount = Mathf.Min(((float)TimeIntoState / 0.5f),1.0f);
+        MoveChargedAmount = Mathf.Min((TimeIntoState / 0.5f),1.0f);
 
         if (IsCharacterGrounded())
         {
@@ -775,7 +773,7 @@ public class KratosCharacterController : LordeNorPlayerMachineWithStates
     protected override void PrimaryNeutralHold_StartDowntime_SuperUpdate()
     {
         // Full after ChargePunchFullChargeTime, like the other charges.
-        MoveChargedAmount = Mathf.Min((float)TimeIntoState / ChargePunchFullChargeTime, 1.0f);
+        MoveChargedAmount = Mathf.Min(TimeIntoState / ChargePunchFullChargeTime, 1.0f);
 
         if (!IsPrimaryHold)
         {
@@ -846,7 +844,7 @@ public class KratosCharacterController : LordeNorPlayerMachineWithStates
 
     protected override void PrimaryInAirNeutralHold_StartDowntime_SuperUpdate()
     {
-        MoveChargedAmount = Mathf.Min(((float)TimeIntoState / ChargePunchFullChargeTime), 1.0f);
+        MoveChargedAmount = Mathf.Min((TimeIntoState / ChargePunchFullChargeTime), 1.0f);
         
         // Stick past 0.2 either way on release picks the up or down variant.
         if (IsPrimaryRelease)
@@ -969,7 +967,7 @@ public class KratosCharacterController : LordeNorPlayerMachineWithStates
         }
 
         // Kept so ExitState can stop the looping sound.
-        SpitFireAudioObj = global::AudioController.Play("FireFromMouth");
+        SpitFireAudioObj = AudioController.Play("FireFromMouth");
     }
     protected void AltNeutralHold_SuperUpdate()
     {
@@ -1038,7 +1036,7 @@ public class KratosCharacterController : LordeNorPlayerMachineWithStates
                     projectile.LaunchProjectile(
                         gameCharacterScript,
                         RockSpawnLocation.transform.position,
-                        (Vector2)controller.right + RockTossAngle,
+                        controller.right + RockTossAngle,
                         ChargeAmount);
                 }
                 else
@@ -1046,7 +1044,7 @@ public class KratosCharacterController : LordeNorPlayerMachineWithStates
                     projectile.LaunchProjectile(
                         gameCharacterScript,
                         RockSpawnLocation.transform.position,
-                        (Vector2)controller.left + RockTossAngle,
+                        controller.left + RockTossAngle,
                         ChargeAmount);
                 }
             }

@@ -746,7 +746,7 @@ public class TheiaStateMachine : LordeNorPlayerMachineWithStates
 		// Runs once per Invoke queued by PlayChargingPrimaryOrbs, so ComboCounter goes 0,1,2... as
 		// the index into FX_OrbsBeingChargedUp. It stays in range only because the number of
 		// invokes equals the list's count and CancelChargingPrimaryOrbs cancels the rest.
-		FX_OrbsBeingChargedUp[(int)ComboCounter].Play();
+		FX_OrbsBeingChargedUp[ComboCounter].Play();
 		ComboCounter++;
 	}
 
@@ -905,7 +905,7 @@ public class TheiaStateMachine : LordeNorPlayerMachineWithStates
 		if (playerinputcontroller != null)
 		{
 			//Jump charge goes from 1 to 0 with remaining nr jumps
-			float remainingJumps = 1 - ((float)CurrentNrInAirJumps / (float)MaxNrInAirJumps);
+			float remainingJumps = 1 - ((float)CurrentNrInAirJumps / MaxNrInAirJumps);
 			playerinputcontroller.JumpChargeController.ChangeChargeValueToTarget(remainingJumps);
 		}
 	}

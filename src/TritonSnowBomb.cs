@@ -269,7 +269,7 @@ public class TritonSnowBomb : LordeNorProjectile
 
         if (AudioToPlayAtLaunch != string.Empty)
         {
-            AudioPlayAtlaunchObject = AudioPlayAtlaunchObject = AudioController.Play(AudioToPlayAtLaunch);
+            AudioPlayAtlaunchObject = AudioController.Play(AudioToPlayAtLaunch);
         }
 
         if (!IsPlayAudioAwakeThroughLaunch && AwakeAudio != null)

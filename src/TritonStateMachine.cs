@@ -716,7 +716,7 @@ public class TritonStateMachine : LordeNorPlayerMachineWithStates
 		controller.IsLockFacingDirection = false;
 	}
 
-	#region Primary States
+	#region Defense Snow Platform
 	public void DoDefenseSnowPlatform()
 	{
 		currentState = PlayerStates.DefenseNeutralTap;
@@ -859,7 +859,7 @@ public class TritonStateMachine : LordeNorPlayerMachineWithStates
 		{
 			// Remaining air jumps as a fill fraction; with MaxNrInAirJumps of 1, one jump gives 1
 			// - 1/1 = 0.
-			float fillVal = 1.0f - (float)CurrentNrInAirJumps / (float)MaxNrInAirJumps;
+			float fillVal = 1.0f - (float)CurrentNrInAirJumps / MaxNrInAirJumps;
 			playerinputcontroller.JumpChargeController.ChangeChargeValueToTarget(fillVal);
 		}
 	}
@@ -921,7 +921,7 @@ public class TritonStateMachine : LordeNorPlayerMachineWithStates
 		// Only plays a sound when a clip name is set.
 		if (AudioToPlayOnJump != string.Empty)
 		{
-			global::AudioController.Play(AudioToPlayOnJump);
+			AudioController.Play(AudioToPlayOnJump);
 		}
 	}
 
