@@ -219,7 +219,7 @@ public class LordeNorPlayerMachineWithStates : LordeNorPlayerMachine
         animator.SetFloat(AnimMoveXHash, facingXDir);
         animator.SetFloat(AnimMoveYHash, resultState.moveDirection.y);
         animator.SetFloat(AnimMoveChargeAmountHash, resultState.MoveChargedAmount);
-        animator.SetInteger(AnimComboCountHash, (int)resultState.ComboCounter);
+        animator.SetInteger(AnimComboCountHash, resultState.ComboCounter);
 
         // The bool is written only when it changes, which avoids resetting it every frame on the
         // animator.
@@ -1009,7 +1009,7 @@ public class LordeNorPlayerMachineWithStates : LordeNorPlayerMachine
 
     public bool IsAnyButtonPressed()
     {
-        bool isAnyButtonPressed = currentInput.MoveInput.y != 0
+        return currentInput.MoveInput.y != 0
                                   || currentInput.IsUltimateHold
                                   || currentInput.IsUltimateTapped
                                   || currentInput.MoveInput.x != 0
@@ -1021,7 +1021,6 @@ public class LordeNorPlayerMachineWithStates : LordeNorPlayerMachine
                                   || currentInput.IsJumpTapped
                                   || currentInput.IsDefenseHold
                                   || currentInput.IsDefenseTapped;
-        return isAnyButtonPressed;
     }
 
     public void ActionIdleCharacterX()
@@ -1989,9 +1988,7 @@ public class LordeNorPlayerMachineWithStates : LordeNorPlayerMachine
         // The air steer target ignores the speed powerup, unlike ActionMoveCharacterX, so in a
         // jump the target speed stays at RunSpeed.
         planarMoveDirection = Vector2.MoveTowards(planarMoveDirection, new Vector2(currentInput.MoveInput.x, 0) * RunSpeed, InAirHorizontalAcceleration * controller.deltaTime);
-        Vector2 final = planarMoveDirection + verticalMoveDirection;
-
-        moveDirection = final;
+        moveDirection = planarMoveDirection + verticalMoveDirection;
 
         if (isCheckUserInput)
         {
@@ -2069,12 +2066,8 @@ public class LordeNorPlayerMachineWithStates : LordeNorPlayerMachine
         Vector2 planarMoveDirection = (Vector2)Math3d.ProjectVectorOnPlane(controller.up, moveDirection);
         Vector2 verticalMoveDirection = moveDirection - planarMoveDirection;
 
-        float speed = RunSpeed;
-
-        planarMoveDirection = Vector2.MoveTowards(planarMoveDirection, new Vector2(currentInput.MoveInput.x, 0) * speed, InAirHorizontalAcceleration * controller.deltaTime);
-        Vector2 final = planarMoveDirection + verticalMoveDirection;
-
-        moveDirection = final;
+        planarMoveDirection = Vector2.MoveTowards(planarMoveDirection, new Vector2(currentInput.MoveInput.x, 0) * RunSpeed, InAirHorizontalAcceleration * controller.deltaTime);
+        moveDirection = planarMoveDirection + verticalMoveDirection;
     }
 
     public void ActionIsPunishedEnterState()
@@ -2317,9 +2310,7 @@ public class LordeNorPlayerMachineWithStates : LordeNorPlayerMachine
         Vector2 finalMovement = CurrentFallHelper * speed;
 
         planarMoveDirection = Vector2.MoveTowards(planarMoveDirection, finalMovement, InAirHorizontalAcceleration * controller.deltaTime);
-        Vector2 final = planarMoveDirection + verticalMoveDirection;
-
-        moveDirection = final;
+        moveDirection = planarMoveDirection + verticalMoveDirection;
 
         if (CheckInput)
         {

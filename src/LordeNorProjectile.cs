@@ -128,7 +128,7 @@ public class LordeNorProjectile : MonoBehaviour, HitBoxOnCollisionObserver, Pool
         // The hitbox stays off until launch so a spawned but unlaunched projectile cannot deal
         // damage.
         ProjectileHitBox.gameObject.SetActive(false);
-        AIBlackBoardDeltaTime = 1f / (float)AIBlackBoardFixedUpdatesPerSecond;
+        AIBlackBoardDeltaTime = 1f / AIBlackBoardFixedUpdatesPerSecond;
         IsDestroyed = false;
 
         // Online play never builds or updates influence nodes, and every node method also returns
@@ -248,14 +248,14 @@ public class LordeNorProjectile : MonoBehaviour, HitBoxOnCollisionObserver, Pool
 
     public void InitInfluenceNodePositions()
     {
-        // This builds one ActiveHitbox node plus ProjY CharacterMove nodes, so three nodes in
-        // total. UpdateInfluenceNodePositions places them in this same order.
-        int ProjY = 2;
+        // This builds one ActiveHitbox node plus characterMoveNodeCount CharacterMove nodes, so
+        // three nodes in total. UpdateInfluenceNodePositions places them in this same order.
+        int characterMoveNodeCount = 2;
         IMapMoveWorldInfluence moveWorldInfluence = new IMapMoveWorldInfluence();
         moveWorldInfluence.Init(ownerBlackboard, IMapMoveInfluenceType.ActiveHitbox, null, 0, 0, 0, 0, ProjectileHitBox.GetProjectedDamage(), ProjectileHitBox.GetProjectedKnockback(), null);
         WorldInfluenceNodes.Add(moveWorldInfluence);
 
-        for (int i = 0; i < ProjY; i++)
+        for (int i = 0; i < characterMoveNodeCount; i++)
         {
             moveWorldInfluence = new IMapMoveWorldInfluence();
             moveWorldInfluence.Init(ownerBlackboard, IMapMoveInfluenceType.CharacterMove, null, i + 1, 0, 0, 0, ProjectileHitBox.GetProjectedDamage(), ProjectileHitBox.GetProjectedKnockback(), null);
@@ -300,7 +300,7 @@ public class LordeNorProjectile : MonoBehaviour, HitBoxOnCollisionObserver, Pool
             return;
         }
 
-        Vector2 TargetMovetoward = (Vector2)transform.position;
+        Vector2 nodePosition = (Vector2)transform.position;
         NavMeshNode ANavNode = null;
         float SourceValue = GlobalAIHelper.IMAP_StartingHitboxValueSelfChar;
         float SourceDropoff = GlobalAIHelper.IMap_ActiveHitboxChanceDropoffWDist;
@@ -314,8 +314,8 @@ public class LordeNorProjectile : MonoBehaviour, HitBoxOnCollisionObserver, Pool
 
             // Each successive node steps up to 15 units further from the projectile toward
             // the point CurrentSpeed * 100 ahead of it, which spreads the nodes along the path.
-            TargetMovetoward = Vector2.MoveTowards(TargetMovetoward, (Vector2)transform.position + CurrentSpeed * 100f, 15f);
-            ANavNode = ownerBlackboard.NavGrid.WorldToGrid(TargetMovetoward);
+            nodePosition = Vector2.MoveTowards(nodePosition, (Vector2)transform.position + CurrentSpeed * 100f, 15f);
+            ANavNode = ownerBlackboard.NavGrid.WorldToGrid(nodePosition);
             if (ANavNode != null)
             {
                 // Influence starts at the self-hitbox value and drops by the dropoff only for

@@ -45,7 +45,7 @@ public class ObjectPool : MonoBehaviour {
 				// The prefab is made inactive before cloning, so clones don't run Awake or
 				// OnEnable when created. This leaves the prefab itself inactive.
 				objectPrefab.SetActive(false);
-				GameObject clone = Instantiate(objectPrefab) as GameObject;
+				GameObject clone = Instantiate(objectPrefab);
 				clone.SetActive(false);
 
 				ObjectPoolPoolableObject pObject = clone.AddComponent<ObjectPoolPoolableObject>();

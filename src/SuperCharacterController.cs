@@ -578,11 +578,11 @@ public class SuperCharacterController : MonoBehaviour
 			
 			Vector2 bottomPosition = SpherePosition(feet);
 			Vector2 contactPoint = SuperCollider.ClosestPointOnSurface(col, bottomPosition, radius);
-			Vector2 fractionOfDir = (contactPoint - bottomPosition).normalized;
+			Vector2 directionToContact = (contactPoint - bottomPosition).normalized;
 			// Feet only collide with Walkable surfaces whose closest point lies exactly straight
 			// below, and only while moving down. This lets the character pass up through and
 			// beside walkable geometry.
-			if (fractionOfDir == Vector2.down)
+			if (directionToContact == Vector2.down)
 			{
 				
 				if (resultState.moveDirection.y < 0)
@@ -657,7 +657,7 @@ public class SuperCharacterController : MonoBehaviour
 				// The collider is moved alone onto the temporary layer so the cast can hit only
 				// it; its original layer must be restored right after each cast.
 				col.gameObject.layer = TemporaryLayerIndex;
-				bool d = Physics2D.CircleCast(origin, TinyTolerance, hitTangent.normalized, hitTangent.magnitude + TinyTolerance, 1 << TemporaryLayerIndex);
+				bool castHit = Physics2D.CircleCast(origin, TinyTolerance, hitTangent.normalized, hitTangent.magnitude + TinyTolerance, 1 << TemporaryLayerIndex);
 				col.gameObject.layer = colliderLayer;
 
 				// Bouncing changes moveDirection before the cast result is known, so it applies
@@ -680,7 +680,7 @@ public class SuperCharacterController : MonoBehaviour
 				// If the cast reaches the collider and the contact is closer than the radius, the
 				// sphere moves away by the overlap: radius 0.5 with a contact 0.3 away moves 0.2
 				// back. A hit at or beyond the radius gives no pushback.
-				if (d)
+				if (castHit)
 				{
 					if (Vector2.Distance(origin, colliderHit) < radius)
 					{
@@ -1204,7 +1204,7 @@ public class SuperCharacterController : MonoBehaviour
 				Vector2 directionCast = -Vector3.Cross(slopeAgnosticMovementDirection, groundNormal);
 				position += Math3d.ProjectVectorOnPlane2D(controller.up, directionCast).normalized * y + controller.up * dy;
 			}
-			hit = Physics2D.CircleCast(position, 0.15f, controller.down, 1.0f, walkable);
+			hit = Physics2D.CircleCast(position, TinyTolerance, controller.down, 1.0f, walkable);
 			
 			if (hit.collider != null)
 			{

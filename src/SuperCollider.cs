@@ -38,7 +38,7 @@ public static class SuperCollider
     /// </summary>
     public static Vector2 ClosestPointOnSurface(CircleCollider2D collider, Vector2 to)
     {
-        Vector2 closestPoint = (Vector2)to - (Vector2)collider.transform.TransformPoint(collider.offset);
+        Vector2 closestPoint = to - (Vector2)collider.transform.TransformPoint(collider.offset);
         closestPoint.Normalize();
         closestPoint = closestPoint * (collider.radius * collider.transform.localScale.x);
         closestPoint += (Vector2)collider.transform.TransformPoint(collider.offset);
