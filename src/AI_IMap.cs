@@ -177,21 +177,21 @@ public class IMapVector : HitboxOnObserver
             // One step per 15 world units plus one. For a distance of 45 the loop runs 4 times,
             // giving 5 influences. MoveTowards stops at the target, so extra steps repeat the end
             // point.
-            float           unitDist = (Vector2.Distance(origin, SimpleDistance) / 15f) + 1;
+            float           unitDist = (Vector2.Distance(origin, SimpleDistance) / NavMeshGrid.UnitSize) + 1;
             IMapMoveWorldInfluence node = new IMapMoveWorldInfluence();
             Vector2         nextWorldUnitVector = origin;
 
             // Cell offsets truncate toward zero, so -7 units maps to cell 0.
-            node.Init(OwnerMove.OwnerBlackboard, IMapMoveInfluenceType.CharacterMove, null, 0, (int)(nextWorldUnitVector.x / 15f), 
+            node.Init(OwnerMove.OwnerBlackboard, IMapMoveInfluenceType.CharacterMove, null, 0, (int)(nextWorldUnitVector.x / NavMeshGrid.UnitSize), 
                 (int)(nextWorldUnitVector.y / (7.5f * Mathf.Sqrt(3))), hitboxValue, 0, 0, owner);
             InfluencedNodes.Add(node);
 
             for (int i = 0; i < unitDist; i++)
             {
                 node                = new IMapMoveWorldInfluence();
-                nextWorldUnitVector = Vector2.MoveTowards(nextWorldUnitVector, SimpleDistance, 15f);
+                nextWorldUnitVector = Vector2.MoveTowards(nextWorldUnitVector, SimpleDistance, NavMeshGrid.UnitSize);
 
-                node.Init(OwnerMove.OwnerBlackboard, IMapMoveInfluenceType.CharacterMove, null, (i + 1), (int)(nextWorldUnitVector.x / 15f),
+                node.Init(OwnerMove.OwnerBlackboard, IMapMoveInfluenceType.CharacterMove, null, (i + 1), (int)(nextWorldUnitVector.x / NavMeshGrid.UnitSize),
                     (int)(nextWorldUnitVector.y / (7.5f * Mathf.Sqrt(3))), hitboxValue, 0, 0, owner);
                 // Falloff is applied after Init, so the first two influences share the starting
                 // value.
@@ -201,18 +201,18 @@ public class IMapVector : HitboxOnObserver
         }
         else
         {
-            float           unitDist = (Vector2.Distance(origin, SimpleDistance) / 15f) + 1;
+            float           unitDist = (Vector2.Distance(origin, SimpleDistance) / NavMeshGrid.UnitSize) + 1;
             IMapMoveWorldInfluence node = new IMapMoveWorldInfluence();
             Vector2         nextWorldUnitVector = origin;
 
             if (Hitbox != null)
             {
-                node.Init( OwnerMove.OwnerBlackboard, IMapMoveInfluenceType.PotentialHitbox, null, 0, (int)(nextWorldUnitVector.x / 15f), 
+                node.Init( OwnerMove.OwnerBlackboard, IMapMoveInfluenceType.PotentialHitbox, null, 0, (int)(nextWorldUnitVector.x / NavMeshGrid.UnitSize), 
                     (int)(nextWorldUnitVector.y / (7.5f * Mathf.Sqrt(3))), hitboxValue, Hitbox.GetProjectedDamage(), Hitbox.GetProjectedKnockback(), owner);
             }
             else
             {
-                node.Init(OwnerMove.OwnerBlackboard, IMapMoveInfluenceType.PotentialHitbox, null, 0, (int)(nextWorldUnitVector.x / 15f), 
+                node.Init(OwnerMove.OwnerBlackboard, IMapMoveInfluenceType.PotentialHitbox, null, 0, (int)(nextWorldUnitVector.x / NavMeshGrid.UnitSize), 
                     (int)(nextWorldUnitVector.y / (7.5f * Mathf.Sqrt(3))), hitboxValue, 0, 0, owner);
             }
 
@@ -221,16 +221,16 @@ public class IMapVector : HitboxOnObserver
             for (int i = 0; i < unitDist; i++)
             {
                 node                = new IMapMoveWorldInfluence();
-                nextWorldUnitVector = Vector2.MoveTowards(nextWorldUnitVector, SimpleDistance, 15f);
+                nextWorldUnitVector = Vector2.MoveTowards(nextWorldUnitVector, SimpleDistance, NavMeshGrid.UnitSize);
 
                 if (Hitbox != null)
                 {
-                    node.Init(OwnerMove.OwnerBlackboard, IMapMoveInfluenceType.PotentialHitbox, null, (i + 1), (int)(nextWorldUnitVector.x / 15f), 
+                    node.Init(OwnerMove.OwnerBlackboard, IMapMoveInfluenceType.PotentialHitbox, null, (i + 1), (int)(nextWorldUnitVector.x / NavMeshGrid.UnitSize), 
                         (int)(nextWorldUnitVector.y / (7.5f * Mathf.Sqrt(3))), hitboxValue, Hitbox.GetProjectedDamage(), Hitbox.GetProjectedKnockback(), owner);
                 }
                 else
                 {
-                    node.Init(OwnerMove.OwnerBlackboard, IMapMoveInfluenceType.PotentialHitbox, null, (i + 1), (int)(nextWorldUnitVector.x / 15f), 
+                    node.Init(OwnerMove.OwnerBlackboard, IMapMoveInfluenceType.PotentialHitbox, null, (i + 1), (int)(nextWorldUnitVector.x / NavMeshGrid.UnitSize), 
                         (int)(nextWorldUnitVector.y / (7.5f * Mathf.Sqrt(3))), hitboxValue, 0, 0, owner);
                 }
 
@@ -387,16 +387,14 @@ public class IMapCharacterMove
     public static float GetUtilityValueForMove(IMapMoveWorldInfluence IMapNode)
     {
         float value = (((IMapNode.MoveDamage / 150f) * IMapNode.InfluencePercent) * 0.5f);
-        float correctValue = value;
 
         if (IMapNode.InfluenceType == IMapMoveInfluenceType.ActiveHitbox)
         {
             value = (IMapNode.MoveDamage / 150f); //active then final out
-            correctValue = value;
         }
             
 
-        return correctValue;
+        return value;
     }
 
     public static float GetUtilityValueForPotentialMove(IMapMoveWorldInfluence IMapNode)

@@ -35,12 +35,12 @@ public class BT_SetSharedPlayerTarget: BehaviorDesigner.Runtime.Tasks.Action
 
     public override TaskStatus OnUpdate()
     {
-        LordeNorGameCharacter closestEnemy= GetClosestEnemy();
+        LordeNorGameCharacter selectedTarget= GetSelectedTarget();
 
-        if(closestEnemy!=null)
+        if(selectedTarget!=null)
         {
-            TargetGameCharacter.Value = closestEnemy;
-            TargetPoint.Value = closestEnemy.transform.position;
+            TargetGameCharacter.Value = selectedTarget;
+            TargetPoint.Value = selectedTarget.transform.position;
             return TaskStatus.Success;
         }
 
@@ -52,10 +52,7 @@ public class BT_SetSharedPlayerTarget: BehaviorDesigner.Runtime.Tasks.Action
     }
 
 
-    /// <summary>
-    /// Despite the name, this returns the selector's choice rather than measuring distance.
-    /// </summary>
-    private LordeNorGameCharacter GetClosestEnemy()
+    private LordeNorGameCharacter GetSelectedTarget()
     {
         return TargetCharacterUtilSelector.TargetCharacter;
     }

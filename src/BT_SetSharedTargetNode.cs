@@ -30,11 +30,11 @@ public class BT_SetSharedTargetNode: BehaviorDesigner.Runtime.Tasks.Action
 
     public override TaskStatus OnUpdate()
     {
-        NavMeshNode closestNode = ChooseLocationToMoveTo();
+        NavMeshNode chosenNode = ChooseLocationToMoveTo();
 
-        if(closestNode!=null)
+        if(chosenNode!=null)
         {
-            TargetPoint.Value = closestNode.Position;
+            TargetPoint.Value = chosenNode.Position;
             return TaskStatus.Success;
         }
 
@@ -49,7 +49,7 @@ public class BT_SetSharedTargetNode: BehaviorDesigner.Runtime.Tasks.Action
         NavMeshNode currentBest = null;
         // MaxValue ensures the first node is taken as the starting best.
         float currentDanger = float.MaxValue;
-        float tempvalue = 0;
+        float nodeDanger = 0;
 
         NavMeshNode node;
         NavMeshNode[,] allNodes = AIHelper.Blackboard.NavGrid.Nodes;
@@ -67,13 +67,13 @@ public class BT_SetSharedTargetNode: BehaviorDesigner.Runtime.Tasks.Action
 
                 // Separate jitter of up to 0.25 on each danger value breaks ties between equal
                 // nodes and spreads the choice across calls; the worse of the two values counts.
-                tempvalue = Mathf.Max(node.NodeDangerValue + UnityEngine.Random.Range(0f, .25f), node.NodeDangerValueFromMoves + UnityEngine.Random.Range(0f, .25f));
+                nodeDanger = Mathf.Max(node.NodeDangerValue + UnityEngine.Random.Range(0f, .25f), node.NodeDangerValueFromMoves + UnityEngine.Random.Range(0f, .25f));
 
                 // Strict less-than makes the earlier node win when two are equal.
-                if (tempvalue < currentDanger)
+                if (nodeDanger < currentDanger)
                 {
                     currentBest = node;
-                    currentDanger = tempvalue;
+                    currentDanger = nodeDanger;
                 }
 
             }

@@ -95,10 +95,10 @@ public class BT_UtilityDecisionChargingMoveSet : BT_UtilityDecisionMoveSet
             // still usable.
             foreach (string name in MoveSetToHunt.MoveIds)
             {
-                IMapCharacterMove ttt = AIHelper.Blackboard.SelfGameCharacter.playerMachine.AllIMapMoves.Find(v => v.Name == name);
-                if (ttt != null)
+                IMapCharacterMove move = AIHelper.Blackboard.SelfGameCharacter.playerMachine.AllIMapMoves.Find(v => v.Name == name);
+                if (move != null)
                 {
-                    IMapMovesToRun.Add(ttt);
+                    IMapMovesToRun.Add(move);
                 }
                 else
                 {
@@ -175,7 +175,7 @@ public class BT_UtilityDecisionChargingMoveSet : BT_UtilityDecisionMoveSet
 
         // Inertia is cleared and the hold released once the utility has fallen below its start on
         // three recalculations, or the move has been held for more than 1.5 seconds.
-        bool doInertiaCheck = false;
+        bool endInertia = false;
 
         //first check if Inertia needs to be turned off
         float timeSinceMoveStarted = Time.time - LastTimeStartedCooldown;
@@ -184,11 +184,11 @@ public class BT_UtilityDecisionChargingMoveSet : BT_UtilityDecisionMoveSet
         {
             if(NumStepsDegradingUtility>=3 || timeSinceMoveStarted>1.5f)
             {
-                doInertiaCheck = true;
+                endInertia = true;
             }
         }
 
-        if(doInertiaCheck)
+        if(endInertia)
         {
             IsInertiaEnabled = false;
             CurrentFinalMultiplier = 0;
@@ -209,7 +209,7 @@ public class BT_UtilityDecisionChargingMoveSet : BT_UtilityDecisionMoveSet
                     continue;
                 }
 
-                int contextIndex = 1;
+                int contextsMultiplied = 1;
 
                 // Each context is given the candidate move and target before scoring, because the
                 // contexts are shared between candidates.
@@ -224,12 +224,12 @@ public class BT_UtilityDecisionChargingMoveSet : BT_UtilityDecisionMoveSet
                     BehaviorData.Contexts[ii].TargetGameCharacter = CurrentTargetPlayer.Value;
 
                     utility *= BehaviorData.Contexts[ii].GetUtility();
-                    contextIndex++;
+                    contextsMultiplied++;
                 }
 
                 // Corrects for product shrinkage: with 4 contexts whose product is 0.5, the
                 // multiplier is 0.75, percentConsider is 0.375 and the utility becomes 0.6875.
-                float percentTimeThroughMultiplier = 1f - (1f / contextIndex);
+                float percentTimeThroughMultiplier = 1f - (1f / contextsMultiplied);
 
                 float percentConsider = (1f - utility) * percentTimeThroughMultiplier;
                 utility = utility + (percentConsider * utility);

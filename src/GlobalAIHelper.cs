@@ -54,11 +54,11 @@ public class GlobalAIHelper : MonoBehaviour
         // Starts from the default, so an unknown level keeps the default settings; the later
         // matching entry wins.
         AIDifficultySettings setting =defaultDifficultySettings;
-        foreach (AIDifficultySettings ss in difficulties)
+        foreach (AIDifficultySettings candidate in difficulties)
         {
-            if(ss.difficulty == level)
+            if(candidate.difficulty == level)
             {
-                setting = ss;
+                setting = candidate;
             }
         }
 

@@ -100,14 +100,14 @@ public class NavMeshNode
     public void CalcNodeDangerValueFromMoves_MaxValue()
     {
         valOfInf = 0;
-        float tempinf = 0;
+        float utility = 0;
         numOfInf = MoveInfluencersAtNode.Count;
-        foreach(var influencers in MoveInfluencersAtNode)
+        foreach(var influence in MoveInfluencersAtNode)
         {
-            tempinf = IMapCharacterMove.GetUtilityValueForMove(influencers);
-            if(tempinf > valOfInf)
+            utility = IMapCharacterMove.GetUtilityValueForMove(influence);
+            if(utility > valOfInf)
             {
-                valOfInf = tempinf;
+                valOfInf = utility;
             }
         }
         NodeDangerValueFromMoves = valOfInf;
@@ -123,49 +123,49 @@ public class NavMeshNode
         if (BadNode == true)
             return;
 
-        int WallAroundNode = 0;
+        int validConnections = 0;
 
         //count the valid connections
         if(Top != null && Top.Valid == true)
         {
-            WallAroundNode++;
+            validConnections++;
         }
         if (Bottom != null && Bottom.Valid == true)
         {
-            WallAroundNode++;
+            validConnections++;
         }
         if (Left != null && Left.Valid == true)
         {
-            WallAroundNode++;
+            validConnections++;
         }
         if (Right != null && Right.Valid == true)
         {
-            WallAroundNode++;
+            validConnections++;
         }
 
         if (TopLeft != null && TopLeft.Valid == true)
         {
-            WallAroundNode++;
+            validConnections++;
         }
         if (TopRight != null && TopRight.Valid == true)
         {
-            WallAroundNode++;
+            validConnections++;
         }
 
         if (BottomLeft != null && BottomLeft.Valid == true)
         {
-            WallAroundNode++;
+            validConnections++;
         }
         if (BottomRight != null && BottomRight.Valid == true)
         {
-            WallAroundNode++;
+            validConnections++;
         }
 
         // Fewer than 3 usable links out of 8 marks the node as bad. For example, a node with only
         // Left and Right valid is bad. This only disables this node's own outgoing links. Links
         // from neighbours into it stay valid until CheckConnectionsPass2 runs. Run pass 1 on every
         // node before pass 2, so pass 2 sees the final BadNode flags.
-        if (WallAroundNode < 3)
+        if (validConnections < 3)
         {
             BadNode = true;
             //keep node around for searches through the map.

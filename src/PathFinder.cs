@@ -65,13 +65,13 @@ public static class PathFinder
         
         float startingAngle = Vector2.SignedAngle(Vector2.right, node.position.NavMeshNode.Position - lastNode.position.NavMeshNode.Position);
         // Stays true while the heading is unchanged; setting it to false ends the loop.
-        bool foundDirectionChange = true;
+        bool sameDirection = true;
 
-        for (int numberOfIterations = 0; foundDirectionChange && node.next != null && numberOfIterations < 99; numberOfIterations++)
+        for (int numberOfIterations = 0; sameDirection && node.next != null && numberOfIterations < 99; numberOfIterations++)
         {
             if (Mathf.Abs(startingAngle - Vector2.SignedAngle(Vector2.right, node.next.position.NavMeshNode.Position - node.position.NavMeshNode.Position)) > DirectionTolarence)
             {
-                foundDirectionChange = false;
+                sameDirection = false;
             }
             else
             {
@@ -79,9 +79,7 @@ public static class PathFinder
             }
         }
 
-        lastNode = node;
-
-        return lastNode;
+        return node;
     }
 
 	/// <summary>

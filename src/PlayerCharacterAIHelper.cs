@@ -97,19 +97,19 @@ public class AIBlackboard
 
         CharacterMoveOptions = thisCharacter.playerMachine.AllIMapMoves;
 
-        foreach (IMapCharacterMove tt in CharacterMoveOptions)
+        foreach (IMapCharacterMove move in CharacterMoveOptions)
         {
-            tt.Init(this);
+            move.Init(this);
         }
 
-        foreach (IMapMoveSet tt in IMapMovesSetsToRun)
+        foreach (IMapMoveSet moveSet in IMapMovesSetsToRun)
         {
-            tt.Init(this);
+            moveSet.Init(this);
         }
 
-        foreach (IMapCharacterMove tt in CharacterMoveOptions)
+        foreach (IMapCharacterMove move in CharacterMoveOptions)
         {
-            tt.ActivateMove();
+            move.ActivateMove();
         }
 
     }
@@ -185,11 +185,11 @@ public class PlayerCharacterAIHelper : MonoBehaviour
     public void Init(LordeNorGameCharacter thisCharacter, NavMeshGrid navgrid)
     {
         Blackboard.Init(thisCharacter,navgrid);
-        foreach (BehaviorDecisionData dd in BehaviorDecisionData)
+        foreach (BehaviorDecisionData decisionData in BehaviorDecisionData)
         {
-            foreach(UtilityContext cc in dd.Contexts)
+            foreach(UtilityContext context in decisionData.Contexts)
             {
-                cc.Init(thisCharacter);
+                context.Init(thisCharacter);
             }
         }
         // The interval is read once here, so later changes to ReevaulateModifiersXSeconds take no
