@@ -229,8 +229,8 @@ public class GameController : MonoBehaviour, OnLeftEarlyListener {
     {
         UnitySerializer serializer = new UnitySerializer(args);
 
-        float serverGameStart = (float)serializer.DeserializeFloat();
-        float serverGameEnd = (float)serializer.DeserializeFloat();
+        float serverGameStart = serializer.DeserializeFloat();
+        float serverGameEnd = serializer.DeserializeFloat();
 
         // The raw host values are kept even when no offset is known, so a later tick can apply the
         // offset once it exists.
@@ -329,7 +329,7 @@ public class GameController : MonoBehaviour, OnLeftEarlyListener {
             elem.SceneLoadedPreparePlayer();
 
             // For each player add a player ui
-            GameObject playerUIObj = (GameObject)Instantiate(playerUIPrefab);
+            GameObject playerUIObj = Instantiate(playerUIPrefab);
             playerUIObj.GetComponent<LordeNorPlayerUI>().RegisterPlayerWithUI(elem);
             playerUIObj.transform.SetParent(playerUIContainer.transform);
             playerUIObj.transform.SetAsLastSibling();
@@ -464,7 +464,6 @@ public class GameController : MonoBehaviour, OnLeftEarlyListener {
                 
                 // Setup local player or ai player
                 if (i == 0) {
-                    LordeNorNetworkIdentity networkIdentify = playerObj.GetComponent<LordeNorNetworkIdentity>();
 
                     player.isLocalPlayerForSinglePlayer = true;
                     localPlayer = player;
@@ -671,8 +670,8 @@ public class GameController : MonoBehaviour, OnLeftEarlyListener {
 
         UnitySerializer serializer = new UnitySerializer(args);
 
-        float serverGameStart = (float)serializer.DeserializeFloat();
-        float serverGameEnd = (float)serializer.DeserializeFloat();
+        float serverGameStart = serializer.DeserializeFloat();
+        float serverGameEnd = serializer.DeserializeFloat();
 
         TimeGameWillStartFromServerClean = serverGameStart;
         TimeGameWillEndFromServerClean = serverGameEnd;

@@ -32,11 +32,11 @@ public class LordeNorParticipant : MonoBehaviour {
 	
 	public Dictionary<string,float> pingFromParticipantToOtherNodes;
 	
-	List<ParticipantNetInfoObserver> signinObservers;
+	List<ParticipantNetInfoObserver> netInfoObservers;
 	
 	public void Awake(){
 		netSyncList = new List<NetPing>();
-		signinObservers = new List<ParticipantNetInfoObserver>();
+		netInfoObservers = new List<ParticipantNetInfoObserver>();
 		pingFromParticipantToOtherNodes = new Dictionary<string, float>();
 	}
 	
@@ -55,16 +55,16 @@ public class LordeNorParticipant : MonoBehaviour {
 	
 	public void RegisterNetInfoChangeObserver(ParticipantNetInfoObserver observer){
 		observer.OnParticipantNetInfoNotification();
-		signinObservers.Add(observer);
+		netInfoObservers.Add(observer);
 	}
 	
 	public void UnRegisterNetInfoChangeObserver(ParticipantNetInfoObserver observer){
-		if(signinObservers.Contains(observer))
-			signinObservers.Remove(observer);
+		if(netInfoObservers.Contains(observer))
+			netInfoObservers.Remove(observer);
 	}
 	
 	public void NotifyNetInfoChanges(){
-		foreach(ParticipantNetInfoObserver observer in signinObservers)
+		foreach(ParticipantNetInfoObserver observer in netInfoObservers)
 			observer.OnParticipantNetInfoNotification();
 	}
 	
@@ -182,15 +182,15 @@ public class LordeNorParticipant : MonoBehaviour {
 		float realTimeTimeSenderSent = serializer.DeserializeFloat();
 		float FPS = serializer.DeserializeFloat();
 		
-		NetPing f = netSyncList.Find(v => v.PackageNr == packageNr);
+		NetPing ping = netSyncList.Find(v => v.PackageNr == packageNr);
 		
-		if(f != null){
+		if(ping != null){
 			// Offset is local send time minus the remote time in the reply.
-			f.clockDiff = f.TimeSent - realTimeTimeSenderSent;
+			ping.clockDiff = ping.TimeSent - realTimeTimeSenderSent;
 			// One-way lag is half the round trip, e.g. sent at 10.0, back at 10.3, gives 0.15.
-			f.networkLag = Math.Abs(Now - f.TimeSent)/2f;
-			f.currentFPS = FPS;
-			f.recievedResult = true;
+			ping.networkLag = Math.Abs(Now - ping.TimeSent)/2f;
+			ping.currentFPS = FPS;
+			ping.recievedResult = true;
 		}
 		else{
 			Debug.Log("LordeNorParticipant::MessageRievedTimeStampReturn(), Ping not found..." + packageNr);

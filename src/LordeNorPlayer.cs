@@ -440,11 +440,11 @@ public class LordeNorPlayer : MonoBehaviour  , LordeNorNetworkBehavior
 		return true;
 	}
 
-	public bool ChangeCharacterToAllRPC(string characterPrefabNameL, string defaultSkinL)
+	public bool ChangeCharacterToAllRPC(string characterPrefabName, string skinName)
 	{
 		cachedRPCSerializer.Clear();
-		cachedRPCSerializer.Serialize(characterPrefabNameL);
-		cachedRPCSerializer.Serialize(defaultSkinL);
+		cachedRPCSerializer.Serialize(characterPrefabName);
+		cachedRPCSerializer.Serialize(skinName);
 		MultiplayerController.Instance.ToAllRPC(
 								netIdentity,
 								this,
@@ -669,7 +669,6 @@ public class LordeNorPlayer : MonoBehaviour  , LordeNorNetworkBehavior
 		//set up the secondary camera
 		offscreenCamera = gameCharacter.GetComponentInChildren<LordeNorOffscreenCamera>();
 		
-		int otherCameraMask = (1 << LayerMask.NameToLayer(PlayerLayerMask));
 
 		//notify the observing ui that we have a valid game character for camera references and 
 		//that we can use for health, etc...
@@ -968,7 +967,6 @@ public class LordeNorPlayer : MonoBehaviour  , LordeNorNetworkBehavior
 		//set up the secondary camera
 		offscreenCamera = gameCharacter.GetComponentInChildren<LordeNorOffscreenCamera>();
 
-		int otherCameraMask = (1 << LayerMask.NameToLayer(PlayerLayerMask));
 
 		return gameCharacter;
 	}

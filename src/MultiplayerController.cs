@@ -476,7 +476,7 @@ public class MultiplayerController
 				LordeNorNetworkBehavior behavior = GetNetworkBehavior (id, behaviorName);
 
 				if (behavior != null) {
-					bool InvokeComplete = behavior.InvokeRPC (methodName, args);
+					behavior.InvokeRPC (methodName, args);
 				}
 
 			}
@@ -509,7 +509,7 @@ public class MultiplayerController
 				string methodId = cached_realTimeMessageRecieved.DeserializeString ();
 				byte[] args = cached_realTimeMessageRecieved.DeserializeByteArray ();
 				if (rpcList.ContainsKey (methodId)) {
-					bool InvokeComplete = rpcList [methodId].Invoke (args);
+					rpcList [methodId].Invoke (args);
 				} else {
 					Debug.Log ("MultiplayerController, Can not find general method for RPC.");
 				}
@@ -549,7 +549,7 @@ public class MultiplayerController
 				LordeNorNetworkBehavior behavior = GetNetworkBehavior (id, behaviorName);
 
 				if (behavior != null) {
-					bool InvokeComplete = behavior.InvokeRPC (methodName, args);
+					behavior.InvokeRPC (methodName, args);
 				}
 			}
 		} else if (dest.Equals (MultiplayerMessageTools.DEST_SERVER)) {
@@ -574,7 +574,7 @@ public class MultiplayerController
 				LordeNorNetworkBehavior behavior = GetNetworkBehavior (id, behaviorName);
 
 				if (behavior != null) {
-					bool InvokeComplete = behavior.InvokeRPC (methodName, args);
+					behavior.InvokeRPC (methodName, args);
 				}
 			}
 		}
@@ -934,13 +934,13 @@ public class MultiplayerController
     public void AuthMessageBehavior(LordeNorNetworkIdentity networkID, string behaviorName, byte[] message)
     {
 		// One serializer per call: the players' stats worker thread sends through here too.
-		UnitySerializer cached_MessageBehaviorSerializer = new UnitySerializer();
-        cached_MessageBehaviorSerializer.Serialize(MultiplayerMessageTools.DEST_ALL);
-		cached_MessageBehaviorSerializer.SerializeMessageHeader(MultiplayerMessageTools.AUTH_CLIENT_BEHAVIORUPDATE);
-        cached_MessageBehaviorSerializer.Serialize(networkID.networkID);
-        cached_MessageBehaviorSerializer.Serialize(behaviorName);
-        cached_MessageBehaviorSerializer.Serialize(message);
-        SendMessageToAll(false, cached_MessageBehaviorSerializer.ByteArray);
+		UnitySerializer serializer = new UnitySerializer();
+        serializer.Serialize(MultiplayerMessageTools.DEST_ALL);
+		serializer.SerializeMessageHeader(MultiplayerMessageTools.AUTH_CLIENT_BEHAVIORUPDATE);
+        serializer.Serialize(networkID.networkID);
+        serializer.Serialize(behaviorName);
+        serializer.Serialize(message);
+        SendMessageToAll(false, serializer.ByteArray);
     }
 
     public void MessageRecievedBehaviorAck(string networkID, string behaviorName, string destinationPartId, byte[] message)
@@ -987,7 +987,7 @@ public class MultiplayerController
     {
         if (rpcList.ContainsKey(id))
         {
-            bool InvokeComplete = rpcList[id].Invoke(args);
+            rpcList[id].Invoke(args);
         } else
         {
             Debug.Log("MultiplayerController, Can not find general method for RPC.");

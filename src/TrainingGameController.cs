@@ -79,13 +79,12 @@ public class TrainingGameController : GameController, SignInObserver
         LordeNorPlayer localPlayerScript = localPlayerGameObject.GetComponent<LordeNorPlayer>();
         localPlayerScript.PlayerNum = 0;
 
-        GameObject UIPrefab_local = Instantiate(playerUIPrefab) as GameObject;
+        GameObject UIPrefab_local = Instantiate(playerUIPrefab);
         UIPrefab_local.GetComponent<LordeNorPlayerUI>().RegisterPlayerWithUI(localPlayerScript);
         UIPrefab_local.transform.SetParent(playerUIContainer.transform);
         UIPrefab_local.transform.SetAsLastSibling();
         UIPrefab_local.transform.localScale = new Vector3(1, 1, 1);
 
-        LordeNorNetworkIdentity myPlayerNetworkIdentity_local = localPlayerGameObject.GetComponent<LordeNorNetworkIdentity>();
         localPlayerScript.isLocalPlayerForSinglePlayer = true;
         // Set before RegisterPlayer so registration can already treat this player as the local
         // one.
@@ -99,8 +98,8 @@ public class TrainingGameController : GameController, SignInObserver
         {
             localPlayerScript.UserAccount_NetworkName = "Local player";
         }
-        // Produces "Player1"; the rival uses "Player2", so the two players sit on separate layers.
-        localPlayerScript.PlayerLayerMask = ("Player" + (1));
+        // The rival uses "Player2", so the two players sit on separate layers.
+        localPlayerScript.PlayerLayerMask = "Player1";
 
         GameController.RegisterPlayer(localPlayerGameObject);
         localPlayerScript.inputController = GameObject.Find("InputController").GetComponent<InputController>();
@@ -117,7 +116,7 @@ public class TrainingGameController : GameController, SignInObserver
         LordeNorPlayer enemyPlayerScript2 = enemyPlayerGameObject2.GetComponent<LordeNorPlayer>();
         enemyPlayerScript2.PlayerNum = 1;
 
-        UIPrefab_local = Instantiate(playerUIPrefab) as GameObject;
+        UIPrefab_local = Instantiate(playerUIPrefab);
         UIPrefab_local.GetComponent<LordeNorPlayerUI>().RegisterPlayerWithUI(enemyPlayerScript2);
         UIPrefab_local.transform.SetParent(playerUIContainer.transform);
         UIPrefab_local.transform.SetAsLastSibling();
