@@ -300,7 +300,6 @@ public class LordeNorUserAccount
         Debug.Log("[LordeNorUserAccount] Playab authentication succeeded.");
 
         bool NewUserCreated = result.NewlyCreated;
-        string sessionticket = result.SessionTicket;
 
         //If we create an account, we issue a credit for a new player!!
         if (NewUserCreated == true)
@@ -421,10 +420,10 @@ public class LordeNorUserAccount
                 JSON_GameOverCloudScriptResult gameoverresult = PlayFab.Json.PlayFabSimpleJson.DeserializeObject<JSON_GameOverCloudScriptResult>(result.FunctionResult.ToString());
                 long xp = gameoverresult.XP;
                 long credits = gameoverresult.Credits;
-                long mp = gameoverresult.GamesPlayed;
-                long e = gameoverresult.Eliminations;
-                long sd = gameoverresult.SelfDestruct;
-                long be = gameoverresult.BeingEliminated;
+                long gamesPlayed = gameoverresult.GamesPlayed;
+                long eliminations = gameoverresult.Eliminations;
+                long selfDestruct = gameoverresult.SelfDestruct;
+                long beingEliminated = gameoverresult.BeingEliminated;
 
                 //Character Statistics
                 long chr_matches_played = gameoverresult.CharacterGamesPlayed;
@@ -435,10 +434,10 @@ public class LordeNorUserAccount
                 Debug.Log("[OnPlayfabCloudSuccess] Updating XP and Credits from post game request...<xp>=" + xp.ToString() + ", <credits>" + credits);
 
                 UpdateLocalPlayerExperienceValue(xp);
-                UpdateLocalPlayer_Leaderboard_GamesPlayed(mp);
-                UpdateLocalPlayer_Leaderboard_Elimations(e);
-                UpdateLocalPlayer_Leaderboard_BeingEliminated(be);
-                UpdateLocalPlayer_Leaderboard_SelfDestruct(sd);
+                UpdateLocalPlayer_Leaderboard_GamesPlayed(gamesPlayed);
+                UpdateLocalPlayer_Leaderboard_Elimations(eliminations);
+                UpdateLocalPlayer_Leaderboard_BeingEliminated(beingEliminated);
+                UpdateLocalPlayer_Leaderboard_SelfDestruct(selfDestruct);
                 UpdatePlayerCreditValue(credits);
 
                 //Updating character statistic information
@@ -455,20 +454,20 @@ public class LordeNorUserAccount
 
                 // The leaderboard sync is given the server's totals for XP, eliminations and
                 // matches, not the per-game counts.
-                LordenorLeaderboardAchievements.Instance.SyncLeaderboardInfoWithServer(xp, e, mp);
+                LordenorLeaderboardAchievements.Instance.SyncLeaderboardInfoWithServer(xp, eliminations, gamesPlayed);
                 LordenorLeaderboardAchievements.Instance.PushAchievementsToServer();
             }
-            catch (Exception ex2)
+            catch (Exception ex)
             {
                 Debug.LogError("[TaldetoUserAccount] Failed in handling playfab ongameover result.");
-                Debug.LogError("[TaldetoUserAccount] " + ex2.Message);
-                Debug.LogError("[TaldetoUserAccount] " + ex2.Data.ToString());
-                Debug.LogError("[TaldetoUserAccount] Stack trace: " + ex2.StackTrace);
+                Debug.LogError("[TaldetoUserAccount] " + ex.Message);
+                Debug.LogError("[TaldetoUserAccount] " + ex.Data.ToString());
+                Debug.LogError("[TaldetoUserAccount] Stack trace: " + ex.StackTrace);
 
                 this.NotifyGameOverObservers();
                 this.NotifyBasicDataListeners();
 
-                GenericErrorLog.Instance.LogErrorToDisplay("[TaldetoUserAccount] (API) Failed to read end game response: " + ex2.Message, ex2.Message);
+                GenericErrorLog.Instance.LogErrorToDisplay("[TaldetoUserAccount] (API) Failed to read end game response: " + ex.Message, ex.Message);
             }
         }
         else
@@ -706,7 +705,6 @@ public class LordeNorUserAccount
 
     public void PlayfabResult_SyncUserInventory(List<ItemInstance> UserInventory)
     {
-        TaldetoCharacterInfos characterInfo = null;
         foreach (ItemInstance item in UserInventory)
         {
             // Once any item matches, the flag stays true. This method never sets it back to false.
@@ -789,7 +787,7 @@ public class LordeNorUserAccount
         {
             // XP changes go through UpdateLocalPlayerExperienceValue, so the level is recomputed
             // whenever XP differs from the stored value.
-            UpdateLocalPlayerExperienceValue((long) statistic.Value);
+            UpdateLocalPlayerExperienceValue(statistic.Value);
         } else
         {
             UpdateLocalPlayerExperienceValue(0);
@@ -800,7 +798,7 @@ public class LordeNorUserAccount
         statistic = stats.Find(v => v.StatisticName == PLAYFAB_LEADERBOARD_GamesPlayed);
         if (statistic != null)
         {
-            UpdateLocalPlayer_Leaderboard_GamesPlayed((long) statistic.Value);
+            UpdateLocalPlayer_Leaderboard_GamesPlayed(statistic.Value);
         }
         else
         {
@@ -812,7 +810,7 @@ public class LordeNorUserAccount
         statistic = stats.Find(v => v.StatisticName == PLAYFAB_LEADERBOARD_Elimiations);
         if (statistic != null)
         {
-            UpdateLocalPlayer_Leaderboard_Elimations((long)statistic.Value);
+            UpdateLocalPlayer_Leaderboard_Elimations(statistic.Value);
         }
         else
         {
@@ -824,7 +822,7 @@ public class LordeNorUserAccount
         statistic = stats.Find(v => v.StatisticName == PLAYFAB_LEADERBOARD_BeingEliminated);
         if (statistic != null)
         {
-            UpdateLocalPlayer_Leaderboard_BeingEliminated((long)statistic.Value);
+            UpdateLocalPlayer_Leaderboard_BeingEliminated(statistic.Value);
         }
         else
         {
@@ -836,7 +834,7 @@ public class LordeNorUserAccount
         statistic = stats.Find(v => v.StatisticName == PLAYFAB_LEADERBOARD_SelfDestruct);
         if (statistic != null)
         {
-            UpdateLocalPlayer_Leaderboard_SelfDestruct((long)statistic.Value);
+            UpdateLocalPlayer_Leaderboard_SelfDestruct(statistic.Value);
         }
         else
         {
@@ -936,7 +934,6 @@ public class LordeNorUserAccount
         //XP should only be available if we have local data synced with the server.
         if (IsPlayerStatsSynced && IsTitleDataSynced)
         {
-            double exponentFactor = PLAYFAB_TITLEDATA_EXPONENTFACTOR;
             double startingLevel = PLAYFAB_TITLEDATA_STARTLEVEL;
             // Level is floor(sqrt(XP) * factor + startLevel). With factor 0.1 and start level 1,
             // 400 XP gives sqrt 20, times 0.1 is 2, plus 1 is level 3.

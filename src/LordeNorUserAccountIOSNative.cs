@@ -24,8 +24,7 @@ public class LordeNorUserAccountIOSNative : LordeNorUserAccount
 
     public override bool IsAuthenticated()
     {
-        bool value = GameCenterManager.IsPlayerAuthenticated && PlayFabClientAPI.IsClientLoggedIn();
-        return value;
+        return GameCenterManager.IsPlayerAuthenticated && PlayFabClientAPI.IsClientLoggedIn();
     }
 
     /// <summary>

@@ -68,9 +68,9 @@ public class LordenorLeaderboardAchievements : MonoBehaviour
     /// </summary>
     public void SyncLeaderboardInfoWithServer(long xp, long eliminiations, long matchesplayed)
     {
-        LordeNorUserAccount.Instance.WriteLeaderboard_Native(ScriptRef.LeaderboardID_XP, (long)xp);
-        LordeNorUserAccount.Instance.WriteLeaderboard_Native(ScriptRef.LeaderboardID_MatchesPlayed, (long) matchesplayed);
-        LordeNorUserAccount.Instance.WriteLeaderboard_Native(ScriptRef.LeaderboardID_Eliminations, (long) eliminiations);
+        LordeNorUserAccount.Instance.WriteLeaderboard_Native(ScriptRef.LeaderboardID_XP, xp);
+        LordeNorUserAccount.Instance.WriteLeaderboard_Native(ScriptRef.LeaderboardID_MatchesPlayed, matchesplayed);
+        LordeNorUserAccount.Instance.WriteLeaderboard_Native(ScriptRef.LeaderboardID_Eliminations, eliminiations);
     }
     
     /// <summary>
