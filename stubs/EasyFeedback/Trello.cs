@@ -1,5 +1,5 @@
 // Stand-in for Easy Feedback's EasyFeedback.APIs board types Board, Label and List: only the element
-// types the collections in src/LordeNor/Assembly-CSharp.v2.cs name. Compile only.
+// types the collections in src/LordeNor/Declarations.cs name. Compile only.
 namespace EasyFeedback.APIs
 {
 	[System.Serializable]

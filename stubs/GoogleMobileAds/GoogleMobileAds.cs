@@ -1,6 +1,6 @@
 // Stand-in for the Google Mobile Ads plugin's GoogleMobileAds.Api AdRequest, AdFailedToLoadEventArgs
 // and CustomNativeEventArgs: only the types the IAdLoaderClient declaration in
-// src/LordeNor/Assembly-CSharp.v2.cs names. Compile only.
+// src/LordeNor/Declarations.cs names. Compile only.
 using System;
 
 namespace GoogleMobileAds.Api

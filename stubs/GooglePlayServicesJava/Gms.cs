@@ -1,5 +1,5 @@
 // Stand-in for the Java bindings of Google Play services (Com.Google.Android.Gms.*): only the types
-// the declarations in src/LordeNor/Assembly-CSharp.v2.cs name. Nothing calls them; compile only.
+// the declarations in src/LordeNor/Declarations.cs name. Nothing calls them; compile only.
 // PendingResult has no constraint on R, because the Result interface it would name is declared in
 // the game's assembly.
 namespace Com.Google.Android.Gms.Common.Api
