@@ -60,8 +60,7 @@ public class CharacterBuilder : MonoBehaviour {
         //query for golbal base character prefab
         GameObject baseCharacterPrefab = characterinfo.DefaultCharacterPrefab;
         //create base character
-        GameObject character = null;
-        character = Instantiate(baseCharacterPrefab) as GameObject;
+        GameObject character = Instantiate(baseCharacterPrefab);
 
         // "default" keeps the prefab's own look. Any other value is matched against the basic
         // skins' PlayFab item IDs.
@@ -239,21 +238,21 @@ public class CharacterBuilder : MonoBehaviour {
     {
         // Characters without an icon are skipped, so list positions may not line up with
         // characterInfos.
-        List<Sprite> test = new List<Sprite>();
+        List<Sprite> icons = new List<Sprite>();
         //for each player
         foreach (TaldetoCharacterInfos t in ScriptRef.characterInfos)
         {
             //check if toggle icon not null
             if (t.ToggleIcon != null)
             {
-                test.Add(t.ToggleIcon);
+                icons.Add(t.ToggleIcon);
             }
             else {
                 Debug.Log("CharacterBuilder::GetAllPlayerToggleGroupIcons(), icon not found for: " + t.CharacterName);
             }
         }
 
-        return test;
+        return icons;
     }
 
     public Sprite GetPlayerToggleGroupIcon(string character)
@@ -396,9 +395,9 @@ public class CharacterBuilder : MonoBehaviour {
         return ScriptRef.characterInfos.Find(x => x.PlayfabSessionCharacterID == playfabID);
     }
 
-    public TaldetoCharacterInfos GetCharacterInfosFromPlayfabName(string playfabID)
+    public TaldetoCharacterInfos GetCharacterInfosFromPlayfabName(string playfabName)
     {
-        return ScriptRef.characterInfos.Find(x => x.CharacterName == playfabID);
+        return ScriptRef.characterInfos.Find(x => x.CharacterName == playfabName);
     }
 
     

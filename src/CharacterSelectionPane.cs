@@ -156,7 +156,7 @@ public class CharacterSelectionPane : MonoBehaviour
 				EnhancedGeneralScrollerData scrollData = new EnhancedGeneralScrollerData() { Icon = character.ToggleIcon, ID = character.CharacterName, IsLocked = isLocked, characterInfo = character };
 				#region Instantiate
 				//2.) For every character instantiate.
-				GameObject newToggle = Instantiate(ScrollablePrefab) as GameObject;
+				GameObject newToggle = Instantiate(ScrollablePrefab);
 				EnhancedCharacterSelectCell cell = newToggle.GetComponent<EnhancedCharacterSelectCell>();
 				cell.SetData(scrollData);
 

@@ -133,8 +133,7 @@ public class CustomizeChampionsController : MonoBehaviour, PlayerBasicDataUpdate
     public void GoBackPressed()
     {
         AudioController.Play(AudioHelper.Back);
-        string name = "MainMenu";
-        SceneManager.LoadScene(name);
+        SceneManager.LoadScene("MainMenu");
     }
 
 
@@ -325,7 +324,6 @@ public class CustomizeChampionsController : MonoBehaviour, PlayerBasicDataUpdate
 
         OptionsPanelHeader.text = LanguageManager.Instance.GetTextValue("CustChar.Skins");
 
-        GameObject panelContent = SkinsOptionContentHolder;
         List<TaldetoCustomAssetWrapper> assets = CurrentCharacterEditing.GetSkins();
         int i = 0;
 
@@ -338,8 +336,6 @@ public class CustomizeChampionsController : MonoBehaviour, PlayerBasicDataUpdate
         TauntsOptionPanel.SetActive(false);
         VictoryOptionPanel.SetActive(false);
         IntroOptionPanel.SetActive(false);
-
-        GameObject preferenceSelectedGo = null;
 
         // Instantiate a prefab for all skins.
         foreach (TaldetoCustomAssetWrapper skin in assets)
@@ -466,7 +462,6 @@ public class CustomizeChampionsController : MonoBehaviour, PlayerBasicDataUpdate
 
         Dimmer.gameObject.SetActive(false);
 
-        string characterName = CurrentCharacterEditing.CharacterName;
         string currentSkin = CurrentCharacterEditing.Preference_SkinName;
         SkinsPrefText.text = currentSkin;
         CurrentSkinSelected = currentSkin;
@@ -520,8 +515,7 @@ public class CustomizeChampionsController : MonoBehaviour, PlayerBasicDataUpdate
 
             // The option is named by the selected object's name, which is set to the asset's
             // PlayFab_ID when the buttons are built.
-            string skin_name = (EventSystem.current.currentSelectedGameObject.name);
-            CurrentTauntSelected = skin_name;
+            CurrentTauntSelected = EventSystem.current.currentSelectedGameObject.name;
 
             lastSelectedAsset = EventSystem.current.currentSelectedGameObject.GetComponent<TaldetoCustomAssetToggle>().assetRef;
 
@@ -543,8 +537,7 @@ public class CustomizeChampionsController : MonoBehaviour, PlayerBasicDataUpdate
         {
             AudioController.Play(AudioHelper.SelectItemInList);
 
-            string skin_name = (EventSystem.current.currentSelectedGameObject.name);
-            CUrrentVictorySelected = skin_name;
+            CUrrentVictorySelected = EventSystem.current.currentSelectedGameObject.name;
 
             lastSelectedAsset = EventSystem.current.currentSelectedGameObject.GetComponent<TaldetoCustomAssetToggle>().assetRef;
 
@@ -566,8 +559,7 @@ public class CustomizeChampionsController : MonoBehaviour, PlayerBasicDataUpdate
         {
             AudioController.Play(AudioHelper.SelectItemInList);
 
-            string skin_name = (EventSystem.current.currentSelectedGameObject.name);
-            CurrentIntroSelected = skin_name;
+            CurrentIntroSelected = EventSystem.current.currentSelectedGameObject.name;
 
             lastSelectedAsset = EventSystem.current.currentSelectedGameObject.GetComponent<TaldetoCustomAssetToggle>().assetRef;
 
@@ -592,9 +584,7 @@ public class CustomizeChampionsController : MonoBehaviour, PlayerBasicDataUpdate
 
         Debug.Log("Loading player preview...." + CurrentCharacterEditing.CharacterName + ", " + CurrentSkinSelected);
 
-        GameObject newPlayer = CharacterBuilder.instance.InstantiateCharacter(CurrentCharacterEditing.CharacterName, CurrentSkinSelected, String.Empty, String.Empty, String.Empty);
-
-        SpawnedPlayerPreviewCharacter = newPlayer;
+        SpawnedPlayerPreviewCharacter = CharacterBuilder.instance.InstantiateCharacter(CurrentCharacterEditing.CharacterName, CurrentSkinSelected, String.Empty, String.Empty, String.Empty);
 
         LordeNorPlayerMachine fighter = SpawnedPlayerPreviewCharacter.GetComponent<LordeNorPlayerMachine>();
 

@@ -67,7 +67,6 @@ public class CustomizePlayerCardsController : MonoBehaviour, PlayerBasicDataUpda
 
     public void BuildPlayerCards()
     {
-        GameObject panelContent = PlayerCardsContentHolder;
         List<TaldetoCustomAssetWrapper> assets = PlayerCardBuilder.instance.GetPlayerCardWrappers();
 
         GameObject preferenceSelectedGo = null;
@@ -114,7 +113,6 @@ public class CustomizePlayerCardsController : MonoBehaviour, PlayerBasicDataUpda
         {
             AudioController.Play(AudioHelper.SelectItemInList);
 
-            string card = (EventSystem.current.currentSelectedGameObject.name);
             currentAssetSelected = EventSystem.current.currentSelectedGameObject.GetComponent<TaldetoCustomAssetToggle>();
 
             UpdateAssetOptionOKPurchaseButton();
@@ -154,8 +152,7 @@ public class CustomizePlayerCardsController : MonoBehaviour, PlayerBasicDataUpda
     public void GoBackPressed()
     {
         AudioController.Play(AudioHelper.Back);
-        string name = "MainMenu";
-        SceneManager.LoadScene(name);
+        SceneManager.LoadScene("MainMenu");
     }
 
     public void OptionsAcceptButtonPressed()
@@ -167,12 +164,12 @@ public class CustomizePlayerCardsController : MonoBehaviour, PlayerBasicDataUpda
         }
         else
         {
-            SavePreferencesForCharacter();
+            SavePlayerCardPreference();
         }
     }
 
     // Save the player card preference the player selected
-    private void SavePreferencesForCharacter()
+    private void SavePlayerCardPreference()
     {
         AudioController.Play(AudioHelper.Confirm);
         Debug.Log("[PLayerCardsController] Saving Preferences..." + currentAssetSelected.assetRef.Name);

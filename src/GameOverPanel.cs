@@ -70,14 +70,14 @@ public class GameOverPanel : MonoBehaviour, IEnhancedScrollerDelegate, GameOverU
 		// Early leavers are collected first and removed in a second loop, because removing from
 		// playerList inside its own foreach would throw.
 		List<LordeNorPlayer> leftEarly = new List<LordeNorPlayer>();
-		foreach (LordeNorPlayer abp in playerList) {
-			if (abp.IsLeftGameEarly()) {
-				leftEarly.Add (abp);
+		foreach (LordeNorPlayer player in playerList) {
+			if (player.IsLeftGameEarly()) {
+				leftEarly.Add (player);
 			}
 		}
 
-		foreach (LordeNorPlayer abp in leftEarly) {
-			playerList.Remove (abp);
+		foreach (LordeNorPlayer player in leftEarly) {
+			playerList.Remove (player);
 		}
 
 		// These player should really only be spectators
@@ -85,26 +85,26 @@ public class GameOverPanel : MonoBehaviour, IEnhancedScrollerDelegate, GameOverU
 		// These players should definitely have been removed by the time of sort
 		leftEarly.Sort((x1, x2) => x1.PlacementInCurrentGame.CompareTo(x2.PlacementInCurrentGame));
 		// Append left early list to the bottom of the actual player list
-		foreach (LordeNorPlayer abp in leftEarly) {
+		foreach (LordeNorPlayer player in leftEarly) {
 			// Early leavers are appended after the sort, so they always rank below every remaining
 			// player, whatever their placement.
-			playerList.Add (abp);
+			playerList.Add (player);
 		}
 
-		foreach(LordeNorPlayer playerKeyValue in playerList) {
+		foreach(LordeNorPlayer player in playerList) {
 			GameObject go = MonoBehaviour.Instantiate(PlayerGameStatPrefab);
 			// Reparenting keeps the world scale, so the local scale is reset to 1 to stop the row
 			// being resized by the panel's scale.
 			go.transform.SetParent (GameStatsPanel.transform);
 			go.transform.localScale = new Vector3 (1f, 1f, 1f);
-			LordeNorPlayerUI abpui = go.GetComponent<LordeNorPlayerUI> ();
-			abpui.RegisterPlayerWithUI (playerKeyValue);
-			go.name = playerKeyValue.UserAccount_NetworkName;
+			LordeNorPlayerUI playerUI = go.GetComponent<LordeNorPlayerUI> ();
+			playerUI.RegisterPlayerWithUI (player);
+			go.name = player.UserAccount_NetworkName;
 
-			abpui.UpdateScoreDetailsList ();
+			playerUI.UpdateScoreDetailsList ();
 			// The row is filled once and then unregistered, so it shows a snapshot and does not
 			// follow later changes to the player.
-			abpui.UnRegisterPlayerWithUI (false);
+			playerUI.UnRegisterPlayerWithUI (false);
 		}
 
 		AudioController.Play ("transition_WhooshLong");
@@ -163,7 +163,7 @@ public class GameOverPanel : MonoBehaviour, IEnhancedScrollerDelegate, GameOverU
             float xpPercent = 0f;
             // Guards against division by zero; for example 50 of 200 XP gives a fill of 0.25.
             if (LordeNorUserAccount.Instance.GetXPForNextLevel() > 0) {
-                xpPercent = (float) LordeNorUserAccount.Instance.GetCurrentXPForLevel() / (float) LordeNorUserAccount.Instance.GetXPForNextLevel();
+                xpPercent = (float) LordeNorUserAccount.Instance.GetCurrentXPForLevel() / LordeNorUserAccount.Instance.GetXPForNextLevel();
             }
             // Earned amounts are deltas from the values stored by SetPreThisGameUpdateValues; if
             // that was never called the baseline is 0 and the full total shows.
@@ -200,12 +200,12 @@ public class GameOverPanel : MonoBehaviour, IEnhancedScrollerDelegate, GameOverU
             ExperienceData.Add(new PlayerPostGameExperienceData("Self-Destruct", GameController.localPlayer.GetDeathsFromSelf(),
                 null, SelfDestructs));
 
-            foreach (PlayerPostGameExperienceData currentIAP in ExperienceData) {
-                GameObject foggo = Object.Instantiate(PlayerOverviewPrefab);
-                PlayerPostGameExperienceCellView ppgxcv = foggo.GetComponent<PlayerPostGameExperienceCellView>();
-                ppgxcv.SetData(currentIAP);
-                ppgxcv.transform.SetParent(PlayerOverviewContainer.transform);
-                ppgxcv.transform.localScale = new Vector3(1f, 1f, 1f);
+            foreach (PlayerPostGameExperienceData experience in ExperienceData) {
+                GameObject cellObject = Object.Instantiate(PlayerOverviewPrefab);
+                PlayerPostGameExperienceCellView cellView = cellObject.GetComponent<PlayerPostGameExperienceCellView>();
+                cellView.SetData(experience);
+                cellView.transform.SetParent(PlayerOverviewContainer.transform);
+                cellView.transform.localScale = new Vector3(1f, 1f, 1f);
             }
 
         } else {

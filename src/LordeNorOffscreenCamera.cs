@@ -61,11 +61,6 @@ public class LordeNorOffscreenCamera : MonoBehaviour {
         {
             Vector2 closestPt = SuperMath.ClosestPointOnSurface(mainSceneBoundries, transform.position);
 
-            // Places the edge point in the 0..1 range of the padded rectangle, e.g. x at xMin
-            // gives 0.
-            float normalizedPositionX = Mathf.InverseLerp(mainSceneBoundries.xMin, mainSceneBoundries.xMax, closestPt.x);
-            float normalizedPositionY = Mathf.InverseLerp(mainSceneBoundries.yMin, mainSceneBoundries.yMax, closestPt.y);
-            Vector2 normalizedPosition = new Vector2(normalizedPositionX, normalizedPositionY);
             ClosestPointAtEdge = closestPt;
             ClosestPointAtEdge.y = ClosestPointAtEdge.y - 12f;
 

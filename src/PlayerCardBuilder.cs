@@ -113,8 +113,7 @@ public class PlayerCardBuilder : MonoBehaviour, SignInObserver
         }
 
         // instantiate a card container
-        GameObject cardPrefab = CardContainerPrefab;
-        GameObject cardContainerObject = Instantiate(cardPrefab);
+        GameObject cardContainerObject = Instantiate(CardContainerPrefab);
         cardContainerObject.GetComponent<UnityEngine.UI.Image>().sprite = sprite;
 
         return cardContainerObject;

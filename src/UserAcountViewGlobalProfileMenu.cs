@@ -52,8 +52,7 @@ public class UserAcountViewGlobalProfileMenu : MonoBehaviour, SignInObserver, Ga
         // instead of the name.
         if (LordeNorUserAccount.Instance.IsAuthenticated())
         {
-            string name = LordeNorUserAccount.Instance.GetPlayerUsername();   
-            UpdatePlayerNameText(name);
+            UpdatePlayerNameText(LordeNorUserAccount.Instance.GetPlayerUsername());
         }
         else
         {
